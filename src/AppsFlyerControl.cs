@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
 /// <summary>
 /// Forwards game events to AppsFlyer through a single scene instance; the static log methods need

@@ -1,4 +1,5 @@
 using UnityEngine;
+using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
 /// <summary>
 /// Plays the opening story as scenes of a panel image with three caption lines that fade in one

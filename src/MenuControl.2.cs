@@ -4,7 +4,6 @@ using JsonFx.Json;
 using PreviewLabs;
 using UnityEngine;
 using UnityEngine.UI;
-using VoxelBusters.Utility;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
 

@@ -4,79 +4,8 @@ using System;
 
 
 
-public class MenuControl : MonoBehaviour
+public partial class MenuControl : MonoBehaviour
 {
-    ///////////////
-
-    #region Variables
-
-    public PlayerBehaviourScript    pbs; // main player script
-
-    public   Texture[]              buttons;  // list of buttons used
-    public   GUITexture[]           menuTextures;   // list of menu backgrounds used (five in total)
-    public   GUITexture             capitalProjectsConfirmButton; // location of confirm button
-    public   GUITexture             capitalProjectsCancelButton; // location of deny button
-    public   Texture                pictureFrame; // location of picture
-    public   Texture                infoBackTexture2;  // location of a blank white texture
-    public   GUITexture             townHallMenuTitle; // location of town hall menu title(save money)
-    public   GUIText                bankBalance1; // text section
-    public   GUIText                bankBalance2; // text section
-    public   GUIText                bankBalance3; // text section
-    public   GUIText                bankBalance4; // text section
-    public   GUIText                bankBalance1a; // text section
-    public   GUIText                bankBalance2a; // text section
-    public   GUIText                bankBalance3a; // text section
-    public   GUIText                bankBalance4a; // text section
-    public   GUIText                bankBalance5; // text section
-    public   GUITexture[]           bankBalanceBars; // location of bank textures
-    public   GUITexture             bankBalanceGraphBack; // texture for bank
-    public   GUITexture[]           bankBalanceGraph; // texture for bank
-    public   GUITexture             bankBalanceTitle; // texture for text section
-    public   GUIText                bankBalanceLeft; // text section
-    public   GUIText                bankBalanceRight; // text section
-
-    public   Texture                taskReviewTitle; // image 
-    public   Texture                supportTitle;  // image
-    public   Texture                messageRecap; // image
-    public   Texture                updateButton; // image
- 
-    private  float                  menuXPos;   // x value of the menu
-    private  float                  menuYPosStop; // y value of the menu
-    	 
-    private  float                  xoff;   // horizontal scale
-    private  float                  yoff;   // vertical scale
-    	 
-    private  float                  tryReconnectToInternet; // is set if we cannot connect to the internet
-    private  float                  tryReconnectToVeltalia;  //  is set if we cannot connect to Veltalia Services
-    public   bool                   timeProblem; // is set if we detect an issue with the date on the device
-    public   int                    reviewListTot; // gets the total amount of items in the ReviewList
-    public   int                    newVersionTextAmount;  // number of lines in newVersionText
-    public   int                    messageListTot;  // used for the message controls
-    	 
-    private  float                  scrollY;  // what level the scrollbar is on
-    private  float                  scrollLimit; // the limit of the bottom of the menu
-    	 
-    private float[]                 menuYPos; // y pos of the menu
-    private float                   menuWidth; // width of the menu
-    private float                   menuHeight; // height of the menu
-
-    private  string[]               reviewList; // list of items to be shown to the player in the checklist
-
-    public   string                 newVersion; // latest version of the app that is available
-    public   string[]               newVersionText;  // the text
- 
-    private int                     MESSAGE_FROM_TUTORIAL;   // tutorial messages
-    private int                     MESSAGE_FROM_QUEST1;     // quest (crutchley) messages
-    private int                     MESSAGE_FROM_QUEST2;     // quest (middlesome) messages
- 
-    private int[]                   messageSourceList;       // message list
-    private string[]                messageSourceRepList;    // what to replace the message with (*)
-         
-    private Color[]                 bbCols;   // colour of each textband
- 
-
-    #endregion
-    ///////////////////
 
 
 
@@ -284,7 +213,7 @@ if(pbs.isAmazonBuild()){
 			GUI.Label(rectt,"Please correct your device clock.\n\nTap anywhere to try again.",centeredStyle);
 		} else if(tryReconnectToInternet > 0.0f && Time.time < tryReconnectToInternet) {
 			GUI.Label(rectt,"Attempting to Re-Connect",centeredStyle);
-		} else  if(tryReconnectToVeltalia > 0.0f && Time.time < tryReconnectToVeltalia) {
+		} else  if(tryReconnectToGogii > 0.0f && Time.time < tryReconnectToGogii) {
 			GUI.Label(rectt,"Logging In...",centeredStyle);
         	} else {
 			GUI.Label(rectt,"Uh Oh! We can't reach Virtual Town!\n\nYou need to be online at least once a day\nto check in on things!\n\nPlease check your connection.\n\nTap anywhere to try reconnecting.",centeredStyle);

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using Facebook.Unity;
 using UnityEngine;
 using System;

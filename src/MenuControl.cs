@@ -177,7 +177,7 @@ public partial class MenuControl : MonoBehaviour {
 	public bool postToTwitter;
 	public float delayBeforeInput;
 	private float tryReconnectToInternet;
-	private float tryReconnectToVeltalia;
+	private float tryReconnectToGogii;
 	public bool timeProblem;
 	
 	// Restore popup

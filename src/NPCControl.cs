@@ -2383,7 +2383,7 @@ public partial class NPCControl : MonoBehaviour {
 					RotateTowards(targetDirection, 5.0f);
 				}
 				// The beach walk only continues in SUNNY weather.
-				if (pbs.weather != PlayerBehaviourScript.WEATHERCODE.SUNNY ) {
+				if (pbs.weather != PlayerBehaviourScript.weatherType.SUNNY ) {
 					setActionIdle(1.0f);
 				} else {
 					if (jogPoint > 0) {

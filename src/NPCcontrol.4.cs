@@ -1,4 +1,5 @@
 using UnityEngine;
+using gender = CharacterGeneration.gender;
 using JsonFx.Json;
 
 using UnityEngine.UI;

@@ -1,13 +1,7 @@
 using System;
-using Tactile;
-using Assets.Scripts.gamecode.camera;
-using Assets.Scripts.UI.Common;
 
-using Tactile64;
-using Assets.Scripts.Events;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Assets.Scripts.Utils;
 
 
 public partial class PlayerBehaviourScript : MonoBehaviour {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using PreviewLabs;
-using Soomla;
 using JsonFx.Json;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;

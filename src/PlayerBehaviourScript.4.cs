@@ -399,13 +399,13 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			if (hit.collider.gameObject.layer == 16 && weather != weatherType.SNOWING)
 			{
 				// Five footstep sounds are played in turn, which relies on five consecutive enum
-				// values from each _1 entry. Layer 16 sounds like path unless it is snowing;
-				// everything else sounds like mud.
-				sfx.playSoundFX((SoundFXController.fx)((int)SoundFXController.fx.SFX_FOOTSTEP_PATH_1+(nextfootstep%5)));
+				// values from each 1 entry. Layer 16 sounds like path (the hard steps) unless it is
+				// snowing; everything else sounds like mud (the soft steps).
+				sfx.playSoundFX((SoundFXController.fx)((int)SoundFXController.fx.SFX_FOOTSTEP_HARD1+(nextfootstep%5)));
 			}
 			else
 			{
-				sfx.playSoundFX((SoundFXController.fx)((int)SoundFXController.fx.SFX_FOOTSTEP_MUD_1+(nextfootstep%5)));
+				sfx.playSoundFX((SoundFXController.fx)((int)SoundFXController.fx.SFX_FOOTSTEP_SOFT1+(nextfootstep%5)));
 			}
 			nextfootstep++;
 			

@@ -3,12 +3,6 @@ using UnityEngine;
 
 
 public partial class PlayerBehaviourScript : MonoBehaviour {
-	public enum ROOMIDS {
-		NONE,
-		MUSEUM_PLANTS,
-		MUSEUM_BUGS
-	};
-
 	/// <summary>
 	/// Per-frame state machine for harvesting the selected veg: 1 wait for arrival, 2 turn, 3 show
 	/// pick/cancel labels, 4 start the pull animation, 5 animate and collect, 6 cancel and reset.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System;
-using PixelCrushers.DialogueSystem;
 
 public partial class PlayerBehaviourScript : MonoBehaviour{
 	/// <summary>

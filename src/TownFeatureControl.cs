@@ -1,8 +1,6 @@
 using UnityEngine;
 using PreviewLabs;
-using SimpleJSON;
 using Facebook;
-using Facebook.MiniJSON;
 
 
 /// <summary>

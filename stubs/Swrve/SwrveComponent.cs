@@ -1,0 +1,146 @@
+// Stand-in for the Swrve SDK for Unity (SwrveComponent, SwrveSDK, Swrve.Messaging,
+// Swrve.ResourceManager): a plain analytics stand-in, not the SDK. There is no network: it keeps
+// the events, user updates and purchases it was sent in lists, gives every resource attribute's
+// default back, and never shows a message.
+using System;
+using System.Collections.Generic;
+using Swrve;
+using Swrve.Messaging;
+using Swrve.ResourceManager;
+
+public class SwrveComponent
+{
+	static SwrveComponent instance;
+
+	public static SwrveComponent Instance
+	{
+		get
+		{
+			if (instance == null)
+				instance = new SwrveComponent();
+			return instance;
+		}
+	}
+
+	public SwrveConfig Config = new SwrveConfig();
+	public SwrveSDK SDK = new SwrveSDK();
+
+	public void Init(int appId, string apiKey)
+	{
+		SDK.Init(appId, apiKey, Config);
+	}
+}
+
+public class SwrveSDK
+{
+	public ISwrveMessageListener GlobalMessageListener;
+	public ISwrveCustomButtonListener GlobalCustomButtonListener;
+	public SwrveResourceManager ResourceManager = new SwrveResourceManager();
+
+	// Events wait in the queue until SendQueuedEvents moves them to Sent.
+	public readonly List<SwrveEvent> Queued = new List<SwrveEvent>();
+	public readonly List<SwrveEvent> Sent = new List<SwrveEvent>();
+
+	public int AppId { get; private set; }
+	public string ApiKey { get; private set; }
+	public string AppStore { get; private set; }
+	public string UserId { get; private set; }
+
+	internal void Init(int appId, string apiKey, SwrveConfig config)
+	{
+		AppId = appId;
+		ApiKey = apiKey;
+		AppStore = config.AppStore;
+		if (UserId == null)
+			UserId = Guid.NewGuid().ToString();
+	}
+
+	public void NamedEvent(string name, Dictionary<string, string> payload)
+	{
+		Queued.Add(new SwrveEvent { Type = "event", Name = name, Payload = new Dictionary<string, string>(payload) });
+	}
+
+	public void UserUpdate(Dictionary<string, string> attributes)
+	{
+		Queued.Add(new SwrveEvent { Type = "user", Payload = new Dictionary<string, string>(attributes) });
+	}
+
+	public void Purchase(string item, string currency, int cost, int quantity)
+	{
+		Queued.Add(new SwrveEvent { Type = "purchase", Name = item, Currency = currency, Amount = cost, Quantity = quantity });
+	}
+
+	public void CurrencyGiven(string givenCurrency, double amount)
+	{
+		Queued.Add(new SwrveEvent { Type = "currency_given", Currency = givenCurrency, Amount = amount });
+	}
+
+	public void Iap(int quantity, string productId, double productPrice, string currency)
+	{
+		Queued.Add(new SwrveEvent { Type = "iap", Name = productId, Amount = productPrice, Currency = currency, Quantity = quantity, AppStore = AppStore });
+	}
+
+	public void IapGooglePlay(string productId, double productPrice, string currency, string purchaseData, string dataSignature)
+	{
+		Queued.Add(new SwrveEvent { Type = "iap", Name = productId, Amount = productPrice, Currency = currency, Quantity = 1, AppStore = "google", Receipt = purchaseData, Signature = dataSignature });
+	}
+
+	public void SendQueuedEvents()
+	{
+		Sent.AddRange(Queued);
+		Queued.Clear();
+	}
+}
+
+namespace Swrve
+{
+	public class SwrveConfig
+	{
+		public string AppStore;
+	}
+
+	// One thing the game sent to the stand-in.
+	public class SwrveEvent
+	{
+		public string Type;
+		public string Name;
+		public Dictionary<string, string> Payload;
+		public string Currency;
+		public double Amount;
+		public int Quantity;
+		public string AppStore;
+		public string Receipt;
+		public string Signature;
+	}
+}
+
+namespace Swrve.Messaging
+{
+	public class SwrveMessageFormat
+	{
+	}
+
+	public interface ISwrveMessageListener
+	{
+		void OnShow(SwrveMessageFormat format);
+		void OnShowing(SwrveMessageFormat format);
+		void OnDismiss(SwrveMessageFormat format);
+	}
+
+	public interface ISwrveCustomButtonListener
+	{
+		void OnAction(string customAction);
+	}
+}
+
+namespace Swrve.ResourceManager
+{
+	public class SwrveResourceManager
+	{
+		// The stand-in has no resources from a server, so every attribute is its default.
+		public T GetResourceAttribute<T>(string resourceId, string attributeName, T defaultValue)
+		{
+			return defaultValue;
+		}
+	}
+}
