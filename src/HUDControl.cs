@@ -77,7 +77,8 @@ public class HUDControl : MonoBehaviour {
 	public const int TOOLTRAYSLOTS = 6;
 	public const int POCKETSLOTS = 30;			// the tool tray (0-5) and 24 pockets (6-29)
 	public const int STORAGESLOTS = 250;
-	public const int STORAGEPAGE = 30;
+	public const int STORAGECOLUMNS = 3;
+	public const int STORAGEPAGE = 15;			// 3 columns, 5 rows
 	const int LONGMESSAGELENGTH = 80;			// longer messages are shown in the box a tap closes
 
 	// Uses before a level 0 or level 1 tool breaks.
@@ -205,6 +206,10 @@ public class HUDControl : MonoBehaviour {
 		"Watering Can", "Watering Can Level 2", "Watering Can Level 3", "Axe", "Axe Level 2", "Axe Level 3", "Torch"};
 
 	void Awake () {
+		// The delivery marks are kept per pocket slot.
+		if (uiIconIsFedex == null || uiIconIsFedex.Length != POCKETSLOTS) {
+			uiIconIsFedex = new int[POCKETSLOTS];
+		}
 		clearPockets();
 		clearStorage();
 	}
@@ -245,6 +250,11 @@ public class HUDControl : MonoBehaviour {
 			}
 		}
 		updateTimeOfDay();
+		updateTouchStart();
+
+		if (!pbs.ready) {
+			return;
+		}
 
 		// A menu asked for by number (menuActivated) is opened once; MenuControl sets -1 when it
 		// closes.
@@ -1078,16 +1088,18 @@ public class HUDControl : MonoBehaviour {
 		return new Rect(trayX() + (p % 6 + 1) * cell(), trayY() + (p / 6 + 1) * cell(), iconSize(), iconSize());
 	}
 
+	// The storage (or donate) panel sits at the right edge, clear of the open pockets; its
+	// bottom row holds the page and close buttons.
 	Rect storagePanelRect() {
-		float w = 6 * cell() + 16f * yoff();
-		float h = 6 * cell() + 16f * yoff();
+		float w = STORAGECOLUMNS * cell() + 16f * yoff();
+		float h = (STORAGEPAGE / STORAGECOLUMNS + 1) * cell() + 16f * yoff();
 		return new Rect(Screen.width - w - 8f * xoff(), trayY(), w, h);
 	}
 
 	Rect storageSlotRect(int k) {
 		Rect p = storagePanelRect();
 		int n = k - storagePage * STORAGEPAGE;
-		return new Rect(p.x + 8f * yoff() + (n % 6) * cell(), p.y + 8f * yoff() + (5 - n / 6) * cell(), iconSize(), iconSize());
+		return new Rect(p.x + 8f * yoff() + (n % STORAGECOLUMNS) * cell(), p.y + 8f * yoff() + (STORAGEPAGE / STORAGECOLUMNS - n / STORAGECOLUMNS) * cell(), iconSize(), iconSize());
 	}
 
 	Rect buttonRect(int b) {
@@ -1096,7 +1108,7 @@ public class HUDControl : MonoBehaviour {
 		}
 		Rect p = storagePanelRect();
 		if (b == BUTTON_CLOSEPANEL) {
-			return new Rect(p.x + p.width - 2 * cell(), p.y + 8f * yoff(), 2 * cell() - 8f * yoff(), iconSize());
+			return new Rect(p.x + 8f * yoff() + 2 * cell(), p.y + 8f * yoff(), iconSize(), iconSize());
 		}
 		if (b == BUTTON_PAGEDOWN) {
 			return new Rect(p.x + 8f * yoff(), p.y + 8f * yoff(), iconSize(), iconSize());
@@ -1147,9 +1159,11 @@ public class HUDControl : MonoBehaviour {
 				return BUTTON_PAGEUP;
 			}
 		}
-		for (int m = 0; m < menuButtonNames.Length; m++) {
-			if (buttonRect(BUTTON_MENUS + m).Contains(pos)) {
-				return BUTTON_MENUS + m;
+		if (!storageOn && !donateOn) {
+			for (int m = 0; m < menuButtonNames.Length; m++) {
+				if (buttonRect(BUTTON_MENUS + m).Contains(pos)) {
+					return BUTTON_MENUS + m;
+				}
 			}
 		}
 		return -1;
@@ -1297,7 +1311,7 @@ public class HUDControl : MonoBehaviour {
 			return;
 		}
 
-		closeTheUI();
+		UIOpen = false;
 		if (pbs.dropObject(uiIconID[s], uiIconType[s], uiIconColor[s], uiIconUsed[s], uiIconCount[s], false)) {
 			// dropObject may already have taken it (the glasses case).
 			if (releasedSlot == s) {
@@ -1420,11 +1434,11 @@ public class HUDControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Closes the pockets and any storage, sell or donate panel, and ends a drag.
+	/// Closes the pockets and any storage, sell or donate panel. An icon being dragged stays in
+	/// the hand (a hand-over closes the pockets as the drag starts).
 	/// </summary>
 	public void closeTheUI() {
 		UIOpen = false;
-		dragSlot = -1;
 		if (storageOn) {
 			storageOn = false;
 			pbs.closeStorage();
@@ -1874,17 +1888,17 @@ public class HUDControl : MonoBehaviour {
 				drawTexture(p, pointerTexture);
 			}
 
-			for (int m = 0; m < menuButtonNames.Length; m++) {
-				Rect b = buttonRect(BUTTON_MENUS + m);
-				drawTexture(b, buttonTexture);
-				GUI.Label(guiRect(b), menuButtonNames[m], textStyle(20, TextAnchor.MiddleCenter));
-			}
-
 			if (storageOn || donateOn) {
 				Rect p = storagePanelRect();
 				drawTexture(p, panelTexture);
 				drawTexture(buttonRect(BUTTON_CLOSEPANEL), buttonTexture);
 				GUI.Label(guiRect(buttonRect(BUTTON_CLOSEPANEL)), "Close", textStyle(20, TextAnchor.MiddleCenter));
+			} else {
+				for (int m = 0; m < menuButtonNames.Length; m++) {
+					Rect b = buttonRect(BUTTON_MENUS + m);
+					drawTexture(b, buttonTexture);
+					GUI.Label(guiRect(b), menuButtonNames[m], textStyle(20, TextAnchor.MiddleCenter));
+				}
 			}
 			if (storageOn) {
 				for (int n = 0; n < STORAGEPAGE; n++) {
@@ -1902,8 +1916,9 @@ public class HUDControl : MonoBehaviour {
 				GUI.Label(guiRect(buttonRect(BUTTON_PAGEDOWN)), "<", textStyle(28, TextAnchor.MiddleCenter));
 				drawTexture(buttonRect(BUTTON_PAGEUP), buttonTexture);
 				GUI.Label(guiRect(buttonRect(BUTTON_PAGEUP)), ">", textStyle(28, TextAnchor.MiddleCenter));
-				GUI.Label(guiRect(new Rect(buttonRect(BUTTON_PAGEUP).x + cell(), buttonRect(BUTTON_PAGEUP).y, 2 * cell(), iconSize())),
-					"Storage " + (storagePage + 1) + "/" + ((STORAGESLOTS + STORAGEPAGE - 1) / STORAGEPAGE), textStyle(20, TextAnchor.MiddleLeft));
+				Rect p = storagePanelRect();
+				GUI.Label(guiRect(new Rect(p.x, p.y + p.height, p.width, 30f * yoff())),
+					"Storage " + (storagePage + 1) + "/" + ((STORAGESLOTS + STORAGEPAGE - 1) / STORAGEPAGE), textStyle(20, TextAnchor.LowerCenter));
 			}
 			if (donateOn) {
 				GUI.Label(guiRect(storagePanelRect()), "Drop an object here\nto donate it to the museum", textStyle(26, TextAnchor.MiddleCenter));

@@ -276,7 +276,7 @@ public partial class MenuControl : MonoBehaviour
 	/// The popup content is always replaced. It returns false when a popup was already showing, so
 	/// the caller can tell it reused the open popup rather than starting a new slide-in.
 	/// </summary>
-	public bool showPopup(string desc, string cost, string question, MenuControl.ButtonTypes button1, MenuControl.ButtonTypes button2, bool cantAfford)
+	public bool showPopup(string desc, string cost, string question, MenuControl.ButtonTypes button1, MenuControl.ButtonTypes button2, bool cantAfford = false)
 	{
 		this.popupDescription.gameObject.SetActive(true);
 		this.popupCost.gameObject.SetActive(true);

@@ -45,10 +45,12 @@ public partial class NPCControl : MonoBehaviour {
 		FLEA_MARKET_TRAVELLER};
 
 	/// <summary>
-	/// Favour and task object types. The value is also the HUD's object type (cast to int and to
-	/// HUDControl.UIObjectID): getToolTexture(0, ..) gives tools and (3, ..) furniture.
+	/// Favour and task object types: the HUD's object types, as PlayerBehaviourScript casts them
+	/// to int and to HUDControl.UIObjectID.
 	/// </summary>
-	public enum favourTypes {TOOL = 0, PLANT = 1, SEED = 2, FURNITURE = 3, MINERAL = 4, BUG = 5};
+	public enum favourTypes {TOOL = (int)HUDControl.UIObjectID.TOOL, SEED = (int)HUDControl.UIObjectID.SEED,
+		PLANT = (int)HUDControl.UIObjectID.PLANT, FURNITURE = (int)HUDControl.UIObjectID.FURNITURE,
+		BUG = (int)HUDControl.UIObjectID.BUG, MINERAL = (int)HUDControl.UIObjectID.MINERAL};
 
 	public enum personalityType {SILLY, CRANKY, BRAGGY, HYPER};
 
@@ -301,7 +303,9 @@ public partial class NPCControl : MonoBehaviour {
 
 	/// <summary>
 	/// Sets up the NPC as male or female, adopted or not. A name, when given, becomes its name.
-	/// When restoring, the loaded state is kept; otherwise a new townsperson gets a personality.
+	/// When restoring, the loaded state is kept; otherwise a new townsperson gets a personality
+	/// and, while a building plot is free, a house of its own (saved with the town's houses, so
+	/// restoreHouses builds it).
 	/// </summary>
 	public void initNPC(bool male, bool adopted, string name, bool restoring) {
 		npcGender = male ? CharacterGeneration.gender.MALE : CharacterGeneration.gender.FEMALE;
@@ -311,9 +315,26 @@ public partial class NPCControl : MonoBehaviour {
 		if (name != null) {
 			characterName = name;
 		}
-		if (!restoring) {
-			personality = (personalityType)Mathf.Min((int)(Random.value * 4), 3);
+		if (restoring) {
+			return;
 		}
+		personality = (personalityType)Mathf.Min((int)(Random.value * 4), 3);
+		if (adopted) {
+			return;
+		}
+		for (int i = 0; i < pbs.generatedTown.totalBuildingPlots && i < pbs.generatedTown.buildingPlots.Length; i++) {
+			BuildingPlotControl plot = pbs.generatedTown.buildingPlots[i].GetComponent<BuildingPlotControl>();
+			if (plot.houseRef == -1 && !plot.isPlayerPlot) {
+				bp = pbs.tfc.addNewHouse(-1, 0, houseStyle(), houseStyle(), houseStyle(), -1, pbs.totalNPCs);
+				pbs.tfc.saveHouses();
+				break;
+			}
+		}
+	}
+
+	// One of the five house styles.
+	private int houseStyle() {
+		return Mathf.Min((int)(Random.value * 5), 4);
 	}
 
 	/// <summary>

@@ -103,9 +103,12 @@ public class ObjectPathController : MonoBehaviour {
 
 		updateAnimation();
 
-		Vector3 pos = transform.position;
-		pos.y = height;
-		transform.position = pos;
+		// the player stands at height (raised while climbing into bed)
+		if (thisobjectselected) {
+			Vector3 pos = transform.position;
+			pos.y = height;
+			transform.position = pos;
+		}
 	}
 
 	private void followPath() {
@@ -210,8 +213,8 @@ public class ObjectPathController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Turns the character towards direction (on x and z) by rotationSpeed per second; a speed of
-	/// 60 or more turns it at once at 60 frames a second.
+	/// Turns the character towards direction (on x and z), rotationSpeed times the frame time of the
+	/// way per call; a speed at or above the frame rate turns it at once.
 	/// </summary>
 	public void RotateTowards2(Vector3 direction, float rotationSpeed) {
 		direction.y = 0f;

@@ -54,7 +54,7 @@ void setLightingForTimeOfDay()
 		sunlights.transform.position = templightpos;
 	
 	
-	if (isInside && insideRoomID == ROOMIDS.PLAYER_BEDROOM)
+	if (isInside && insideRoomID == ROOMIDS.ROOM)
 	{
 		setInteriorLighting();
 	}

@@ -42,11 +42,11 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		}
 		else if (isInside && insideRoomID == PlayerBehaviourScript.ROOMIDS.TENT)
 		{
-			// The tent, Mrs Mottershead outdoors and any NPC other than FIRSTBESTIE get no opening
+			// The tent, Mrs Mottershead outdoors or in the town hall and any NPC other than FIRSTBESTIE get no opening
 			// player line.
 			this.playerDialog[0] = string.Empty;
 		}
-		else if (npcTarget == mrsMottershead.gameObject && !isInside || (npcTarget == mrsMottershead.gameObject && isInside && this.insideRoomID == PlayerBehaviourScript.ROOMIDS.OUTSIDE))
+		else if (npcTarget == mrsMottershead.gameObject && !isInside || (npcTarget == mrsMottershead.gameObject && isInside && this.insideRoomID == PlayerBehaviourScript.ROOMIDS.TOWN_HALL))
 		{
 			this.playerDialog[0] = string.Empty;
 		}

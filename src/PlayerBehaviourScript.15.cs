@@ -484,8 +484,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 				return false;
 
 			if (isInside) {
-				if (insideRoomID == ROOMIDS.PLAYER || insideRoomID == ROOMIDS.NPC_ROOM) {
-					// Beds react only in PLAYER or NPC_ROOM rooms; storage reacts only in PLAYER.
+				if (insideRoomID == ROOMIDS.ROOM || insideRoomID == ROOMIDS.NPC_ROOM) {
+					// Beds react only in the ROOM or NPC_ROOM rooms; storage reacts only in ROOM.
 					if (townFeatureUI.getFurnitureItemName (fNumber).Contains ("Bed")) {	//VT: bed tap
 						Debug.Log ("VT: Tap bed");
 						// Tapping a bed while seated only stands the character up.
@@ -562,7 +562,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 				}
 			}
 			Debug.Log ("VT: testInteractWithFurniture () " + townFeatureUI.getFurnitureItemName (fNumber));
-			if (insideRoomID == ROOMIDS.PLAYER) {
+			if (insideRoomID == ROOMIDS.ROOM) {
 				if (townFeatureUI.getFurnitureItemName (fNumber).Contains ("Safe") ||
 				    townFeatureUI.getFurnitureItemName (fNumber).Contains ("Dresser") ||
 				    townFeatureUI.getFurnitureItemName (fNumber).Contains ("Bookshelf") ||

@@ -272,7 +272,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		// these ids are dropped on the ground like ordinary items.
 		if (id == 12 || id == 16 || id == 8 || id == 2 || id == 1 || id >= 3 && id <= 5)
 		{
-			if (isInside && insideRoomID == ROOMIDS.LIVINGROOM)
+			if (isInside && insideRoomID == ROOMIDS.ROOM)
 			{
 				itemIDToDrop = id;
 				itemIDTypeToDrop = item;
@@ -495,7 +495,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	/// </summary>
 	public bool dropObjectFromGrass(int id, int item, bool restoring, Vector3 sourcePos)
 	{
-		if (isInside && insideRoomID == ROOMIDS.LIVINGROOM)
+		if (isInside && insideRoomID == ROOMIDS.ROOM)
 		{
 			if (id >= 3 && id <= 5)
 			{
@@ -569,7 +569,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	/// </summary>
 	public bool dropObjectFromPosition(int id, int item, bool restoring, Vector3 sourcePos)
 	{
-		if (isInside && insideRoomID == ROOMIDS.LIVINGROOM)
+		if (isInside && insideRoomID == ROOMIDS.ROOM)
 		{
 			if (id >= 3 && id <= 5)
 			{

@@ -417,7 +417,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			setCameraLimits(room2CameraLimits,roomStartPosX, roomStartPosZ);
 			setPlayerLimits(room2PlayerLimits,roomStartPosX, roomStartPosZ);
 		}
-		else if(insideRoomID==ROOMIDS.HOUSE)
+		else if(insideRoomID==ROOMIDS.ROOM)
 		{
 			// These room1 player limits stay only when no extra room is built. Any other layout
 			// replaces both sets of limits. A layout with room 3 or any other mix falls to room5.

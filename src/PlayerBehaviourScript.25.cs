@@ -419,7 +419,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			aic.createSwarm(AllInsectControl.InsectType.HORNET,vec,tempSwarmTotal);
 			break;
 		case 4:
-			plantControl.initRandomEventPlant(10,vec.x,vec.z,tempSwarmTotal,HUDControl.UIPlantID.PLANT29);
+			plantControl.initRandomEventPlant(10,vec.x,vec.z,tempSwarmTotal,HUDControl.UIPlantID.PLANT28);
 			break;
 		case 5:
 			break;

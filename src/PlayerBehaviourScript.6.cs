@@ -15,7 +15,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 		Ray rayInput = maincamera.ScreenPointToRay (inputPosition);
 		// A walk into or out of a building is already in progress, so the tap is ignored.
 		if (playerEntersHousePhase > 0) return false;
-		if (mrsMottershead.houseTutorialPhase > 0 && mrsMottershead.houseTutorialPhase < 14 && insideRoomID == ROOMIDS.EXTERIOR) {
+		if (mrsMottershead.houseTutorialPhase > 0 && mrsMottershead.houseTutorialPhase < 14 && !isInside) {
 			// In tutorial phase 9 outside, every tap is swallowed so the player cannot walk into a
 			// building mid-step.
 			if (mrsMottershead.houseTutorialPhase == 9) { //player could get stuck on upstairs if they walk through this phase.

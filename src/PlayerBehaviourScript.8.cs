@@ -211,7 +211,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 
             j = 0;
             if (isInside) {
-                if (insideRoomID == ROOMIDS.PLAYER_ROOM || insideRoomID == ROOMIDS.NPC_ROOM) {
+                if (insideRoomID == ROOMIDS.ROOM || insideRoomID == ROOMIDS.NPC_ROOM) {
                     // j stays 0, so only row 0 of roomObjects is searched, which matches the
                     // roomObjects[0, benchIndex] reads below.
                     for (i = 0; i < totalRoomObjects[0]; i++) {
@@ -601,7 +601,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
         npcTarget = null;
 
         // If in the player's room and decorating, reset decorate
-        if (isInside && insideRoomID == ROOMIDS.PLAYER_ROOM) {
+        if (isInside && insideRoomID == ROOMIDS.ROOM) {
             endDecorateMode();
         }
 

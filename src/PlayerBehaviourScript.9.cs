@@ -55,7 +55,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			//adjust camera for inside room
 			
 			if(insideRoomID!=ROOMIDS.MUSEUM_BUGS && 
-			   insideRoomID!=ROOMIDS.LIBRARY_MINERALS &&
+			   insideRoomID!=ROOMIDS.ROOM &&
 				insideRoomID!=ROOMIDS.NPC_ROOM && 
 				insideRoomID!=ROOMIDS.MUSEUM_PLANTS &&
 				insideRoomID!=ROOMIDS.MUSEUM_MINERALS &&
@@ -79,7 +79,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				newcameraPos.x = cameraFocus.x;
 				newcameraPos.y = 18.8f;
 				newcameraPos.z = cameraFocus.z - 25f;
-				if(insideRoomID==ROOMIDS.LIBRARY_MINERALS) {
+				if(insideRoomID==ROOMIDS.ROOM) {
 					//make facing wall transparent
 					if(player.transform.position.z>facingWall.transform.position.z || newcameraPos.z > roomStartPosZ) {
 						setFacingWallTransparency(0f);
@@ -92,7 +92,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			}
 			
 			if(speechDialogOn) {
-				if(insideRoomID==ROOMIDS.NPC_ROOM || insideRoomID==ROOMIDS.LIBRARY_MINERALS) {
+				if(insideRoomID==ROOMIDS.NPC_ROOM || insideRoomID==ROOMIDS.ROOM) {
 					if(npcTarget!=null) {
 						// npcTarget is checked here, but the z line below dereferences it anyway,
 						// so in these rooms an NPC target must be set while speech is open.

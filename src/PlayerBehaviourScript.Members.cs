@@ -57,13 +57,15 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public const int CUTSCENE_BOT_GARDEN = 7;
 	private const int MAXSTACKEDCUTSCENES = 16;
 
-	// 256 holes, plus the slot the shift in removeHole reads.
-	private const int MAXHOLES = 257;
+	// initHole adds no more once 256 exist.
+	private const int MAXHOLES = 256;
 	// houses is indexed up to 64 (housesObscure); shader slots per house.
 	private const int MAXHOUSES = 64;
 	private const int MAXHOUSESHADERS = 64;
 	// Rooms 0-4 of a home (wallpaper and flooring are kept for five).
 	private const int MAXROOMS = 5;
+	// At least as many as the scene's path markers.
+	private const int MAXPATHMARKERS = 256;
 	// 256 random walk-to slots, then the town feature positions.
 	private const int MAXWALKTOPOSITIONS = 512;
 
@@ -74,14 +76,6 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	private const float characterSpeed = 1f;
 	private const float windspeed = 1f;
 	private const float saveInterval = 60f;
-
-	/// <summary>
-	/// The weather codes under the name NPCControl uses for them: the same values as weatherType.
-	/// </summary>
-	public static class WEATHERCODE
-	{
-		public const weatherType SUNNY = weatherType.SUNNY;
-	}
 
 	// (dx, dz) cell offsets in pairs, nearest first, spiralling out to three cells.
 	private static readonly int[] gridFind = {
@@ -122,13 +116,17 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		"Sunny", "Raining", "Snowing", "Cloudy", "Foggy", "Start Raining", "Stop Raining", "Start Snowing", "Stop Snowing"
 	};
 
+	// First names for new townspeople.
+	private static readonly string[] maleNames = { "Arthur", "Bernard", "Cyril", "Douglas", "Edgar", "Frank", "Gordon", "Harold", "Ivan", "Jack" };
+	private static readonly string[] femaleNames = { "Alice", "Beatrice", "Clara", "Doris", "Edith", "Flora", "Grace", "Hilda", "Irene", "Joan" };
+
 	// Star offsets from the camera's x, and heights, for the six night stars.
 	private static readonly float[] starsx = { -60f, -35f, -12f, 8f, 30f, 55f };
 	private static readonly float[] starsy = { 34f, 42f, 30f, 45f, 36f, 40f };
 
-	// Daily event (swarm) spots: open ground south of the river.
+	// Daily event (swarm) spots: open ground south of the river (z -140 to -42).
 	public Vector3[] dailyEventLocations = {
-		new Vector3(-10f, 0f, -114f), new Vector3(246f, 0f, -34f), new Vector3(-172f, 0f, -10f), new Vector3(134f, 0f, -188f)
+		new Vector3(-10f, 0f, -114f), new Vector3(60f, 0f, -90f), new Vector3(-90f, 0f, -70f), new Vector3(120f, 0f, -120f)
 	};
 
 	// Limits as {left, right, forward, back}: the town's in world units, a room's relative to its
@@ -208,7 +206,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public GameObject cloudsMaterial2;
 	public GameObject shootingStar;
 	public GameObject starsAndShoot;
-	public GameObject[] stars = new GameObject[6];
+	public GameObject[] stars; // 6
 	public GameObject rainEffect;
 	public GameObject snowEffect;
 	public GameObject snowGroundCover;
@@ -229,7 +227,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public GameObject area7Ground;
 	public GameObject area8Ground;
 	public GameObject area1Paving;
-	public GameObject[] interiors;
+	public GameObject[] interiors; // one per ROOMIDS value, in its order
 	public GameObject[] interiorDayLights;
 	public GameObject[] interiorLampLights;
 	public GameObject[] windowPanes;
@@ -260,7 +258,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public GameObject[] floorSliderIcons;
 	public GameObject[] wallPaperSliderIcons;
 	public GameObject[] furnitureSliderIcons;
-	public GameObject[] footprints = new GameObject[16];
+	public GameObject[] footprints; // 16
 	public GameObject adoptedChild;
 	public GameObject adoptionWoman;
 	public MrsMottersheadControl mrsMottershead;
@@ -321,7 +319,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public ParticleSystem rightFootDust;
 	public ParticleSystem skidDust;
 	public ParticleSystem plantDestruction;
-	public ParticleSystem[] fireworks = new ParticleSystem[6];
+	public ParticleSystem[] fireworks; // 6
 
 	// ---- Art and prefabs ----
 
@@ -330,10 +328,10 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public GameObject droppedObject;
 	public GameObject droppedObjectNoBillboard;
 	public GameObject droppedPlantObject;
-	public GameObject[] grassInitObject = new GameObject[3];
-	public Texture[] grasses = new Texture[3];
-	public Texture[] greenMarkerTextures = new Texture[3];
-	public Texture[] shovelTargetTextures = new Texture[3];
+	public GameObject[] grassInitObject; // 3
+	public Texture[] grasses; // 3
+	public Texture[] greenMarkerTextures; // 3
+	public Texture[] shovelTargetTextures; // 3
 	public Texture hillNormalTexture;
 	public Texture hillSnowTexture;
 	public Texture doorNormalTexture;
@@ -541,8 +539,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public Vector3 pathMarkerEnd;
 	public int markerLitStart;
 	public int markerLitEnd;
-	public float[] markerAlpha = new float[64];
-	public float[] markerScale = new float[64];
+	public float[] markerAlpha = new float[MAXPATHMARKERS];
+	public float[] markerScale = new float[MAXPATHMARKERS];
 	public int runMarkers;
 	public float runMarkerTimer;
 	public Color pathColor = new Color(0f, 1f, 1f);
@@ -916,7 +914,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public bool buyHouse;
 	public bool housePurchaseDialogScreen;
 	public bool housePurchaseDialogEnd;
-	public float hpVPos;
+	public float hpVPos = -500f;
 	public float yscale;
 	public bool goingToBed;
 	public int goingToBedPhase;
@@ -1000,7 +998,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public float speechBubbleTimeDelay;
 	public int speechTurn;
 	public bool npcFinishedTalking;
-	public string[] playerDialog = new string[8];
+	public string[] playerDialog = new string[15];
 	public string[] playerDialogFollowup = new string[8];
 	public int playerDialogPnt;
 	public int otherDialogPnt;
@@ -1091,6 +1089,473 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public int fireworkSequence;
 	public float nextFirework;
 	public int nextTBA;
+
+	// ---- Input ----
+
+	/// <summary>
+	/// Reads the pointer for this frame. A press starts a new touch: mouseDown is set and the drag
+	/// anchors are taken from the press point.
+	/// </summary>
+	void getMouseUpdates()
+	{
+		mousePos = Input.mousePosition;
+		if (Input.GetMouseButtonDown(0))
+		{
+			mouseDown = true;
+			initDragMap();
+		}
+	}
+
+	/// <summary>
+	/// Ends the current touch, so the press that a menu or button has used does not also act on
+	/// the town when it is released.
+	/// </summary>
+	public void resetMouse()
+	{
+		mouseDown = false;
+		ignoremouseup = true;
+		distanceMove = false;
+		mousedowncount = 0;
+		touchStart = Input.mousePosition;
+		touchContinue = Input.mousePosition;
+		touchDiff = Input.mousePosition;
+	}
+
+	/// <summary>
+	/// The opening camera move while gameStartActive: the camera comes down onto the player, then
+	/// the normal camera follow takes over.
+	/// </summary>
+	void doGameStart()
+	{
+		Vector3 target = player.transform.position;
+		target.y = camerayposinit;
+		target.z -= zoomin;
+		cameramainpos = Vector3.Lerp(cameramainpos, target, 0.05f);
+		maincamera.transform.position = cameramainpos;
+		dragMap = false;
+		if (Vector3.Distance(cameramainpos, target) < 1f)
+		{
+			gameStartActive = false;
+			gameStartZoom = false;
+			cameraFocus = player.transform.position;
+			smoothCameraToNormalPosition = true;
+		}
+	}
+
+	/// <summary>
+	/// True north of the river, which the bridge crosses.
+	/// </summary>
+	public bool testTapOnNorthernLands(Vector3 pos)
+	{
+		return pos.z > bridgeCenter.z;
+	}
+
+	// ---- Town ----
+
+	/// <summary>
+	/// Moon phase 0-7 (0 new, 4 full) on the real synodic month of 29.53 days, counted from the new
+	/// moon of 6 January 2000, 18:14 UTC, in the game's seconds (systemTime).
+	/// </summary>
+	void calculateMoonPhase()
+	{
+		const double synodicMonth = 29.530588;
+		long newMoon = new DateTime(2000, 1, 6, 18, 14, 0, DateTimeKind.Utc).Ticks / TimeSpan.TicksPerSecond;
+		double age = ((systemTime - newMoon) / 86400.0) % synodicMonth;
+		if (age < 0)
+			age += synodicMonth;
+		moonPhase = (int)(age / synodicMonth * 8.0 + 0.5) % 8;
+	}
+
+	/// <summary>
+	/// Town beauty in percent, 0 to 100. Town features, flowers and museum donations raise it;
+	/// holes, garbage, weeds, items dropped outdoors and uncut grass lower it. Once a day, reaching
+	/// the level getNextNPCTime names sets NewNPC, and a new townsperson moves in at the next five
+	/// o'clock reset.
+	/// </summary>
+	public int getTownBeauty()
+	{
+		int i;
+		int flowers = 0;
+		int weeds = 0;
+		for (i = 0; i < plantControl.totalPlants; i++)
+		{
+			if (plantControl.plantObject[i] == null)
+				continue;
+			if (plantControl.plantID[i] >= PlantControl.WEEDS)
+				weeds++;
+			else
+				flowers++;
+		}
+		int garbage = 0;
+		for (i = 0; i < garbageControl.totalGarbage; i++)
+		{
+			if (garbageControl.garbageObjects[i] != null)
+				garbage++;
+		}
+		int litter = 0;
+		for (i = 0; i < totalDroppedObjects; i++)
+		{
+			if (droppedObjects[i] != null && !droppedObjectHidden[i] && droppedObjectRoom[i] == 99)
+				litter++;
+		}
+		int uncut = 0;
+		for (i = 0; i < totalGrass; i++)
+		{
+			if (grassObject[i] != null && grassObject[i].activeSelf)
+				uncut++;
+		}
+		int donations = museumCollections.getTotalBugDonations() + museumCollections.getTotalPlantDonations() + museumCollections.getTotalMineralDonations();
+
+		int beauty = 20 + tfc.getTotTownFeatures() * 4 + flowers / 2 + donations
+			- totalholes * 2 - garbage * 2 - weeds - litter - uncut / 8;
+		beauty = Mathf.Clamp(beauty, 0, 100);
+
+		if (newNPCAvailable && totalNPCs < 10 && beauty >= getNextNPCTime())
+		{
+			newNPCAvailable = false;
+			PlayerPrefs.SetInt("NewNPC", 1);
+		}
+		return beauty;
+	}
+
+	/// <summary>
+	/// The town beauty that brings the next townsperson: 8 more for each one already living here,
+	/// so the tenth needs 100.
+	/// </summary>
+	public int getNextNPCTime()
+	{
+		return Mathf.Min(28 + totalNPCs * 8, 100);
+	}
+
+	/// <summary>
+	/// The nearest weed to the player, as an index into plantControl's plants; -1 when there is none.
+	/// </summary>
+	public int getClosestWeed()
+	{
+		int closest = -1;
+		float nearest = float.MaxValue;
+		for (int i = 0; i < plantControl.totalPlants; i++)
+		{
+			if (plantControl.plantObject[i] == null || plantControl.plantID[i] < PlantControl.WEEDS)
+				continue;
+			float d = Vector3.Distance(plantControl.plantObject[i].transform.position, player.transform.position);
+			if (d < nearest)
+			{
+				nearest = d;
+				closest = i;
+			}
+		}
+		return closest;
+	}
+
+	/// <summary>
+	/// Any one weed, picked at random, as an index into plantControl's plants; -1 when there is none.
+	/// </summary>
+	public int getRandomWeed()
+	{
+		int count = 0;
+		int i;
+		for (i = 0; i < plantControl.totalPlants; i++)
+		{
+			if (plantControl.plantObject[i] != null && plantControl.plantID[i] >= PlantControl.WEEDS)
+				count++;
+		}
+		if (count == 0)
+			return -1;
+		int pick = Mathf.Min((int)(UnityEngine.Random.value * count), count - 1);
+		for (i = 0; i < plantControl.totalPlants; i++)
+		{
+			if (plantControl.plantObject[i] != null && plantControl.plantID[i] >= PlantControl.WEEDS)
+			{
+				if (pick == 0)
+					return i;
+				pick--;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Four metres in front of the town hall door; the player's position if the town has none.
+	/// </summary>
+	Vector3 getTownHallFront()
+	{
+		if (doors == null)
+			doors = GameObject.FindGameObjectsWithTag("Door");
+		for (int i = 0; i < doors.Length; i++)
+		{
+			if (doors[i] != null && doors[i].name.Contains("Hall"))
+			{
+				Vector3 pos = doors[i].transform.position;
+				pos.z -= 4f;
+				pos.y = 0.12f;
+				return pos;
+			}
+		}
+		return player.transform.position;
+	}
+
+	// ---- Townspeople ----
+
+	/// <summary>
+	/// A new townsperson, added as the last of otherCharacters: male or female at random, with a
+	/// first name no one in town has, a personality and a room of starter furniture. With the
+	/// cutscene the town sees them arrive in front of the town hall.
+	/// </summary>
+	void initNewNPC(bool withCutscene)
+	{
+		if (totalNPCs >= otherCharacters.Length)
+			return;
+
+		bool male = UnityEngine.Random.value < 0.5f;
+		string[] names = male ? maleNames : femaleNames;
+		string name = names[Mathf.Min((int)(UnityEngine.Random.value * names.Length), names.Length - 1)];
+		for (int n = 0; n < names.Length && isNPCNameTaken(name); n++)
+			name = names[n];
+
+		otherCharacters[totalNPCs] = Instantiate(NPC) as GameObject;
+		otherCharacters[totalNPCs].SetActive(true);
+		NPCControl npc = otherCharacters[totalNPCs].GetComponent<NPCControl>();
+		npc.initNPC(male, false, name, false);
+		totalNPCs++;
+
+		createRandomRoomContents(name);
+
+		if (withCutscene)
+			initCutscene(CUTSCENE_NEW_NPC, getTownHallFront(), name + " has moved into town!", 20f);
+	}
+
+	bool isNPCNameTaken(string name)
+	{
+		for (int i = 0; i < totalNPCs; i++)
+		{
+			if (otherCharacters[i] != null && otherCharacters[i].GetComponent<NPCControl>().characterName == name)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// True when one of the townspeople is the player's bestie.
+	/// </summary>
+	public bool playerHasBestie()
+	{
+		for (int i = 0; i < totalNPCs; i++)
+		{
+			if (otherCharacters[i] != null && otherCharacters[i].GetComponent<NPCControl>().isBestie)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Plays one of the five thinking sounds in the character's voice; a voice outside 0-4 picks
+	/// one at random.
+	/// </summary>
+	public void playMaleOrFemaleHmmm(CharacterGeneration cg, int voice)
+	{
+		if (voice < 0 || voice > 4)
+			voice = Mathf.Min((int)(UnityEngine.Random.value * 5), 4);
+		SoundFXController.fx first = cg.npcGender == CharacterGeneration.gender.MALE ? SoundFXController.fx.SFX_MALE1_HMMM : SoundFXController.fx.SFX_FEMALE1_HMMM;
+		sfx.playSoundFX((SoundFXController.fx)((int)first + voice));
+	}
+
+	void setTutorialActionCompleted(MrsMottersheadControl.playerRequiredActions action)
+	{
+		mrsMottershead.setActionComplete(action);
+	}
+
+	// ---- The adoption woman ----
+
+	/// <summary>
+	/// Called from the town hall (200 coins paid): the adoption woman comes at the next five
+	/// o'clock reset.
+	/// </summary>
+	public void initAdoptionWoman(bool called)
+	{
+		adoptionWomanCalled = called;
+		saveAdoptionWoman();
+	}
+
+	/// <summary>
+	/// At the five o'clock reset: a visiting adoption woman leaves once a day has passed, and she
+	/// comes when called, or once on her own from the third day of play, while no child is adopted.
+	/// </summary>
+	void testAdoptionWomanDue(bool firstPlay, int daysPast)
+	{
+		if (adoptionWoman.activeSelf && daysPast > 0)
+			adoptionWoman.SetActive(false);
+
+		if (!firstPlay && !childAdopted && !adoptionWoman.activeSelf &&
+			(adoptionWomanCalled || (!PlayerPrefs.GetBool("AdoptionWomanBeen") && getTotalDaysPlayedInt() >= 3)))
+		{
+			adoptionWomanCalled = false;
+			PlayerPrefs.SetBool("AdoptionWomanBeen", true);
+			adoptionWoman.SetActive(true);
+			adoptionWoman.transform.position = getTownHallFront();
+		}
+		saveAdoptionWoman();
+	}
+
+	void saveAdoptionWoman()
+	{
+		PlayerPrefs.SetBool("AdoptionWomanCalled", adoptionWomanCalled);
+		PlayerPrefs.SetBool("AdoptionWomanInTown", adoptionWoman.activeSelf);
+	}
+
+	void loadAdoptionWoman()
+	{
+		adoptionWomanCalled = PlayerPrefs.GetBool("AdoptionWomanCalled");
+		bool inTown = PlayerPrefs.GetBool("AdoptionWomanInTown");
+		adoptionWoman.SetActive(inTown);
+		if (inTown)
+			adoptionWoman.transform.position = getTownHallFront();
+	}
+
+	// ---- The travelling trader ----
+
+	/// <summary>
+	/// On loading: a trader who was in town when the game was saved sets up the tent again.
+	/// </summary>
+	void testForExistingTraveller()
+	{
+		if (PlayerPrefs.GetBool("TravellerInTown"))
+		{
+			tentControl.setCurrentTrader(PlayerPrefs.GetInt("TravellerID"));
+			generatedTown.ship.SetActive(true);
+			generatedTown.initTent();
+		}
+	}
+
+	/// <summary>
+	/// A trader visits on Sundays and Wednesdays and leaves at the next five o'clock reset on other
+	/// days; force brings a new one now. A new trader is one of the four at random, with new stock,
+	/// and the town sees the tent go up.
+	/// </summary>
+	public void testForNewTraveller(bool force)
+	{
+		DayOfWeek today = System.DateTime.Today.DayOfWeek;
+		bool visitingDay = today == DayOfWeek.Sunday || today == DayOfWeek.Wednesday;
+		bool inTown = PlayerPrefs.GetBool("TravellerInTown");
+
+		if (!force)
+		{
+			if (!visitingDay)
+			{
+				if (inTown)
+				{
+					PlayerPrefs.SetBool("TravellerInTown", false);
+					generatedTown.ship.SetActive(false);
+				}
+				return;
+			}
+			if (inTown)
+				return;
+		}
+
+		int trader = Mathf.Min((int)(UnityEngine.Random.value * 4), 3);
+		PlayerPrefs.SetInt("TravellerID", trader);
+		PlayerPrefs.SetBool("TravellerInTown", true);
+		PlayerPrefs.DeleteKey("Traveller");
+		tentControl.setCurrentTrader(trader);
+		generatedTown.ship.SetActive(true);
+		initCutscene(CUTSCENE_TRAVELLER, generatedTown.tent.transform.position, "A travelling trader has pitched a tent in town!", 20f);
+	}
+
+	// ---- Interiors ----
+
+	// The museum's donations are read on the way in and kept on the way out.
+	void loadMuseum()
+	{
+		museumCollections.loadCollections();
+	}
+
+	void unloadMuseum()
+	{
+		museumCollections.turnOffObjectIDText();
+		museumCollections.saveCollections();
+	}
+
+	void loadMuseumBugs()
+	{
+		museumCollections.loadCollections();
+	}
+
+	void unloadMuseumBugs()
+	{
+		museumCollections.turnOffObjectIDText();
+		museumCollections.activateBugDisplay(false);
+		museumCollections.saveCollections();
+	}
+
+	void loadMuseumPlants()
+	{
+		museumCollections.loadCollections();
+	}
+
+	void unloadMuseumPlants()
+	{
+		museumCollections.turnOffObjectIDText();
+		museumCollections.activatePlantDisplay(false);
+		museumCollections.saveCollections();
+	}
+
+	void loadMuseumMinerals()
+	{
+		museumCollections.loadCollections();
+	}
+
+	void unloadMuseumMinerals()
+	{
+		museumCollections.turnOffObjectIDText();
+		museumCollections.activateMineralDisplay(false);
+		museumCollections.saveCollections();
+	}
+
+	/// <summary>
+	/// The player's home, once its objects and decoration are restored: not decorating, and lit
+	/// for the hour.
+	/// </summary>
+	void loadRoom()
+	{
+		isDecorating = false;
+		decorateMode = 0;
+		setInteriorLighting();
+	}
+
+	/// <summary>
+	/// Leaving the player's home: its objects, decoration and layout are saved and its objects
+	/// removed, since restoreRoomObjects builds them anew on the next visit.
+	/// </summary>
+	void unloadRoom()
+	{
+		saveRoomObjects("PlayerRoom");
+		saveRoomDecoration("PlayerRoomDec");
+		saveRoomLayout();
+		for (int r = 0; r < MAXROOMS; r++)
+		{
+			for (int i = 0; i < totalRoomObjects[r]; i++)
+			{
+				if (roomObjects[r, i] != null)
+					Destroy(roomObjects[r, i]);
+				roomObjects[r, i] = null;
+			}
+			totalRoomObjects[r] = 0;
+		}
+	}
+
+	// The store's produce for sale is read on the way in; what was sold is kept on the way out.
+	void loadStore()
+	{
+		storeInteractionControl.loadSoldFruitAndVeg();
+	}
+
+	void unloadStore()
+	{
+		storeInteractionControl.closeStore();
+		storeInteractionControl.saveSoldItems();
+		storeInteractionControl.saveSoldFruitAndVeg();
+	}
 
 	/// <summary>
 	/// Colours for each hour of the day, repeated for each block (season): dark at night, full

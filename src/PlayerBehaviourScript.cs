@@ -444,7 +444,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 
 				PlayerPrefs.SetInt("House Bought", 0);
 				
-				int pversion = PlayerPrefs.GetInt("version");
+				version = PlayerPrefs.GetInt("version");
 
 				hudcontrol.timeofdayAdvance = (int)PlayerPrefs.GetLong("TODA");
 				systemTime = getSystemTime();

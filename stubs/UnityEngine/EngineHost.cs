@@ -150,6 +150,7 @@ namespace UnityEngine
 				Time.time += Time.deltaTime;
 				Time.realtimeSinceStartup += Time.Step;
 				TakeInput();
+				Physics.RaiseCollisions();
 
 				foreach (GameObject go in scene.ToArray())
 					if (go.inScene && go.activeInHierarchy) AwakeObject(go);
@@ -172,7 +173,7 @@ namespace UnityEngine
 				}
 				foreach (Component c in live) if (c.started && Runs(c)) Call(c, "LateUpdate");
 				ScreenRecord.BeginFrame();
-				foreach (Component c in live) if (c.started && Runs(c)) Call(c, "OnGUI");
+				foreach (Component c in live) if (c.started && Runs(c)) { ScreenRecord.BeginOnGUI(); Call(c, "OnGUI"); }
 
 				while (toDestroy.Count > 0)
 				{

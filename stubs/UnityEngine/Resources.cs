@@ -25,16 +25,18 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string key = systemTypeInstance.FullName + ":" + path;
+			// Named by the last part of its path, as the engine names a loaded asset.
+			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Object o;
 			if (loaded.TryGetValue(key, out o) && o) return o;
 			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
-				o = EngineHost.MakePrefab(new GameObject(path));
+				o = EngineHost.MakePrefab(new GameObject(name));
 			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				o = EngineHost.MakePrefab(new GameObject(path)).AddComponent(systemTypeInstance);
+				o = EngineHost.MakePrefab(new GameObject(name)).AddComponent(systemTypeInstance);
 			else
 			{
 				o = (Object)Activator.CreateInstance(systemTypeInstance, true);
-				o.name = path;
+				o.name = name;
 			}
 			loaded[key] = o;
 			return o;
