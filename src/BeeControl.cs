@@ -305,11 +305,11 @@ public class BeeControl : MonoBehaviour {
 			Vector3 forward2 = forward - transform.position;
 			forward2.Normalize();
 		
-			Vector3 tempP = gotoPosition;
-			tempP.y = 0;
+			Vector3 flatP = gotoPosition;
+			flatP.y = 0;
 							
 			Vector3 posi = beeObject.transform.localPosition;	
-			if (landOnFlower == true && Vector3.Distance(tempP, transform.position) < 3) {
+			if (landOnFlower == true && Vector3.Distance(flatP, transform.position) < 3) {
 				posi.y = Mathf.Lerp(posi.y, gotoPosition.y, temp1 / 20);
 			}
 			

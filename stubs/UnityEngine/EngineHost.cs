@@ -172,6 +172,12 @@ namespace UnityEngine
 					if (!Step(r)) routines.Remove(r);
 				}
 				foreach (Component c in live) if (c.started && Runs(c)) Call(c, "LateUpdate");
+				// Each enabled camera "renders" (draws nothing); scripts beside it get OnPostRender.
+				foreach (Component c in live)
+				{
+					Camera cam = c.gameObject.GetComponent<Camera>();
+					if (c.started && Runs(c) && cam != null && cam.enabled) Call(c, "OnPostRender");
+				}
 				ScreenRecord.BeginFrame();
 				foreach (Component c in live) if (c.started && Runs(c)) { ScreenRecord.BeginOnGUI(); Call(c, "OnGUI"); }
 
