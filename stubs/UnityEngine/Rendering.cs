@@ -250,7 +250,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		Material[] mats = new Material[] { new Material() };
+		Material[] mats = new Material[] { new Material(Shader.Find("Default-Diffuse")) };
 
 		public Material sharedMaterial
 		{
