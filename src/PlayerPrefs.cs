@@ -94,7 +94,12 @@ namespace PreviewLabs
 			return getBool(playerPrefsHashtable, key);
 		}
 
+		// The game saves its records in fixed char buffers ended by a 0: a string is kept up to
+		// its first 0, so a load reads back the records alone.
 		public static void SetString(string key, string value) {
+			if (value != null && value.IndexOf('\0') >= 0) {
+				value = value.Substring(0, value.IndexOf('\0'));
+			}
 			playerPrefsHashtable[key] = value;
 		}
 

@@ -1472,7 +1472,7 @@ public class TownFeatureControl : MonoBehaviour
 			charArray = housesSaveString.ToCharArray();
 	
 			offset = 0;
-			while(offset < charArray.Length && charArray[offset] != (char)0)		// TERMINATOR!
+			while(offset < charArray.Length)
 			{
 				t = 0;
 				f = (int)charArray[offset] - 1;

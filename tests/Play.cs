@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Test helper: builds the scene through the start's own code and plays it with the start's
+// input-script loop, as a user would.
+public static class Play
+{
+	/// A new data folder of its own.
+	public static string Folder()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	/// Builds the scene on a data folder and plays the loading phases, skips the intro story and
+	/// adopts the first mayor offered: the game is in play.
+	public static PlayerBehaviourScript NewGame(string data = null)
+	{
+		PlayerBehaviourScript pbs = Scene.Build();
+		EngineHost.DataPath = data ?? Folder();
+		Frames(470, "360 tap 920 34", "430 tap 512 60");
+		return pbs;
+	}
+
+	/// Builds the scene again on a data folder that holds a saved game and plays its loading.
+	public static PlayerBehaviourScript Reload(string data)
+	{
+		PlayerBehaviourScript pbs = Scene.Build();
+		EngineHost.DataPath = data;
+		Frames(600);
+		return pbs;
+	}
+
+	/// Runs frames with input-script lines whose frame numbers count from this call.
+	public static void Frames(int frames, params string[] lines)
+	{
+		Program.Run(frames, lines, TextWriter.Null);
+	}
+}
