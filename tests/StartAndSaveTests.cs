@@ -40,4 +40,24 @@ public class StartAndSaveTests
 		Assert.Equal(250, again.hudcontrol.coins);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void ADamagedSaveFallsBackToTheNewestBackup()
+	{
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = Play.NewGame(data);
+		pbs.hudcontrol.addToCoins(40);
+		// The fifth minute played makes a backup of the game.
+		pbs.backupSaveTimer = 4;
+		pbs.nextMinutePlayed = 0f;
+		Play.Frames(2, "1 pause");
+		Assert.True(File.Exists(Path.Combine(data, "playerprefs1.txt")));
+
+		string save = Path.Combine(data, "playerprefs0.txt");
+		File.WriteAllText(save, File.ReadAllText(save).Replace("Coins", "Cains"));
+		PlayerBehaviourScript again = Play.Reload(data);
+		Assert.Equal(40, again.hudcontrol.coins);
+		Assert.Contains(EngineHost.Log, l => l.Contains("Restoring game save from backup 1"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
