@@ -48,6 +48,13 @@ public class BuildingPlotControl : MonoBehaviour
 		}
 		houseRef = house;
 		upgrade = upgradeHouse;
+		// The player's house is built in ten minutes from its placing, kept as "PHR"; the house
+		// list only has the day it was placed.
+		long placed = PlayerPrefs.GetLong("PHR");
+		if(isPlayerPlot && !upgradeHouse && placed > 0 && placed < startTime)
+		{
+			startTime = placed;
+		}
 		constructionStartedTime = startTime;
 		constructionComplete = false;
 

@@ -737,9 +737,19 @@ public class HUDControl : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// No pocket selected and no tool in hand. The caller (a tap on a townsperson) has just started
+	/// the walk to them, so the walk goes on.
+	/// </summary>
 	public void disableAllTools() {
 		iconSelected = -1;
+		if (!pbs.playerHasShovel && !pbs.playerHasNet && !pbs.playerHasMachete && !pbs.playerHasPickaxe && !pbs.playerHasAxe && !pbs.playerHasWateringCan) {
+			return;
+		}
+		float speed = pbs.playerOPC.speed;
 		pbs.removePlayerTool();
+		pbs.playerOPC.forceStop = false;
+		pbs.playerOPC.speed = speed;
 	}
 
 	/// <summary>
@@ -1923,6 +1933,11 @@ public class HUDControl : MonoBehaviour {
 			if (donateOn) {
 				GUI.Label(guiRect(storagePanelRect()), "Drop an object here\nto donate it to the museum", textStyle(26, TextAnchor.MiddleCenter));
 			}
+		}
+
+		// The general store's sell panel and buy-back row (it also lays out the sell panel's areas).
+		if (pbs.isInside && pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.GENERAL_STORE) {
+			pbs.storeInteractionControl.drawSellPanel();
 		}
 
 		// The icon being dragged follows the touch.

@@ -49,6 +49,7 @@ public class MayorAdoptionControl : MonoBehaviour {
 					pbs.hudcontrol.playerName.text = name;
 				}
 				restoreAdoptedChild();
+				pbs.tutorialControl.initTutorial();
 			} else {
 				initMayorAdoption(false);
 			}
@@ -150,6 +151,8 @@ public class MayorAdoptionControl : MonoBehaviour {
 		mayorAdoptionScreenOn = false;
 		successionAdoptionScreenOn = false;
 		gameStartDelay = Time.time + STARTDELAY;
+		// Play begins: the tutorial starts (a first game drops the old tools 30 s in).
+		pbs.tutorialControl.initTutorial();
 		pbs.cameraFocus = pbs.player.transform.position;
 		pbs.smoothCameraToNormalPosition = true;
 		pbs.hudcontrol.showMessage("Welcome, Mayor " + name + "!", 4f);

@@ -86,11 +86,12 @@ public class MuseumCuratorControl : MonoBehaviour {
 		speechTarget.x -= 6;
 		speechTarget.z -= 4;
 		pbs.interiorSpeechTarget = speechTarget;
-		pbs.npcTarget = curator;
 		pbs.playMaleOrFemaleHmmm(museumCurator.cg, 0);
 		Vector3 front = curator.transform.position;
 		front.z -= 3f;
+		// A walk clears the NPC target, so the target is set after it.
 		pbs.makePlayerWalkTo(front, false);
+		pbs.npcTarget = curator;
 		talking = true;
 		Debug.Log("Init Talk To Museum Curator " + talkPhase);
 		return tapped;

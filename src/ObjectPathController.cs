@@ -144,6 +144,26 @@ public class ObjectPathController : MonoBehaviour {
 			playershouldrun = false;
 			playerWasRunning = false;
 			setTargetReached();
+			// the player has walked to where a tool is to be used: it is used now
+			if (thisobjectselected) {
+				if (pbs.digPending) {
+					pbs.initiateDigOrFill();
+				}
+				if (pbs.machetePending) {
+					pbs.initiateMachete();
+				}
+				if (pbs.pickaxePending) {
+					pbs.initiatePickaxe();
+				}
+				if (pbs.axePending) {
+					// initiateAxe clears the pickaxe's flag, not this one
+					pbs.axePending = false;
+					pbs.initiateAxe();
+				}
+				if (pbs.netPending) {
+					pbs.initiateNet();
+				}
+			}
 			return;
 		}
 
@@ -282,6 +302,10 @@ public class ObjectPathController : MonoBehaviour {
 		}
 
 		if (playerAnimationTypeToPlay != playerAnimationType || (idleHeldBack && !ignoreIdle)) {
+			// the axe swing is over: the axe can be swung again
+			if (playerAnimationType == animationType.USEAXE && playerAnimationTypeToPlay != animationType.USEAXE && thisobjectselected) {
+				pbs.usingAxe = false;
+			}
 			playerAnimationType = playerAnimationTypeToPlay;
 			idleHeldBack = false;
 			if (playerAnimationType == animationType.IDLE && ignoreIdle) {

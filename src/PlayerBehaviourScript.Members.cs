@@ -124,9 +124,12 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	private static readonly float[] starsx = { -60f, -35f, -12f, 8f, 30f, 55f };
 	private static readonly float[] starsy = { 34f, 42f, 30f, 45f, 36f, 40f };
 
-	// Daily event (swarm) spots: open ground south of the river (z -140 to -42).
+	// Daily event (swarm) spots, in the order of DialogText's location names: the first five on
+	// open ground south of the river (createDailyEvent picks from these while the bridge is
+	// broken), then the northern beach, the stone circle and the cave hills.
 	public Vector3[] dailyEventLocations = {
-		new Vector3(-10f, 0f, -114f), new Vector3(60f, 0f, -90f), new Vector3(-90f, 0f, -70f), new Vector3(120f, 0f, -120f)
+		new Vector3(-10f, 0f, -114f), new Vector3(60f, 0f, -90f), new Vector3(-90f, 0f, -70f), new Vector3(120f, 0f, -120f),
+		new Vector3(-136f, 0f, -116f), new Vector3(-200f, 0f, 60f), new Vector3(36f, 0f, 160f), new Vector3(-96f, 0f, 170f)
 	};
 
 	// Limits as {left, right, forward, back}: the town's in world units, a room's relative to its
@@ -1139,6 +1142,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			gameStartZoom = false;
 			cameraFocus = player.transform.position;
 			smoothCameraToNormalPosition = true;
+			followPlayer = true;
 		}
 	}
 

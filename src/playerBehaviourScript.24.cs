@@ -333,9 +333,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				j = loadTime(testBytes, j);
 				plantTime = retTime;
 				
-				// Weeds get their age, systemTime minus the saved time, where plants get the saved
-				// time itself.
-				createGrass(0,xp/2,zp/2,systemTime-plantTime, false);
+				// Weeds get their saved planted time back, as plants do.
+				createGrass(0,xp/2,zp/2,plantTime, false);
 			}
 		}
 		

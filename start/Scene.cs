@@ -11,13 +11,14 @@
 //          lengths; copies: NAME 1 to NAME N, each step further; Class.field=VALUE: a value on its
 //          component, array values split by ;)
 //   Class.field [-> NAME ...] [= VALUE ...] [len=N] [fill] [empty] [skip] [show] [prefab] [off]
-//          [parent=NAME] [tag=T] [at=x,y,z] [step=x,y,z] [child=NAME] [mesh=N] [materials=N] ...
+//          [name=PREFIX] [parent=NAME] [tag=T] [at=x,y,z] [step=x,y,z] [child=NAME] [mesh=N] [materials=N] ...
 //          [: Component ...]
 //          -> the named objects (or their component of the field's type), an array of them;
 //          = the value, or an array's values (numbers, true/false, enum names, x,y,z vectors,
 //          r,g,b,a colours, "strings"); len: an array's length; fill: an array the class sized gets
 //          its empty slots filled; empty: the array's slots stay empty (the game loads them); skip:
-//          the game sets it; show: a GUITexture/GUIText starts enabled; the object options and
+//          the game sets it; show: a GUITexture/GUIText starts enabled; name: an array's slot i is an
+//          object named PREFIX followed by i; the object options and
 //          components are those of the placeholder object (step: slot i is i steps further on)
 //   resource PATH Type                           untyped Resources.Load of PATH... gives a Type
 using System;
@@ -356,7 +357,12 @@ public static class Scene
 					array = Array.CreateInstance(element, n);
 				}
 				for (int i = 0; i < array.Length && !(line != null && line.Has("empty")); i++)
-					if (array.GetValue(i) == null) array.SetValue(Value(c, f.Name + " " + i, element, line, i), i);
+				{
+					// name=PREFIX: slot i's object is PREFIX followed by i (the game reads its number).
+					string prefix;
+					string slot = line != null && line.options.TryGetValue("name", out prefix) ? prefix + i : f.Name + " " + i;
+					if (array.GetValue(i) == null) array.SetValue(Value(c, slot, element, line, i), i);
+				}
 				f.SetValue(c, array);
 			}
 		}
@@ -446,6 +452,9 @@ public static class Scene
 		c = Add(go, type);
 		Behaviour b = c as Behaviour;
 		if (b != null && (c is GUITexture || c is GUIText || c is Camera)) b.enabled = line != null && line.Has("show");
+		// A GUIText is placed by its object's position on the screen (0-1), so it stands at the
+		// origin also when its component's object stands elsewhere (an interior).
+		if (c is GUIText) go.transform.position = Vector3.zero;
 		return c;
 	}
 }

@@ -1,5 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): a plain stand-in, not the SDK. There is
-// no network: sign-in, the graph calls and the app events stay on this machine.
+// no network: sign-in, the graph calls and the app events stay on this machine. As from the SDK, the
+// answer to a login or a graph call comes on a later frame (a hidden object's Update hands it on),
+// so the game sees its request pending first.
 //
 // Setting: sign-in succeeds only when FB.StandInUser names a user ("First Last"). It starts from
 // the environment variable FB_STAND_IN_USER; the start and the tests may set it. With no user named,
@@ -83,6 +85,20 @@ namespace Facebook.Unity
 		public Dictionary<string, object> Parameters;
 	}
 
+	// Hands the stand-in's answers to the game in its Update, from the frame after they were asked for.
+	public class StandInAnswers : MonoBehaviour
+	{
+		internal readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
+
+		void Update()
+		{
+			List<KeyValuePair<int, Action>> now = pending.FindAll(a => a.Key < Time.frameCount);
+			pending.RemoveAll(a => a.Key < Time.frameCount);
+			foreach (KeyValuePair<int, Action> answer in now)
+				answer.Value();
+		}
+	}
+
 	public static class FB
 	{
 		public static string StandInUser = Environment.GetEnvironmentVariable("FB_STAND_IN_USER");
@@ -125,7 +141,7 @@ namespace Facebook.Unity
 				});
 			}
 			if (callback != null)
-				callback(result);
+				Later(() => callback(result));
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData = null)
@@ -172,7 +188,7 @@ namespace Facebook.Unity
 			}
 
 			if (callback != null)
-				callback(result);
+				Later(() => callback(result));
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
@@ -183,6 +199,15 @@ namespace Facebook.Unity
 		public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
 		{
 			StandInAppEvents.Add(new StandInRecord { Name = "fb_mobile_purchase", Value = logPurchase, Currency = currency, Parameters = parameters });
+		}
+
+		static StandInAnswers answers;
+
+		static void Later(Action answer)
+		{
+			if (answers == null)
+				answers = new GameObject("Facebook stand-in").AddComponent<StandInAnswers>();
+			answers.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
 		}
 
 		static string UserIdOf(string name)

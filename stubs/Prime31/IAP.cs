@@ -1,7 +1,7 @@
 // Stand-in for Prime31's combined in-app billing plugin (IAP, IAPProduct, Prime31.GooglePurchase):
 // a plain stand-in, not the plugin. There is no store and no network, and it answers unpaid: every
-// purchase fails with no receipt. Product data comes back for the ids asked (this store has no
-// price list, so price and currency are empty). Only a test's own call to StandInRecordPurchase
+// purchase fails with no receipt. This store lists no products, so a product-data request answers
+// with an empty list and the game keeps its own prices. Only a test's own call to StandInRecordPurchase
 // puts a purchase into androidPurchasedItems; nothing in the start or the game calls it.
 using System;
 using System.Collections.Generic;
@@ -26,15 +26,10 @@ public static class IAP
 		PublicKey = androidPublicKey;
 	}
 
-	// Android asks with the Android ids; the iOS ids are not used there.
+	// None of the ids asked is listed by this store.
 	public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
 	{
-		List<IAPProduct> products = new List<IAPProduct>();
-		foreach (string sku in androidSkus)
-		{
-			products.Add(new IAPProduct { productId = sku, description = sku, price = string.Empty, currencyCode = string.Empty });
-		}
-		completionHandler(products);
+		completionHandler(new List<IAPProduct>());
 	}
 
 	public static void purchaseConsumableProduct(string productId, Action<bool, string, string, string> completion)

@@ -1,7 +1,8 @@
 // Stand-in for the Swrve SDK for Unity (SwrveComponent, SwrveSDK, Swrve.Messaging,
 // Swrve.ResourceManager): a plain analytics stand-in, not the SDK. There is no network: it keeps
 // the events, user updates and purchases it was sent in lists, gives every resource attribute's
-// default back, and never shows a message.
+// default back (unless a test has put a server value in StandInResources), and never shows a
+// message.
 using System;
 using System.Collections.Generic;
 using Swrve;
@@ -137,9 +138,15 @@ namespace Swrve.ResourceManager
 {
 	public class SwrveResourceManager
 	{
-		// The stand-in has no resources from a server, so every attribute is its default.
+		// What the server would hold, by "resourceId/attributeName": empty unless a test's own
+		// call puts a value there, so every attribute is its default.
+		public static readonly Dictionary<string, object> StandInResources = new Dictionary<string, object>();
+
 		public T GetResourceAttribute<T>(string resourceId, string attributeName, T defaultValue)
 		{
+			object value;
+			if (StandInResources.TryGetValue(resourceId + "/" + attributeName, out value) && value is T)
+				return (T)value;
 			return defaultValue;
 		}
 	}

@@ -1,0 +1,519 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 23 to 28: the town's places. Shopping (stores, opening hours, the clothes store), the bank,
+// the capital projects, the museum, the cinema, and the tent, celebrations, cutscenes and town
+// events; played from the start's scene with taps and drags as a user would.
+[Collection("Engine")]
+public class TownPlacesTests
+{
+	// ---- job 23: shopping
+
+	[Fact]
+	public void GeneralStoreSellsBuysAndBuysBack()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		pbs.hudcontrol.addToCoins(1000);
+		int mineral = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.MINERAL, 3);
+		int seeds = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.SEED_BAG, 0);
+		FirstLessonOver(pbs);
+		EnterBy(pbs, "Store", PlayerBehaviourScript.ROOMIDS.GENERAL_STORE);
+
+		// Felix greets a first visitor by himself, then shows his stock: tap the item, confirm.
+		TalkThrough(pbs);
+		Assert.True(pbs.townFeatureUI.townStoreUIOn);
+		Tap(512, 228);
+		string screen = ScreenRecord.Describe();
+		int cost = int.Parse(Between(screen, "GUIText \"popupCost\" at=(0, 0) text=\"", "\""));
+		Tap(416, 182);
+		Assert.Equal(1000 - cost, pbs.hudcontrol.coins);
+		Tap(805, 489, 40);
+
+		// Oscar buys: a tap on him, his talk, then items dragged from the pockets onto his panel.
+		TapOn(pbs, pbs.storeInteractionControl.storeBuyer.transform.position);
+		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
+		TalkThrough(pbs);
+		Assert.True(pbs.storeInteractionControl.sellOpen);
+		Play.Frames(30);
+
+		// A seed bag is refused; the mineral sells for its value.
+		Play.Frames(40, "1 drag " + SlotX(seeds) + " 44 860 300 20");
+		Assert.Contains("text=\"You can't sell\\nthis item!\"", ScreenRecord.Describe());
+		Play.Frames(60);
+		Play.Frames(40, "1 drag " + SlotX(mineral) + " 44 860 300 20");
+		Assert.Contains("text=\"Sell this item\\nfor 40 coins?\"", ScreenRecord.Describe());
+		Tap(860, 274);
+		Assert.Equal(1000 - cost + 40, pbs.hudcontrol.coins);
+		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.MINERAL, 3));
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.SEED_BAG, 0));
+		// Saved as the count, then id, type and colour, each plus 1.
+		Assert.Equal(new string(new[] { (char)2, (char)((int)HUDControl.UIObjectID.MINERAL + 1), (char)4, (char)1 }), PreviewLabs.PlayerPrefs.GetString("SoldItems"));
+
+		// The sold mineral waits in the buy-back row: tap it, confirm, and it comes back for 40.
+		Assert.Contains("texture=\"mineralUIIcons 3\"", ScreenRecord.Describe());
+		Tap(862, 150);
+		Assert.Contains("text=\"Buy back this item\\nfor 40 coins?\"", ScreenRecord.Describe());
+		Tap(860, 324);
+		Assert.Equal(1000 - cost, pbs.hudcontrol.coins);
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.MINERAL, 3));
+		Assert.Equal((char)1, PreviewLabs.PlayerPrefs.GetString("SoldItems")[0]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void StoresKeepTheirHoursAndTheBoutiqueStaysBoardedUp()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		StoreOpenClosed store = GameObject.Find("Store Sign").GetComponent<StoreOpenClosed>();
+		StoreOpenClosed boutique = GameObject.Find("Boutique Sign").GetComponent<StoreOpenClosed>();
+		// The first day the stores are open whatever the hour; the boarded-up boutique is not.
+		Assert.Equal("openClosedTextures 1", SignTexture(store));
+		Assert.True(store.openObjects.activeSelf);
+		Assert.False(boutique.openObjects.activeSelf);
+		FirstLessonOver(pbs);
+		WalkUntilShown(pbs, new Vector3(180f, 1.5f, -72.6f));
+		TapOn(pbs, new Vector3(180f, 1.5f, -72.6f), 60);
+		Assert.Contains("text=\"Buy new clothes at the clothes store.\"", ScreenRecord.Describe());
+		Assert.Equal(0, pbs.playerEntersHousePhase);
+		Tap(512, 89, 40);
+
+		// From the second day the store keeps its hours, 8 to 22: within them the clock is set on
+		// to 23:00 (forward, so no day is caught up).
+		PreviewLabs.PlayerPrefs.SetBool("ForceOpen", false);
+		if (pbs.hudcontrol.timeofdayhours >= 8 && pbs.hudcontrol.timeofdayhours < 22)
+		{
+			pbs.hudcontrol.settingTimeManually = true;
+			pbs.hudcontrol.timeofdayhours = 23;
+		}
+		Play.Frames(5);
+		Assert.Equal("openClosedTextures 0", SignTexture(store));
+		Assert.False(store.openObjects.activeSelf);
+		int closedEvents = Events("VT.GAME.STORE_HOURS_CLOSED");
+		WalkUntilShown(pbs, GameObject.Find("Store").transform.position);
+		TapOn(pbs, GameObject.Find("Store").transform.position, 30);
+		Assert.Contains("text=\"The store is closed. It opens at 8 a.m. and closes at 10 p.m.\"", ScreenRecord.Describe());
+		Assert.Equal(closedEvents + 1, Events("VT.GAME.STORE_HOURS_CLOSED"));
+		Play.Frames(60);
+		Assert.Equal(0, pbs.playerEntersHousePhase);
+		Assert.False(pbs.isInside);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- job 24: the bank
+
+	[Fact]
+	public void BankTellerShowsTheBalanceAndItsInterest()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		pbs.hudcontrol.addToCoins(1000);
+		pbs.interestValue = 0.05f;
+		FirstLessonOver(pbs);
+		EnterBy(pbs, "Bank", PlayerBehaviourScript.ROOMIDS.BANK);
+
+		// Flora greets a first visitor by herself; her talk ends on the balance menu.
+		TalkThrough(pbs);
+		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("bankTellerTalk"));
+		Play.Frames(30);
+		Assert.True(pbs.menuControl.isMenuOpen());
+		Assert.Equal("1000", Shown("bankBalance1a"));
+		Assert.Equal("5.0%", Shown("bankBalance2a"));
+		// A day's interest is a seventh of the weekly rate: 1000 * 0.05 / 7 = 7.
+		Assert.Equal("7", Shown("bankBalance3a"));
+		Assert.Equal("1007", Shown("bankBalance4a"));
+		Assert.Equal("1000", Shown("bankBalanceLeft"));
+		Assert.Equal("1050", Shown("bankBalanceRight"));
+		// The bars grow by (1050 - 1000) / 7 = 7 a day, kept to 5 so the last fits: 60 to 90.
+		Assert.Equal(60f, pbs.menuControl.bankBalanceGraph[0].pixelInset.height);
+		Assert.Equal(90f, pbs.menuControl.bankBalanceGraph[6].pixelInset.height);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- job 25: capital projects
+
+	[Fact]
+	public void LakeIsCleanedOverFourPaidDaysThenCelebrated()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		CapitalProjectsControl cpc = pbs.cpc;
+		FirstLessonOver(pbs);
+		pbs.hudcontrol.addToCoins(2000);
+
+		// The bridge needs four townsfolk; the town has three.
+		Vector3 bridge = GameObject.Find("Bridge Sign").transform.position + Vector3.up * 3f;
+		Press(pbs, bridge, () => pbs.menuControl.isMenuOpen() && !Lesson());
+		Play.Frames(30);
+		Assert.False(cpc.projectAvailable);
+		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
+		Tap(512, 100, 40);
+		Assert.False(pbs.menuControl.isMenuOpen());
+
+		Vector3 lake = GameObject.Find("Lake Sign").transform.position + Vector3.up * 3f;
+		WalkUntilShown(pbs, lake);
+		for (int day = 1; day <= 4; day++)
+		{
+			// The work needs all three townsfolk about town (one in a store or the bank, parked
+			// far off, can't be found for it).
+			Assert.True(WaitFor(() => Enumerable.Range(0, pbs.totalNPCs).All(n => pbs.otherCharacters[n].activeSelf && pbs.otherCharacters[n].transform.position.x < 5000f), 3000));
+			int coins = pbs.hudcontrol.coins;
+			Press(pbs, lake, () => pbs.menuControl.isMenuOpen() && !Lesson());
+			Play.Frames(30);
+
+			Assert.True(cpc.projectAvailable);
+			Tap(362, 100, 40);
+			// A day's work is paid for when it starts; three townsfolk go to work on it.
+			Assert.Equal(coins - 400, pbs.hudcontrol.coins);
+			Assert.Equal(CapitalProjectsControl.capitalProjects.REPAIR_LAKE, cpc.currentProject);
+			Assert.All(cpc.getNPCWorkers(), w => Assert.Equal(NPCControl.behaviours.WORKONCAPITALPROJECT, pbs.otherCharacters[w].GetComponent<NPCControl>().currentBehaviour));
+			// The day's work ends at five o'clock.
+			cpc.fiveoclockreset = true;
+			Play.Frames(10);
+			Assert.Equal(day * 25, cpc.getProjectPercentComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
+		}
+		Assert.True(cpc.capitalProjectIsComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
+
+		// The finished lake is shown off: the camera flies over it with the news, the crowd cheers
+		// and fireworks go up.
+		Assert.True(pbs.isCutsceneOnOrPending());
+		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("The lake is clean again! Look at all the wildlife."), 300));
+		Assert.True(WaitFor(() => pbs.fireworks[3].particleCount > 0, 300));
+		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- job 26: the museum
+
+	[Fact]
+	public void MuseumCuratorTakesEachBugOnceAndTheBugRoomShowsIt()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		FirstLessonOver(pbs);
+		int bug = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 5);
+		int again = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 5);
+		string name = pbs.hudcontrol.getObjectStringID((int)HUDControl.UIObjectID.BUG, 5);
+		EnterBy(pbs, "Museum Door", PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY);
+
+		// The curator greets a first visitor by himself; his talk ends on the donations panel.
+		TalkThrough(pbs);
+		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
+		Assert.True(PreviewLabs.PlayerPrefs.GetBool("CuratorMet"));
+		Vector2 panel = LabelCentre("Drop an object here");
+		Play.Frames(40, "1 drag " + SlotX(bug) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		Assert.Contains("text=\"Thank you for your donation of the " + name + "!\"", ScreenRecord.Describe());
+		Assert.Equal(1, pbs.museumCollections.getTotalBugDonations());
+		// The same bug again is turned down and stays in the pockets.
+		Play.Frames(40, "1 drag " + SlotX(again) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		Assert.Contains("text=\"The museum can't take this.\"", ScreenRecord.Describe());
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, 5));
+		Assert.Equal(1, pbs.museumCollections.getTotalBugDonations());
+
+		// In the bug room the donated bug is on show, and only it.
+		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
+		Dump("closed");
+		Vector3 door = GameObject.Find("Bug Collection").transform.position;
+		Press(pbs, door, () => pbs.playerEntersHousePhase > 0);
+		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0, 1500));
+		Assert.True(pbs.museumCollections.bugExhibits[5].activeInHierarchy);
+		Assert.Equal(1, pbs.museumCollections.bugExhibits.Count(e => e.activeInHierarchy));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- job 27: the cinema
+
+	[Fact]
+	public void CinemaOpensWhenTheServerSaysAndGivesAKioskRewardAfterTheFilm()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		CinemaChaserControl ccc = pbs.ccc;
+		FirstLessonOver(pbs);
+		// Closed (the server's default): the closed sign and boards are up, the lights are off.
+		Assert.True(ccc.openClosedSign.activeSelf);
+		Assert.True(ccc.closedBoards.activeSelf);
+		Assert.False(ccc.lights1.activeSelf || ccc.lights2.activeSelf);
+		Assert.Equal(pbs.dialogControl.returnSplitString("OPENING SOON", 20), ccc.tm.text);
+		Vector3 door = GameObject.Find("Cinema").transform.position;
+		WalkUntilShown(pbs, door);
+		Press(pbs, door, () => ScreenRecord.Describe().Contains("text=\"The new cinema will open soon.\""));
+		Assert.Equal(0, pbs.playerEntersHousePhase);
+
+		// The server opens it (the game reads it within a minute): the sign comes down and the
+		// chaser lights take turns.
+		Swrve.ResourceManager.SwrveResourceManager.StandInResources["cinemaControl/cinemaOpen"] = "TRUE";
+		try
+		{
+			OpenCinema(pbs);
+		}
+		finally
+		{
+			Swrve.ResourceManager.SwrveResourceManager.StandInResources.Clear();
+		}
+	}
+
+	/// The cinema test's part while the server says the cinema is open.
+	static void OpenCinema(PlayerBehaviourScript pbs)
+	{
+		CinemaChaserControl ccc = pbs.ccc;
+		Assert.True(WaitFor(() => pbs.swrve.cinemaOpen, 1900));
+		Play.Frames(2);
+		Assert.False(ccc.openClosedSign.activeSelf);
+		Assert.Equal("Now Playing", ccc.tm2.text);
+		bool first = ccc.lights1.activeSelf;
+		Play.Frames(8);
+		Assert.NotEqual(first, ccc.lights1.activeSelf);
+		Assert.NotEqual(ccc.lights1.activeSelf, ccc.lights2.activeSelf);
+		EnterBy(pbs, "Cinema", PlayerBehaviourScript.ROOMIDS.CINEMA_LOBBY);
+		CinemaInteriorControl cic = pbs.cic;
+		Assert.All(cic.spotLights, l => Assert.False(l.activeSelf));
+		Vector3 screen = GameObject.Find("PlayAd").transform.position;
+		int views = PreviewLabs.PlayerPrefs.GetInt("AdsViewed");
+		Press(pbs, screen, () => pbs.playerEntersHousePhase > 0);
+		// Off a phone there is no video to wait for (the ad stand-in never has one): the film
+		// counts as seen at once and a kiosk reward is due.
+		Assert.True(WaitFor(() => pbs.playerEntersHousePhase == 0 && pbs.videoRewardAvailable, 300));
+		Assert.Equal(views + 1, PreviewLabs.PlayerPrefs.GetInt("AdsViewed"));
+		Play.Frames(5);
+		Assert.True(cic.spotLights[0].activeSelf);
+
+		// Kiosk 1 gives coins: the player walks up, the reward drops and is counted in.
+		int kioskTaps = Events("VT.ADS.KIOSK1_TAPPED");
+		Press(pbs, GameObject.Find("Vending1").transform.position, () => Events("VT.ADS.KIOSK1_TAPPED") > kioskTaps);
+		Assert.True(WaitFor(() => !pbs.videoRewardAvailable, 600));
+		Dump("rewarded");
+		int coins = pbs.hudcontrol.coins;
+		Assert.InRange(coins, 50, 99);
+		Assert.Contains("text=\"You got " + coins + " coins!\"", ScreenRecord.Describe());
+		Assert.False(PreviewLabs.PlayerPrefs.GetBool("VRA"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- job 28: the tent, town events
+
+	[Fact]
+	public void TravellingTraderPitchesATentAndGreetsTheMayorInside()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		FirstLessonOver(pbs);
+		// A trader comes to town (Sundays and Wednesdays at five o'clock): the town is shown the
+		// tent going up, in the trader's colour.
+		pbs.testForNewTraveller(true);
+		int trader = pbs.tentControl.currentTrader;
+		Assert.True(PreviewLabs.PlayerPrefs.GetBool("TravellerInTown"));
+		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("text=\"A travelling trader has pitched a tent in town!\""), 300));
+		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+		GameObject tent = pbs.generatedTown.tent;
+		Assert.True(tent.activeSelf);
+		Assert.Equal(pbs.tentControl.tentColors[trader], tent.GetComponent<MeshRenderer>().material.color);
+
+		// Inside, only that trader sits at the table, and greets a first visitor by name.
+		EnterBy(pbs, "Tent Door", PlayerBehaviourScript.ROOMIDS.TENT);
+		Assert.Equal(pbs.tentControl.allCharacters[trader], pbs.tentControl.tentCharacter);
+		Assert.Equal(1, pbs.tentControl.allCharacters.Count(c => c.gameObject.activeSelf));
+		Assert.Equal(trader == 0, pbs.tentControl.crystalBall.activeSelf);
+		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
+		Play.Frames(30);
+		Assert.Equal(new[] { "Madame Vaduva", "Reginald Foster", "Wilburt Moss", "Cuthbert Gibbs" }[trader], Shown("otherSpeechName"));
+		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("tentTalk"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void LotteryIsDrawnAtSevenAndUsesUpTheTicket()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		FirstLessonOver(pbs);
+		// A lottery day, and the mayor has a ticket; at seven in the evening the town gathers.
+		PreviewLabs.PlayerPrefs.SetBool("Lottery", true);
+		PreviewLabs.PlayerPrefs.SetBool("HASLOTTERYTICKET", true);
+		if (pbs.hudcontrol.timeofdayhours >= 5 && pbs.hudcontrol.timeofdayhours < 19)
+		{
+			pbs.hudcontrol.settingTimeManually = true;
+			pbs.hudcontrol.timeofdayhours = 19;
+		}
+		Assert.True(WaitFor(() => pbs.townEventsControl.lotteryPending, 60));
+		Assert.Contains("text=\"The lottery draw is about to start in the town square!\"", ScreenRecord.Describe());
+		int coins = pbs.hudcontrol.coins;
+
+		// Three quarters of a minute later the draw: the ticket is used up, and either the mayor
+		// wins the prize or a townsperson does.
+		Assert.True(WaitFor(() => !pbs.townEventsControl.lotteryPending, 1500));
+		string screen = ScreenRecord.Describe();
+		Dump("drawn");
+		Assert.False(PreviewLabs.PlayerPrefs.GetBool("HASLOTTERYTICKET"));
+		Assert.False(PreviewLabs.PlayerPrefs.GetBool("Lottery"));
+		if (pbs.hudcontrol.coins > coins)
+		{
+			Assert.Equal(coins + 1000, pbs.hudcontrol.coins);
+			Assert.Contains("text=\"You won the lottery! 1000 coins!\"", screen);
+		}
+		else
+		{
+			Assert.Contains(" won the lottery! Better luck next time.\"", screen);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// ---- helpers: what a user does
+
+	/// Taps the screen at x, y (down on a frame, up on the next), then runs the frames (two at
+	/// least).
+	static void Tap(float x, float y, int frames = 20)
+	{
+		Play.Frames(frames, "1 tap " + (int)x + " " + (int)y);
+	}
+
+	/// Taps where a point of the world shows on the screen (it must be on the screen).
+	static void TapOn(PlayerBehaviourScript pbs, Vector3 world, int frames = 10)
+	{
+		CloseTutorialPanel();
+		// A lesson's camera zoom (on the first day) ends by itself.
+		WaitFor(() => !pbs.zoomCamera, 300);
+		Vector3 s = pbs.maincamera.WorldToScreenPoint(world);
+		Assert.True(s.x >= 0f && s.x <= Screen.width && s.y >= 0f && s.y <= Screen.height, world + " is not on the screen: " + s);
+		Tap(s.x, s.y, frames);
+	}
+
+	/// Runs frames until the condition holds (true) or the frames are up (false). A first-day
+	/// lesson's panel that comes up meanwhile is closed.
+	static bool WaitFor(Func<bool> done, int frames)
+	{
+		for (int f = 0; f < frames && !done(); f += 10)
+		{
+			Play.Frames(10);
+			if (!done()) CloseTutorialPanel();
+		}
+		return done();
+	}
+
+	/// Walks until the door shows, taps it and waits until the player stands inside the room.
+	static void EnterBy(PlayerBehaviourScript pbs, string door, PlayerBehaviourScript.ROOMIDS room)
+	{
+		Vector3 at = GameObject.Find(door).transform.position;
+		WalkUntilShown(pbs, at);
+		Press(pbs, at, () => pbs.playerEntersHousePhase > 0);
+		bool b = WaitFor(() => pbs.isInside && pbs.playerEntersHousePhase == 0, 1500);
+		if (!b) Dump("enter");
+		Assert.True(b);
+		Assert.Equal(room, pbs.insideRoomID);
+	}
+
+	/// Waits for the first lesson's panel (half a minute into the first day, when the old tools
+	/// are dropped around town) and closes it with its OK.
+	static void FirstLessonOver(PlayerBehaviourScript pbs)
+	{
+		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("text=\"Your old tools are lying around town. Find them and pick them up.\""), 1500));
+		Tap(512, 89, 30);
+	}
+
+	/// Taps a point of the world until what it does has happened; a lesson's panel that comes up
+	/// on the first day in between is closed first.
+	static void Press(PlayerBehaviourScript pbs, Vector3 world, Func<bool> done)
+	{
+		for (int i = 0; i < 6 && !done(); i++)
+		{
+			TapOn(pbs, world, 2);
+			WaitFor(done, 60);
+		}
+		if (!done()) Dump("press failed");
+		Assert.True(done(), "the tap on " + world + " did nothing");
+	}
+
+	/// A tutorial panel that has come up (now and then, on the first day) is closed with its OK.
+	static void CloseTutorialPanel()
+	{
+		if (Lesson()) Tap(512, 89, 40);
+	}
+
+	/// A tutorial panel is on the screen.
+	static bool Lesson()
+	{
+		return ScreenRecord.Describe().Contains("texture=\"tutorialTitleTexture\"");
+	}
+
+	/// Taps through a talk until it is over.
+	static void TalkThrough(PlayerBehaviourScript pbs)
+	{
+		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Tap(512, 300, 30);
+		Assert.False(pbs.speechDialogOn);
+		Play.Frames(10);
+	}
+
+	/// The middle of a tool tray slot on the screen (slots 0 to 5).
+	static int SlotX(int slot)
+	{
+		return 266 + 80 * slot;
+	}
+
+	/// Walks the player along the street (taps on the ground ahead) until the point shows well
+	/// inside the screen.
+	static void WalkUntilShown(PlayerBehaviourScript pbs, Vector3 at)
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			CloseTutorialPanel();
+			WaitFor(() => !pbs.zoomCamera, 300);
+			float x = pbs.maincamera.WorldToScreenPoint(at).x;
+			// Clear of the menu buttons at the right.
+			if (x >= 64f && x <= 880f) return;
+			Vector3 p = pbs.player.transform.position;
+			Vector3 goal = p;
+			for (float step = 40f; step >= 10f; step -= 5f)
+			{
+				goal = new Vector3(p.x + Mathf.Sign(at.x - p.x) * step, 0f, -88f);
+				Vector3 s = pbs.maincamera.WorldToScreenPoint(goal);
+				// Clear of the pockets (bottom) and the menu buttons (right).
+				if (s.x >= 120f && s.x <= 880f && s.y >= 100f && s.y <= 320f) break;
+			}
+			Note("walk from " + p + " to " + goal + " screen " + pbs.maincamera.WorldToScreenPoint(goal) + " door " + x + "\n");
+			TapOn(pbs, goal);
+			WaitFor(() => Vector3.Distance(pbs.player.transform.position, new Vector3(goal.x, p.y, goal.z)) < 3f, 600);
+			Note("walked to " + pbs.player.transform.position + " frame " + Time.frameCount + "\n");
+		}
+	}
+
+	/// How many events of the name the analytics stand-in was sent.
+	static int Events(string name)
+	{
+		SwrveSDK sdk = SwrveComponent.Instance.SDK;
+		return sdk.Queued.Concat(sdk.Sent).Count(e => e.Name == name);
+	}
+
+	static string SignTexture(StoreOpenClosed s)
+	{
+		Texture t = s.sign.GetComponent<MeshRenderer>().material.GetTexture("_MainTex");
+		return t == null ? null : t.name;
+	}
+
+	static void Note(string text)
+	{
+		if (AppContext.BaseDirectory.Contains("wt-t7")) System.IO.File.AppendAllText("/tmp/t7dump.txt", text);
+	}
+
+	static void Dump(string what)
+	{
+		Note("==== " + what + " frame " + Time.frameCount + "\n" + ScreenRecord.Describe() + string.Join("\n", EngineHost.Log.Skip(Math.Max(0, EngineHost.Log.Count - 40))) + "\n");
+	}
+
+	/// The text a GUIText shows on the screen.
+	static string Shown(string name)
+	{
+		return Between(ScreenRecord.Describe(), "GUIText \"" + name + "\" at=", "\n").Split(new[] { " text=\"" }, 2, StringSplitOptions.None)[1].TrimEnd('"');
+	}
+
+	/// The middle, in screen pixels from the bottom-left, of the OnGUI label that starts so.
+	static Vector2 LabelCentre(string text)
+	{
+		string line = ScreenRecord.Describe().Split('\n').First(l => l.StartsWith("OnGUI Label (") && l.Contains("text=\"" + text));
+		float[] r = line.Substring(13, line.IndexOf(')') - 13).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		return new Vector2(r[0] + r[2] / 2f, Screen.height - r[1] - r[3] / 2f);
+	}
+
+	static string Between(string text, string before, string after)
+	{
+		int a = text.IndexOf(before, StringComparison.Ordinal);
+		Assert.True(a >= 0, "not on the screen: " + before);
+		a += before.Length;
+		return text.Substring(a, text.IndexOf(after, a, StringComparison.Ordinal) - a);
+	}
+}
