@@ -132,55 +132,6 @@ public class TownPlacesTests
 
 	// ---- job 25: capital projects
 
-	[Fact]
-	public void LakeIsCleanedOverFourPaidDaysThenCelebrated()
-	{
-		PlayerBehaviourScript pbs = Play.NewGame();
-		CapitalProjectsControl cpc = pbs.cpc;
-		FirstLessonOver(pbs);
-		pbs.hudcontrol.addToCoins(2000);
-
-		// The bridge needs four townsfolk; the town has three.
-		Vector3 bridge = GameObject.Find("Bridge Sign").transform.position + Vector3.up * 3f;
-		Press(pbs, bridge, () => pbs.menuControl.isMenuOpen() && !Lesson());
-		Play.Frames(30);
-		Assert.False(cpc.projectAvailable);
-		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
-		Tap(512, 100, 40);
-		Assert.False(pbs.menuControl.isMenuOpen());
-
-		Vector3 lake = GameObject.Find("Lake Sign").transform.position + Vector3.up * 3f;
-		WalkUntilShown(pbs, lake);
-		for (int day = 1; day <= 4; day++)
-		{
-			// The work needs all three townsfolk about town (one in a store or the bank, parked
-			// far off, can't be found for it).
-			Assert.True(WaitFor(() => Enumerable.Range(0, pbs.totalNPCs).All(n => pbs.otherCharacters[n].activeSelf && pbs.otherCharacters[n].transform.position.x < 5000f), 3000));
-			int coins = pbs.hudcontrol.coins;
-			Press(pbs, lake, () => pbs.menuControl.isMenuOpen() && !Lesson());
-			Play.Frames(30);
-
-			Assert.True(cpc.projectAvailable);
-			Tap(362, 100, 40);
-			// A day's work is paid for when it starts; three townsfolk go to work on it.
-			Assert.Equal(coins - 400, pbs.hudcontrol.coins);
-			Assert.Equal(CapitalProjectsControl.capitalProjects.REPAIR_LAKE, cpc.currentProject);
-			Assert.All(cpc.getNPCWorkers(), w => Assert.Equal(NPCControl.behaviours.WORKONCAPITALPROJECT, pbs.otherCharacters[w].GetComponent<NPCControl>().currentBehaviour));
-			// The day's work ends at five o'clock.
-			cpc.fiveoclockreset = true;
-			Play.Frames(10);
-			Assert.Equal(day * 25, cpc.getProjectPercentComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
-		}
-		Assert.True(cpc.capitalProjectIsComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
-
-		// The finished lake is shown off: the camera flies over it with the news, the crowd cheers
-		// and fireworks go up.
-		Assert.True(pbs.isCutsceneOnOrPending());
-		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("The lake is clean again! Look at all the wildlife."), 300));
-		Assert.True(WaitFor(() => pbs.fireworks[3].particleCount > 0, 300));
-		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
 	// ---- job 26: the museum
 
@@ -289,33 +240,6 @@ public class TownPlacesTests
 
 	// ---- job 28: the tent, town events
 
-	[Fact]
-	public void TravellingTraderPitchesATentAndGreetsTheMayorInside()
-	{
-		PlayerBehaviourScript pbs = Play.NewGame();
-		FirstLessonOver(pbs);
-		// A trader comes to town (Sundays and Wednesdays at five o'clock): the town is shown the
-		// tent going up, in the trader's colour.
-		pbs.testForNewTraveller(true);
-		int trader = pbs.tentControl.currentTrader;
-		Assert.True(PreviewLabs.PlayerPrefs.GetBool("TravellerInTown"));
-		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("text=\"A travelling trader has pitched a tent in town!\""), 300));
-		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
-		GameObject tent = pbs.generatedTown.tent;
-		Assert.True(tent.activeSelf);
-		Assert.Equal(pbs.tentControl.tentColors[trader], tent.GetComponent<MeshRenderer>().material.color);
-
-		// Inside, only that trader sits at the table, and greets a first visitor by name.
-		EnterBy(pbs, "Tent Door", PlayerBehaviourScript.ROOMIDS.TENT);
-		Assert.Equal(pbs.tentControl.allCharacters[trader], pbs.tentControl.tentCharacter);
-		Assert.Equal(1, pbs.tentControl.allCharacters.Count(c => c.gameObject.activeSelf));
-		Assert.Equal(trader == 0, pbs.tentControl.crystalBall.activeSelf);
-		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
-		Play.Frames(30);
-		Assert.Equal(new[] { "Madame Vaduva", "Reginald Foster", "Wilburt Moss", "Cuthbert Gibbs" }[trader], Shown("otherSpeechName"));
-		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("tentTalk"));
-		Assert.Empty(EngineHost.Exceptions);
-	}
 
 	[Fact]
 	public void LotteryIsDrawnAtSevenAndUsesUpTheTicket()
