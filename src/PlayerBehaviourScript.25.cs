@@ -497,6 +497,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			tempe = tempe.Replace("*reward", "" +swarmReward);
 			hudcontrol.showMessage(tempe,3,true);
 			hudcontrol.addToCoins(swarmReward);
+			dailySalaryDue = false;
+			PlayerPrefs.SetBool("SalaryDue", false);
 			SwrveComponent.Instance.SDK.CurrencyGiven("coins",swarmReward);
 			sfx.stopSoundFX(SoundFXController.fx.SFX_INSECT_SWARM);
 			swrve.sendCustomEvent("VT.TASK.COMPLETE_TASK", "taskId", dialogControl.dt.getDailyEventName(swarmType), "days", getTotalDaysPlayed(), "reward",""+swarmReward);

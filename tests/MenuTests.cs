@@ -102,6 +102,7 @@ public class MenuTests
 		// Saved and played again, the net in the pockets pays nothing more.
 		Play.Frames(2, "1 pause");
 		PlayerBehaviourScript again = Play.Reload(data);
+		Assert.Empty(EngineHost.Exceptions);
 		Assert.True(again.tutorialControl.getTutorialPointCompleted(TutorialControl.BUG_NET_TUTORIAL));
 		Assert.True(again.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, 0));
 		Assert.Equal(500, again.hudcontrol.coins);
@@ -245,6 +246,35 @@ public class MenuTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void FiveOClockCheckHoldsPlayOfflineAndRunsTheDayResetOnceOnline()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		int resets = Resets();
+
+		// An earlier session found the day's change while offline, and the device is offline still.
+		EngineHost.Reachability = NetworkReachability.NotReachable;
+		PlayerPrefs.SetBool("OnlineTest", true);
+		Play.Frames(20);
+		Assert.Equal(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Contains("text=\"Unable to connect!\"", ScreenRecord.Describe());
+
+		// A tap retries for ten seconds with the spinner up, then gives up and waits.
+		Play.Frames(20, "1 tap 512 300");
+		Assert.Contains("texture=\"busy\"", ScreenRecord.Describe());
+		Play.Frames(320);
+		Assert.Equal(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
+		Assert.DoesNotContain("texture=\"busy\"", ScreenRecord.Describe());
+		Assert.Equal(resets, Resets());
+
+		// Online again, a tap logs in, checks the server clock and runs the held day's reset.
+		EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Play.Frames(60, "1 tap 512 300");
+		Assert.False(pbs.menuControl.isMenuOpen());
+		Assert.False(PlayerPrefs.GetBool("OnlineTest"));
+		Assert.Equal(resets + 1, Resets());
+		Assert.Empty(EngineHost.Exceptions);
+	}
 
 	// ---------------------------------------------------------------- job 34
 

@@ -1,11 +1,23 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 // Test helper: builds the scene through the start's own code and plays it with the start's
 // input-script loop, as a user would.
 public static class Play
 {
+	/// The game reads the machine's local clock (its hours, the five o'clock reset, the lottery at
+	/// seven). The tests play in the late morning whatever hour they run at: the local time zone is
+	/// set so that it is 11 o'clock.
+	[ModuleInitializer]
+	internal static void LateMorning()
+	{
+		int offset = 11 - DateTime.UtcNow.Hour;
+		Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+		TimeZoneInfo.ClearCachedData();
+	}
+
 	/// A new data folder of its own.
 	public static string Folder()
 	{

@@ -15,7 +15,8 @@ public class TownPlacesTests
 	public void GeneralStoreSellsBuysAndBuysBack()
 	{
 		PlayerBehaviourScript pbs = Play.NewGame();
-		pbs.hudcontrol.addToCoins(1000);
+		// (enough for whatever is in stock today)
+		pbs.hudcontrol.addToCoins(20000);
 		int mineral = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.MINERAL, 3);
 		int seeds = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.SEED_BAG, 0);
 		FirstLessonOver(pbs);
@@ -25,10 +26,10 @@ public class TownPlacesTests
 		TalkThrough(pbs);
 		Assert.True(pbs.townFeatureUI.townStoreUIOn);
 		Tap(512, 228);
-		string screen = ScreenRecord.Describe();
-		int cost = int.Parse(Between(screen, "GUIText \"popupCost\" at=(0, 0) text=\"", "\""));
+		int cost = int.Parse(Between(ScreenRecord.Describe(), "GUIText \"popupCost\" at=(0, 0) text=\"", "\""));
 		Tap(416, 182);
-		Assert.Equal(1000 - cost, pbs.hudcontrol.coins);
+		Assert.Equal(20000 - cost, pbs.hudcontrol.coins);
+		// (the store's close corner)
 		Tap(805, 489, 40);
 
 		// Oscar buys: a tap on him, his talk, then items dragged from the pockets onto his panel.
@@ -45,7 +46,7 @@ public class TownPlacesTests
 		Play.Frames(40, "1 drag " + SlotX(mineral) + " 44 860 300 20");
 		Assert.Contains("text=\"Sell this item\\nfor 40 coins?\"", ScreenRecord.Describe());
 		Tap(860, 274);
-		Assert.Equal(1000 - cost + 40, pbs.hudcontrol.coins);
+		Assert.Equal(20000 - cost + 40, pbs.hudcontrol.coins);
 		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.MINERAL, 3));
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.SEED_BAG, 0));
 		// Saved as the count, then id, type and colour, each plus 1.
@@ -56,7 +57,7 @@ public class TownPlacesTests
 		Tap(862, 150);
 		Assert.Contains("text=\"Buy back this item\\nfor 40 coins?\"", ScreenRecord.Describe());
 		Tap(860, 324);
-		Assert.Equal(1000 - cost, pbs.hudcontrol.coins);
+		Assert.Equal(20000 - cost, pbs.hudcontrol.coins);
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.MINERAL, 3));
 		Assert.Equal((char)1, PreviewLabs.PlayerPrefs.GetString("SoldItems")[0]);
 		Assert.Empty(EngineHost.Exceptions);
@@ -101,6 +102,30 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void BoutiqueOpensOnceTheTownHasHadFiveTownspeopleAndSellsClothes()
+	{
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = Play.NewGame(data);
+		// Kept once the town has had five townspeople; the boutique opens on the next start.
+		PreviewLabs.PlayerPrefs.SetInt("Boutique", 1);
+		// (after the new mayor's portrait is taken, two seconds in)
+		Play.Frames(120, "118 pause", "119 resume");
+		pbs = Play.Reload(data);
+		Assert.False(pbs.boutiqueBoardedUp);
+		Assert.True(pbs.generatedTown.boutiqueNew.activeSelf);
+		Assert.False(pbs.generatedTown.boutiqueOld.activeSelf);
+		Assert.Equal("openClosedTextures 1", SignTexture(GameObject.Find("Boutique Sign").GetComponent<StoreOpenClosed>()));
+
+		// The keeper greets a first visitor by herself; her talk ends on the clothes on sale.
+		FirstLessonOver(pbs);
+		EnterBy(pbs, "Clothes Store", PlayerBehaviourScript.ROOMIDS.CLOTHES_STORE);
+		TalkThrough(pbs);
+		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("clothesStoreTalk"));
+		Assert.True(pbs.townFeatureUI.townStoreUIOn && pbs.townFeatureUI.clothesStoreOn);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// ---- job 24: the bank
 
 	[Fact]
@@ -132,6 +157,55 @@ public class TownPlacesTests
 
 	// ---- job 25: capital projects
 
+	[Fact]
+	public void LakeIsCleanedOverFourPaidDaysThenCelebrated()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		CapitalProjectsControl cpc = pbs.cpc;
+		FirstLessonOver(pbs);
+		pbs.hudcontrol.addToCoins(2000);
+
+		// The bridge needs four townsfolk; the town has three.
+		Vector3 bridge = GameObject.Find("Bridge Sign").transform.position + Vector3.up * 3f;
+		Press(pbs, bridge, () => pbs.menuControl.isMenuOpen() && !Lesson());
+		Play.Frames(30);
+		Assert.False(cpc.projectAvailable);
+		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
+		Tap(512, 100, 40);
+		Assert.False(pbs.menuControl.isMenuOpen());
+
+		Vector3 lake = GameObject.Find("Lake Sign").transform.position + Vector3.up * 3f;
+		WalkUntilShown(pbs, lake);
+		for (int day = 1; day <= 4; day++)
+		{
+			// The work needs all three townsfolk about town (one in a store or the bank, parked
+			// far off, can't be found for it).
+			Assert.True(WaitFor(() => Enumerable.Range(0, pbs.totalNPCs).All(n => pbs.otherCharacters[n].activeSelf && pbs.otherCharacters[n].transform.position.x < 5000f), 3000));
+			int coins = pbs.hudcontrol.coins;
+			Press(pbs, lake, () => pbs.menuControl.isMenuOpen() && !Lesson());
+			Play.Frames(30);
+
+			Assert.True(cpc.projectAvailable);
+			Tap(362, 100, 40);
+			// A day's work is paid for when it starts; three townsfolk go to work on it.
+			Assert.Equal(coins - 400, pbs.hudcontrol.coins);
+			Assert.Equal(CapitalProjectsControl.capitalProjects.REPAIR_LAKE, cpc.currentProject);
+			Assert.All(cpc.getNPCWorkers(), w => Assert.Equal(NPCControl.behaviours.WORKONCAPITALPROJECT, pbs.otherCharacters[w].GetComponent<NPCControl>().currentBehaviour));
+			// The day's work ends at five o'clock.
+			cpc.fiveoclockreset = true;
+			Play.Frames(10);
+			Assert.Equal(day * 25, cpc.getProjectPercentComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
+		}
+		Assert.True(cpc.capitalProjectIsComplete(CapitalProjectsControl.capitalProjects.REPAIR_LAKE));
+
+		// The finished lake is shown off: the camera flies over it with the news, the crowd cheers
+		// and fireworks go up.
+		Assert.True(pbs.isCutsceneOnOrPending());
+		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("The lake is clean again! Look at all the wildlife."), 300));
+		Assert.True(WaitFor(() => pbs.fireworks[3].particleCount > 0, 300));
+		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+		Assert.Empty(EngineHost.Exceptions);
+	}
 
 	// ---- job 26: the museum
 
@@ -161,7 +235,6 @@ public class TownPlacesTests
 
 		// In the bug room the donated bug is on show, and only it.
 		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
-		Dump("closed");
 		Vector3 door = GameObject.Find("Bug Collection").transform.position;
 		Press(pbs, door, () => pbs.playerEntersHousePhase > 0);
 		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0, 1500));
@@ -230,7 +303,6 @@ public class TownPlacesTests
 		int kioskTaps = Events("VT.ADS.KIOSK1_TAPPED");
 		Press(pbs, GameObject.Find("Vending1").transform.position, () => Events("VT.ADS.KIOSK1_TAPPED") > kioskTaps);
 		Assert.True(WaitFor(() => !pbs.videoRewardAvailable, 600));
-		Dump("rewarded");
 		int coins = pbs.hudcontrol.coins;
 		Assert.InRange(coins, 50, 99);
 		Assert.Contains("text=\"You got " + coins + " coins!\"", ScreenRecord.Describe());
@@ -240,6 +312,33 @@ public class TownPlacesTests
 
 	// ---- job 28: the tent, town events
 
+	[Fact]
+	public void TravellingTraderPitchesATentAndGreetsTheMayorInside()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		FirstLessonOver(pbs);
+		// A trader comes to town (Sundays and Wednesdays at five o'clock): the town is shown the
+		// tent going up, in the trader's colour.
+		pbs.testForNewTraveller(true);
+		int trader = pbs.tentControl.currentTrader;
+		Assert.True(PreviewLabs.PlayerPrefs.GetBool("TravellerInTown"));
+		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("text=\"A travelling trader has pitched a tent in town!\""), 300));
+		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+		GameObject tent = pbs.generatedTown.tent;
+		Assert.True(tent.activeSelf);
+		Assert.Equal(pbs.tentControl.tentColors[trader], tent.GetComponent<MeshRenderer>().material.color);
+
+		// Inside, only that trader sits at the table, and greets a first visitor by name.
+		EnterBy(pbs, "Tent Door", PlayerBehaviourScript.ROOMIDS.TENT);
+		Assert.Equal(pbs.tentControl.allCharacters[trader], pbs.tentControl.tentCharacter);
+		Assert.Equal(1, pbs.tentControl.allCharacters.Count(c => c.gameObject.activeSelf));
+		Assert.Equal(trader == 0, pbs.tentControl.crystalBall.activeSelf);
+		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
+		Play.Frames(30);
+		Assert.Equal(new[] { "Madame Vaduva", "Reginald Foster", "Wilburt Moss", "Cuthbert Gibbs" }[trader], Shown("otherSpeechName"));
+		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("tentTalk"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
 
 	[Fact]
 	public void LotteryIsDrawnAtSevenAndUsesUpTheTicket()
@@ -262,7 +361,6 @@ public class TownPlacesTests
 		// wins the prize or a townsperson does.
 		Assert.True(WaitFor(() => !pbs.townEventsControl.lotteryPending, 1500));
 		string screen = ScreenRecord.Describe();
-		Dump("drawn");
 		Assert.False(PreviewLabs.PlayerPrefs.GetBool("HASLOTTERYTICKET"));
 		Assert.False(PreviewLabs.PlayerPrefs.GetBool("Lottery"));
 		if (pbs.hudcontrol.coins > coins)
@@ -315,9 +413,7 @@ public class TownPlacesTests
 		Vector3 at = GameObject.Find(door).transform.position;
 		WalkUntilShown(pbs, at);
 		Press(pbs, at, () => pbs.playerEntersHousePhase > 0);
-		bool b = WaitFor(() => pbs.isInside && pbs.playerEntersHousePhase == 0, 1500);
-		if (!b) Dump("enter");
-		Assert.True(b);
+		Assert.True(WaitFor(() => pbs.isInside && pbs.playerEntersHousePhase == 0, 1500));
 		Assert.Equal(room, pbs.insideRoomID);
 	}
 
@@ -338,7 +434,6 @@ public class TownPlacesTests
 			TapOn(pbs, world, 2);
 			WaitFor(done, 60);
 		}
-		if (!done()) Dump("press failed");
 		Assert.True(done(), "the tap on " + world + " did nothing");
 	}
 
@@ -389,10 +484,8 @@ public class TownPlacesTests
 				// Clear of the pockets (bottom) and the menu buttons (right).
 				if (s.x >= 120f && s.x <= 880f && s.y >= 100f && s.y <= 320f) break;
 			}
-			Note("walk from " + p + " to " + goal + " screen " + pbs.maincamera.WorldToScreenPoint(goal) + " door " + x + "\n");
 			TapOn(pbs, goal);
 			WaitFor(() => Vector3.Distance(pbs.player.transform.position, new Vector3(goal.x, p.y, goal.z)) < 3f, 600);
-			Note("walked to " + pbs.player.transform.position + " frame " + Time.frameCount + "\n");
 		}
 	}
 
@@ -407,16 +500,6 @@ public class TownPlacesTests
 	{
 		Texture t = s.sign.GetComponent<MeshRenderer>().material.GetTexture("_MainTex");
 		return t == null ? null : t.name;
-	}
-
-	static void Note(string text)
-	{
-		if (AppContext.BaseDirectory.Contains("wt-t7")) System.IO.File.AppendAllText("/tmp/t7dump.txt", text);
-	}
-
-	static void Dump(string what)
-	{
-		Note("==== " + what + " frame " + Time.frameCount + "\n" + ScreenRecord.Describe() + string.Join("\n", EngineHost.Log.Skip(Math.Max(0, EngineHost.Log.Count - 40))) + "\n");
 	}
 
 	/// The text a GUIText shows on the screen.

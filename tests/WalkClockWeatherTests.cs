@@ -155,6 +155,13 @@ public class WalkClockWeatherTests
 		Assert.Equal(0, pbs.swarmTotal);
 		Assert.Equal(coins + reward, pbs.hudcontrol.coins);
 		Assert.True(Prefs.GetLong("SalaryFollowupTime") > pbs.systemTime);
+		Assert.False(pbs.dailySalaryDue);
+
+		// Some hours after it is paid, a second task of the day is announced.
+		pbs.timeAdvance();
+		Play.Frames(60);
+		Assert.True(pbs.dailySalaryDue);
+		Assert.False(Prefs.GetBool("SalaryFollowup"));
 
 		// Inside its time limit the game goes on.
 		Play.Frames(10);
