@@ -55,11 +55,7 @@ namespace PreviewLabs
 		}
 
 		public static int GetInt(string key) {
-			object v;
-			if (playerPrefsHashtable.TryGetValue(key, out v) && v is int) {
-				return (int)v;
-			}
-			return 0;
+			return get<int>(playerPrefsHashtable, key);
 		}
 
 		public static void SetLong(string key, long value) {
@@ -67,11 +63,7 @@ namespace PreviewLabs
 		}
 
 		public static long GetLong(string key) {
-			object v;
-			if (playerPrefsHashtable.TryGetValue(key, out v) && v is long) {
-				return (long)v;
-			}
-			return 0L;
+			return get<long>(playerPrefsHashtable, key);
 		}
 
 		public static void SetFloat(string key, float value) {
@@ -79,11 +71,7 @@ namespace PreviewLabs
 		}
 
 		public static float GetFloat(string key) {
-			object v;
-			if (playerPrefsHashtable.TryGetValue(key, out v) && v is float) {
-				return (float)v;
-			}
-			return 0f;
+			return get<float>(playerPrefsHashtable, key);
 		}
 
 		public static void SetBool(string key, bool value) {
@@ -91,7 +79,7 @@ namespace PreviewLabs
 		}
 
 		public static bool GetBool(string key) {
-			return getBool(playerPrefsHashtable, key);
+			return get<bool>(playerPrefsHashtable, key);
 		}
 
 		// The game saves its records in fixed char buffers ended by a 0: a string is kept up to
@@ -108,19 +96,20 @@ namespace PreviewLabs
 		}
 
 		public static bool GetBool2(string key) {
-			return getBool(serverPrefsHashtable, key);
+			return get<bool>(serverPrefsHashtable, key);
 		}
 
 		public static string GetString2(string key) {
 			return getString(serverPrefsHashtable, key);
 		}
 
-		private static bool getBool(Dictionary<string, object> table, string key) {
+		// A key that is missing, or kept as another type, reads as the type's default.
+		private static T get<T>(Dictionary<string, object> table, string key) {
 			object v;
-			if (table.TryGetValue(key, out v) && v is bool) {
-				return (bool)v;
+			if (table.TryGetValue(key, out v) && v is T) {
+				return (T)v;
 			}
-			return false;
+			return default(T);
 		}
 
 		private static string getString(Dictionary<string, object> table, string key) {
