@@ -645,6 +645,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 					reduceSwarmTotal();
 				}
 				garbageControl.removeGarbage (playerGarbageNumberSelected);
+				tfc.getBin(player.transform.position);
 				if (childAdopted) {
 					adoptedChild.GetComponent<NPCControl>().mayorGarbagePoint = player.transform.position;
 					adoptedChild.GetComponent<NPCControl>().advanceChildLearning(2);

@@ -523,6 +523,34 @@ public class GardenTests
 	}
 
 	[Fact]
+	public void LitterPickedUpNearABinGoesIntoIt()
+	{
+		// A can by the player, and a bin (feature 2) placed ten steps from it, kept in the save as
+		// the town's features are: type + 1, x and z (a negative v as -v + 2, an even v),
+		// rotation + 1.
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = Play.NewGame(data);
+		Vector3 spot = FreeSpot(pbs);
+		pbs.garbageControl.createRandomGarbage(GarbageControl.garbageType.CAN, spot, 1, 1f);
+		int x = 2 * (int)(spot.x / 2) + 10, z = 2 * (int)(spot.z / 2);
+		PlayerPrefs.SetString("TownFeatures", new string(new[] { (char)3, (char)(x < 0 ? -x + 2 : x + 1), (char)(z < 0 ? -z + 2 : z + 1), (char)1, (char)0 }));
+		Play.Frames(2, "1 pause");
+		pbs = Play.Reload(data);
+		BinControl bin = Object.FindObjectsOfType<BinControl>().Single(b => b.gameObject.activeInHierarchy);
+		Assert.Equal(new Vector3(x, 0, z), new Vector3(bin.transform.position.x, 0, bin.transform.position.z));
+		Assert.False(bin.rubbish.activeSelf);
+
+		// The can picked up goes into the bin: it shows its rubbish.
+		GarbageControl gc = pbs.garbageControl;
+		Play.Frames(10, TapAt(pbs, 1, gc.garbageObjects[GarbageAt(pbs, spot)].transform.position));
+		Until(() => !pbs.playerGatheringGarbage);
+		Play.Frames(2);
+		Assert.True(bin.full);
+		Assert.True(bin.rubbish.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void GarbageIsSavedAndRestoredAndTheDailyResetClearsEventLeftovers()
 	{
 		string data = Play.Folder();
