@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
+using static Play;
 
 // Jobs 7 (shovel: holes and buried treasure), 8 (plants), 9 (farming) and 13 (garbage), played
 // through the start's loop with taps as a user gives them. The town's things lie at random, so
@@ -103,15 +104,6 @@ public class GardenTests
 	static void PutAway(PlayerBehaviourScript pbs, HUDControl.UIObjectID id, int type)
 	{
 		Play.Frames(10, Tap(1, 266 + 80 * pbs.hudcontrol.getIconSelected(id, type), 44));
-	}
-
-	/// Runs frames until the game shows what is asked for (at most max frames).
-	static void Until(System.Func<bool> done, int max = 300)
-	{
-		for (int n = 0; n < max && !done(); n++)
-		{
-			Play.Frames(1);
-		}
 	}
 
 	/// The plant standing on the grid cell of a place, -1 when there is none.

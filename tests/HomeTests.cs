@@ -35,24 +35,13 @@ public class HomeTests
 		return v.ToString("0.#", CultureInfo.InvariantCulture);
 	}
 
-	/// Runs frames one by one until the condition holds, at most max of them. A tutorial panel
-	/// that comes up meanwhile is closed with its OK button, as the player would.
-	static void Until(PlayerBehaviourScript pbs, Func<bool> done, int max)
-	{
-		for (int i = 0; i < max && !done(); i++)
-		{
-			if (pbs.menuControl.getOpenMenu() == MenuControl.Menus.TUTORIAL_MENU) Play.Frames(30, "25 tap 512 100");
-			else Play.Frames(1);
-		}
-	}
-
 	/// Waits until no menu, fade, talk or camera move is going on, so that the next tap reaches
 	/// the world where it was aimed.
 	static void Settle(PlayerBehaviourScript pbs)
 	{
 		Play.Frames(1);
 		Vector3 was = pbs.maincamera.transform.position;
-		Until(pbs, () =>
+		Play.UntilClosingLessons(pbs, () =>
 		{
 			Vector3 cam = pbs.maincamera.transform.position;
 			bool still = Vector3.Distance(cam, was) < 0.01f;
@@ -93,7 +82,7 @@ public class HomeTests
 		WalkTo(pbs, near);
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, door.position));
-		Until(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
 	}
 
 	/// Taps the ground and waits until the player has walked there.
@@ -101,7 +90,7 @@ public class HomeTests
 	{
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, to));
-		Until(pbs, () => pbs.playerOPC.playerTargetReached, 400);
+		Play.UntilClosingLessons(pbs, () => pbs.playerOPC.playerTargetReached, 400);
 	}
 
 	// ---- job 14: the pockets and the HUD ----
@@ -179,10 +168,10 @@ public class HomeTests
 	/// Taps a dropped object and waits for the player to walk there and pick it up.
 	static void Gather(PlayerBehaviourScript pbs, Vector3 at)
 	{
-		Until(pbs, () => pbs.playerOPC.playerTargetReached, 400);
+		Play.UntilClosingLessons(pbs, () => pbs.playerOPC.playerTargetReached, 400);
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, at));
-		Until(pbs, () => !pbs.playerGatheringObject, 400);
+		Play.UntilClosingLessons(pbs, () => !pbs.playerGatheringObject, 400);
 	}
 
 	[Fact]
@@ -229,7 +218,7 @@ public class HomeTests
 
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, door.transform.position));
-		Until(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
 		Assert.True(pbs.isInside);
 		Assert.Equal(PlayerBehaviourScript.ROOMIDS.TOWN_HALL, pbs.insideRoomID);
 		Assert.True(pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.TOWN_HALL].activeSelf);
@@ -238,7 +227,7 @@ public class HomeTests
 
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, GameObject.Find("Exit").transform.position));
-		Until(pbs, () => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+		Play.UntilClosingLessons(pbs, () => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
 		Assert.False(pbs.isInside);
 		Assert.False(pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.TOWN_HALL].activeSelf);
 		Assert.True(pbs.thetown.activeSelf);
@@ -285,7 +274,7 @@ public class HomeTests
 		// tapped pocket icon goes in.
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, pbs.roomObjects[0, 0].transform.position));
-		Until(pbs, () => hud.isStorageOn(), 300);
+		Play.UntilClosingLessons(pbs, () => hud.isStorageOn(), 300);
 		Assert.True(hud.isStorageOn());
 		Settle(pbs);
 		Play.Frames(5, "1 tap " + Slot(2));
@@ -301,7 +290,7 @@ public class HomeTests
 		Assert.Equal("Furniture1(Clone)", pbs.roomObjects[0, 1].name);
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, pbs.roomObjects[0, 1].transform.position));
-		Until(pbs, () => pbs.playerSitDown == 5, 300);
+		Play.UntilClosingLessons(pbs, () => pbs.playerSitDown == 5, 300);
 		Assert.Equal(5, pbs.playerSitDown);
 		Assert.Equal(1, pbs.playerOPC.cg.sitDown);
 
@@ -371,7 +360,7 @@ public class HomeTests
 		Settle(pbs);
 		GameObject bench = GameObject.Find("Bench 1");
 		Play.Frames(3, Tap(pbs, 1, bench.transform.position));
-		Until(pbs, () => pbs.playerSitDown == 5, 400);
+		Play.UntilClosingLessons(pbs, () => pbs.playerSitDown == 5, 400);
 
 		// Seated on the bench: one turned 0 degrees is sat on 1 unit left of its middle.
 		Assert.Equal(5, pbs.playerSitDown);
@@ -383,7 +372,7 @@ public class HomeTests
 		Vector3 away = bench.transform.position + new Vector3(6f, 0f, -8f);
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, away));
-		Until(pbs, () => pbs.playerSitDown == 0 && pbs.playerOPC.playerTargetReached, 400);
+		Play.UntilClosingLessons(pbs, () => pbs.playerSitDown == 0 && pbs.playerOPC.playerTargetReached, 400);
 		Assert.Equal(0, pbs.playerSitDown);
 		Assert.Equal(0, pbs.playerOPC.cg.sitDown);
 		Assert.InRange(Vector3.Distance(pbs.player.transform.position, away), 0f, 1.5f);

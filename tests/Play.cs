@@ -43,6 +43,26 @@ public static class Play
 		return pbs;
 	}
 
+	/// Runs frames one by one until the condition holds, at most max of them; true when it did.
+	public static bool Until(Func<bool> done, int max = 300)
+	{
+		for (int i = 0; i < max && !done(); i++)
+			Frames(1);
+		return done();
+	}
+
+	/// The same, and a first-day lesson's panel that comes up meanwhile is closed with its OK
+	/// button, as the player would.
+	public static bool UntilClosingLessons(PlayerBehaviourScript pbs, Func<bool> done, int max)
+	{
+		for (int i = 0; i < max && !done(); i++)
+		{
+			if (pbs.menuControl.getOpenMenu() == MenuControl.Menus.TUTORIAL_MENU) Frames(30, "25 tap 512 100");
+			else Frames(1);
+		}
+		return done();
+	}
+
 	/// Runs frames with input-script lines whose frame numbers count from this call.
 	public static void Frames(int frames, params string[] lines)
 	{

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Jobs 19 to 22: the townspeople and their chats, conversations with the mayor, adoption and the
 // family, town features and travelling sellers.
@@ -39,14 +40,6 @@ public class TownspeopleTests
 	{
 		Assert.NotNull(line);
 		Play.Frames(3, line);
-	}
-
-	/// Runs frames until the condition holds (at most max frames); true when it did.
-	static bool Until(Func<bool> condition, int max)
-	{
-		for (int i = 0; i < max && !condition(); i++)
-			Play.Frames(1);
-		return condition();
 	}
 
 	/// A new game, once the welcome to the new mayor has gone.
@@ -464,8 +457,7 @@ public class TownspeopleTests
 		child.changeHitPoints(10);
 		PreviewLabs.PlayerPrefs.SetBool("ChildReadyToLearn", true);
 		child.setActionIdle(1f);
-		// (the first day's lesson panels are closed as they come up)
-		Assert.True(Until(() => { if (pbs.menuControl.isMenuOpen()) ClosePanel(); return pbs.speechDialogOn && ScreenRecord.Items.Any(i => i.text != null && i.text.StartsWith("> ")); }, 1800));
+		Assert.True(UntilClosingLessons(pbs, () => pbs.speechDialogOn && ScreenRecord.Items.Any(i => i.text != null && i.text.StartsWith("> ")), 1800));
 		Assert.Contains("What should I learn?", ScreenRecord.Describe());
 		ClosePanel();
 		Tap(TapOnScreen("> Let's learn to catch bugs."));
