@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
@@ -243,6 +244,32 @@ public class MenuTests
 		Play.Frames(40, "1 tap 512 300");
 		Assert.False(pbs.menuControl.isMenuOpen());
 		Assert.False(pbs.timeCheatEvidence);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void VersioningPopupShowsTheOperatorsNotesAndItsUpdateButtonOnTheNextStart()
+	{
+		string data = Play.Folder();
+		Play.NewGame(data);
+		Play.Frames(2, "1 pause");
+
+		// The operator's settings (swrve.txt in the data folder) ask for a version above the
+		// game's, with two lines of notes and no dismiss button: an update the player must take.
+		File.WriteAllText(Path.Combine(data, "swrve.txt"), "versionControl/minVersion=0.8.0\nversionControl/notes=Faster town:New shops\nversionControl/dismissButton=FALSE\n");
+		PlayerBehaviourScript pbs = Play.Reload(data);
+		Assert.Equal(MenuControl.Menus.VERSIONING_MENU, pbs.menuControl.getOpenMenu());
+		string screen = ScreenRecord.Describe();
+		Assert.Contains("text=\"Version 0.8.0 of ", screen);
+		Assert.Contains("text=\"Faster town\"", screen);
+		Assert.Contains("text=\"New shops\"", screen);
+		Assert.Contains("texture=\"updateButton\"", screen);
+		Assert.DoesNotContain("texture=\"capitalProjectsCancelButton\"", screen);
+
+		// The update button opens the store and the popup stays.
+		Play.Frames(20, "1 tap 512 99");
+		Assert.Contains(EngineHost.OpenedUrls, u => u.StartsWith("https://store.example/"));
+		Assert.Equal(MenuControl.Menus.VERSIONING_MENU, pbs.menuControl.getOpenMenu());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

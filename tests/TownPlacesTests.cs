@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -248,36 +249,28 @@ public class TownPlacesTests
 	[Fact]
 	public void CinemaOpensWhenTheServerSaysAndGivesAKioskRewardAfterTheFilm()
 	{
-		PlayerBehaviourScript pbs = Play.NewGame();
+		// The operator's settings (swrve.txt in the data folder) put a title on the marquee and
+		// leave the cinema closed, as it is by default.
+		string data = Play.Folder();
+		string settings = Path.Combine(data, "swrve.txt");
+		Directory.CreateDirectory(data);
+		File.WriteAllText(settings, "cinemaControl/marqueeTitle=GRAND OPENING ON FRIDAY\n");
+		PlayerBehaviourScript pbs = Play.NewGame(data);
 		CinemaChaserControl ccc = pbs.ccc;
 		FirstLessonOver(pbs);
-		// Closed (the server's default): the closed sign and boards are up, the lights are off.
+		// Closed: the closed sign and boards are up, the lights are off, the marquee has the title.
 		Assert.True(ccc.openClosedSign.activeSelf);
 		Assert.True(ccc.closedBoards.activeSelf);
 		Assert.False(ccc.lights1.activeSelf || ccc.lights2.activeSelf);
-		Assert.Equal(pbs.dialogControl.returnSplitString("OPENING SOON", 20), ccc.tm.text);
+		Assert.Equal(pbs.dialogControl.returnSplitString("GRAND OPENING ON FRIDAY", 20), ccc.tm.text);
 		Vector3 door = GameObject.Find("Cinema").transform.position;
 		WalkUntilShown(pbs, door);
 		Press(pbs, door, () => ScreenRecord.Describe().Contains("text=\"The new cinema will open soon.\""));
 		Assert.Equal(0, pbs.playerEntersHousePhase);
 
-		// The server opens it (the game reads it within a minute): the sign comes down and the
-		// chaser lights take turns.
-		Swrve.ResourceManager.SwrveResourceManager.StandInResources["cinemaControl/cinemaOpen"] = "TRUE";
-		try
-		{
-			OpenCinema(pbs);
-		}
-		finally
-		{
-			Swrve.ResourceManager.SwrveResourceManager.StandInResources.Clear();
-		}
-	}
-
-	/// The cinema test's part while the server says the cinema is open.
-	static void OpenCinema(PlayerBehaviourScript pbs)
-	{
-		CinemaChaserControl ccc = pbs.ccc;
+		// The operator opens it (the game reads the settings within a minute): the sign comes
+		// down and the chaser lights take turns.
+		File.AppendAllText(settings, "cinemaControl/cinemaOpen=TRUE\n");
 		Assert.True(WaitFor(() => pbs.swrve.cinemaOpen, 1900));
 		Play.Frames(2);
 		Assert.False(ccc.openClosedSign.activeSelf);

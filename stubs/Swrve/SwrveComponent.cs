@@ -1,10 +1,11 @@
 // Stand-in for the Swrve SDK for Unity (SwrveComponent, SwrveSDK, Swrve.Messaging,
 // Swrve.ResourceManager): a plain analytics stand-in, not the SDK. There is no network: it keeps
-// the events, user updates and purchases it was sent in lists, gives every resource attribute's
-// default back (unless a test has put a server value in StandInResources), and never shows a
-// message.
+// the events, user updates and purchases it was sent in lists, serves the resource attributes that
+// the operator has set in swrve.txt in the data folder (lines "resourceId/attributeName=value"),
+// each other attribute's default, and never shows a message.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Swrve;
 using Swrve.Messaging;
 using Swrve.ResourceManager;
@@ -138,15 +139,16 @@ namespace Swrve.ResourceManager
 {
 	public class SwrveResourceManager
 	{
-		// What the server would hold, by "resourceId/attributeName": empty unless a test's own
-		// call puts a value there, so every attribute is its default.
-		public static readonly Dictionary<string, object> StandInResources = new Dictionary<string, object>();
-
+		// What the server holds is read from the file at each call, so a change is seen the next
+		// time the game asks.
 		public T GetResourceAttribute<T>(string resourceId, string attributeName, T defaultValue)
 		{
-			object value;
-			if (StandInResources.TryGetValue(resourceId + "/" + attributeName, out value) && value is T)
-				return (T)value;
+			string file = Path.Combine(UnityEngine.Application.persistentDataPath, "swrve.txt");
+			string key = resourceId + "/" + attributeName + "=";
+			if (File.Exists(file))
+				foreach (string line in File.ReadAllLines(file))
+					if (line.StartsWith(key))
+						return (T)Convert.ChangeType(line.Substring(key.Length), typeof(T));
 			return defaultValue;
 		}
 	}
