@@ -76,11 +76,12 @@ public class OnlineTests
 			Assert.Equal(MenuControl.Menus.FACEBOOK_MENU, other.menuControl.getOpenMenu());
 			Assert.Contains("We are restoring your Virtual Town.", ScreenRecord.Describe());
 
-			Play.Frames(90);
-			Assert.Contains("0", EngineHost.LoadedLevels);
-
-			PlayerBehaviourScript again = Play.Reload(second);
+			// The game restarts itself on the restored save, as the engine loads the scene again.
+			Play.Frames(690);
+			PlayerBehaviourScript again = GameObject.Find(Scene.Controller).GetComponent<PlayerBehaviourScript>();
+			Assert.NotSame(other, again);
 			Assert.Equal(20, again.loadPhase);
+			Assert.Contains("text=\"Coins: 250\"", ScreenRecord.Describe());
 			Assert.Equal(250, again.hudcontrol.coins);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -169,8 +170,7 @@ public class OnlineTests
 		Assert.False(PlayerPrefs.GetBool("LuckyCharm"));
 
 		Play.Frames(100);
-		EngineHost.Reachability = NetworkReachability.NotReachable;
-		Play.Frames(10, "1 " + CoinsMenuPack2500);
+		Play.Frames(11, "1 offline", "2 " + CoinsMenuPack2500);
 		Assert.NotEqual(MenuControl.Menus.COINS_MENU, pbs.menuControl.getOpenMenu());
 		Assert.Contains("Please connect to a network to perform this operation.", ScreenRecord.Describe());
 		Assert.Equal(0, pbs.hudcontrol.coins);
@@ -245,8 +245,7 @@ public class OnlineTests
 			Assert.False(pbs.fb.IsLinkedToFB);
 
 			Play.Frames(20, "1 " + PopupOk);
-			EngineHost.Reachability = NetworkReachability.NotReachable;
-			Play.Frames(10, "1 " + SupportMenuFacebookLogin);
+			Play.Frames(11, "1 offline", "2 " + SupportMenuFacebookLogin);
 			Assert.Contains("You have no internet connectivity!", ScreenRecord.Describe());
 			Assert.Equal(0, pbs.hudcontrol.coins);
 			Assert.Empty(EngineHost.Exceptions);

@@ -41,6 +41,35 @@ public class StartAndSaveTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// A quit closes the app as a device does (focus lost, paused, then quit): the next run
+	// restores the game with the minutes played.
+	[Fact]
+	public void QuitSavesAndTheNextRunRestoresTheMinutesPlayed()
+	{
+		string data = Play.Folder();
+		Play.NewGame(data);
+		int minutes = PreviewLabs.PlayerPrefs.GetInt("MinutesPlayed");
+		Play.Frames(2, "1 quit");
+
+		Play.Reload(data);
+		Assert.Equal(minutes + 1, PreviewLabs.PlayerPrefs.GetInt("MinutesPlayed"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Start Over, confirmed twice in the settings, restarts the game in the same run on the intro
+	// of a new town.
+	[Fact]
+	public void StartOverConfirmedTwiceRestartsOnTheIntroOfANewTown()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		Play.Frames(500, "100 tap 960 576", "140 tap 392 373", "200 tap 463 236", "240 tap 400 175", "280 tap 400 175");
+		PlayerBehaviourScript again = GameObject.Find(Scene.Controller).GetComponent<PlayerBehaviourScript>();
+		Assert.NotSame(pbs, again);
+		Assert.True(again.playIntro);
+		Assert.Contains("text=\"Once there was a happy little town.\"", ScreenRecord.Describe());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void ADamagedSaveFallsBackToTheNewestBackup()
 	{

@@ -21,19 +21,6 @@ public class WalkClockWeatherTests
 		return s.z > 0 && s.x > 0 && s.x < Screen.width && s.y > 0 && s.y < Screen.height;
 	}
 
-	/// A two-finger pinch: the fingers go from gap0 to gap1 apart about the screen centre.
-	static void Pinch(float gap0, float gap1, int frames)
-	{
-		for (int k = 0; k <= frames; k++)
-		{
-			float g = gap0 + (gap1 - gap0) * k / frames;
-			EngineHost.SetTouches(new Vector2(512 - g / 2, 300), new Vector2(512 + g / 2, 300));
-			Play.Frames(1);
-		}
-		EngineHost.SetTouches();
-		Play.Frames(2);
-	}
-
 	// ---- job 4: walking and the camera ----
 
 	[Fact]
@@ -46,7 +33,7 @@ public class WalkClockWeatherTests
 
 		// Fingers moving apart bring the camera down.
 		float height = pbs.maincamera.transform.position.y;
-		Pinch(200f, 400f, 10);
+		Play.Frames(13, "1 pinch 512 300 200 400 10");
 		Assert.True(pbs.maincamera.transform.position.y < height - 2f);
 		height = pbs.maincamera.transform.position.y;
 
@@ -105,9 +92,9 @@ public class WalkClockWeatherTests
 		Assert.True(Vector3.Distance(lampPost, freed) < 4f);
 
 		// Pinching comes down no lower than 4 and goes up no higher than 200.
-		Pinch(100f, 1000f, 20);
+		Play.Frames(23, "1 pinch 512 300 100 1000 20");
 		Assert.Equal(4f, pbs.maincamera.transform.position.y, 3);
-		for (int i = 0; i < 6; i++) Pinch(1000f, 100f, 20);
+		for (int i = 0; i < 6; i++) Play.Frames(23, "1 pinch 512 300 1000 100 20");
 		Assert.Equal(200f, pbs.maincamera.transform.position.y, 3);
 
 		// Dragged far to the west, the view stops at the town's edge.
@@ -192,16 +179,16 @@ public class WalkClockWeatherTests
 		Assert.Equal(2, Prefs.GetInt("Day"));
 
 		// Offline at five o'clock: the reset waits until the network is back.
-		EngineHost.Reachability = NetworkReachability.NotReachable;
+		Play.Frames(1, "1 offline");
 		pbs.timeAdvance();
 		pbs.timeAdvance();
 		pbs.timeAdvance();
 		Play.Frames(60);
+		Assert.Equal(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
 		Assert.Contains("text=\"Unable to connect!\"", ScreenRecord.Describe());
 		Assert.Equal(2, Prefs.GetInt("Day"));
 		Assert.Equal(1, Prefs.GetInt("DaysPassed"));
-		EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Play.Frames(2);
+		Play.Frames(3, "1 online");
 		Assert.Equal(3, Prefs.GetInt("Day"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -222,7 +209,8 @@ public class WalkClockWeatherTests
 		Play.Reload(data);
 		Assert.Contains("TIME LIMIT REACHED", ScreenRecord.Describe());
 		Assert.Contains("VT: Self destruct !!!", EngineHost.Log);
-		Assert.True(EngineHost.QuitRequested);
+		// The game quits after the popup, and the run ends there.
+		Assert.Single(EngineHost.Log, l => l == "VT: APPLICATION QUIT");
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
