@@ -280,7 +280,7 @@ public class MenuTests
 		int resets = Resets();
 
 		// An earlier session found the day's change while offline, and the device is offline still.
-		EngineHost.Reachability = NetworkReachability.NotReachable;
+		Play.Frames(1, "1 offline");
 		PlayerPrefs.SetBool("OnlineTest", true);
 		Play.Frames(20);
 		Assert.Equal(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
@@ -295,8 +295,7 @@ public class MenuTests
 		Assert.Equal(resets, Resets());
 
 		// Online again, a tap logs in, checks the server clock and runs the held day's reset.
-		EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Play.Frames(60, "1 tap 512 300");
+		Play.Frames(60, "1 online", "2 tap 512 300");
 		Assert.False(pbs.menuControl.isMenuOpen());
 		Assert.False(PlayerPrefs.GetBool("OnlineTest"));
 		Assert.Equal(resets + 1, Resets());
