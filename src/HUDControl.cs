@@ -661,8 +661,13 @@ public class HUDControl : MonoBehaviour {
 		removeSlot(findSlot((int)id, type));
 	}
 
+	/// <summary>
+	/// Uses up one of the object in hand; nothing when the selected slot holds another.
+	/// </summary>
 	public void removeObjectSelected(UIObjectID id, int type) {
-		consumeUnit(getIconSelected(id, type));
+		if (slotMatches(iconSelected, (int)id, type)) {
+			consumeUnit(iconSelected);
+		}
 	}
 
 	public void removeObjectTapped() {

@@ -329,6 +329,37 @@ public class GardenTests
 	}
 
 	[Fact]
+	public void AGardeningItemUsedTakesOnlyThatItemFromThePockets()
+	{
+		PlayerBehaviourScript pbs = NewGame();
+		PlantControl pc = pbs.plantControl;
+		Vector3 a = FreeSpot(pbs);
+		Vector3 b = a + new Vector3(2, 0, 0);
+		// A grown buttercup and a daisy seedling beside it.
+		int bu = pc.createPlant(0, (int)PlantControl.plantType.BUTTERCUP, (int)a.x / 2, (int)a.z / 2, pbs.systemTime, true, pbs.systemTime, 0);
+		int da = pc.createPlant(1, (int)PlantControl.plantType.DAISY, (int)b.x / 2, (int)b.z / 2, pbs.systemTime, false, pbs.systemTime, 0);
+		// Two plant foods and a seedling booster in the pockets, as the store sells them.
+		pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.GARDENING, 0);
+		pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.GARDENING, 0);
+		pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.GARDENING, 3);
+
+		// One plant food used on the buttercup leaves the other and the booster.
+		TakeInHand(pbs, HUDControl.UIObjectID.GARDENING, 0);
+		UseOnPlant(pbs, a);
+		Assert.Equal(1, pc.plantFertilized[bu]);
+		Assert.Equal(1, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 0"));
+		Assert.Equal(1, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 3"));
+
+		// The booster used on the seedling leaves the plant food.
+		TakeInHand(pbs, HUDControl.UIObjectID.GARDENING, 3);
+		UseOnPlant(pbs, b);
+		Assert.True(pc.plantGrowthComplete[da]);
+		Assert.Equal(1, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 0"));
+		Assert.Equal(0, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 3"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void FullPocketsRefuseAFlowerButAWildCarrotIsPulledAnyway()
 	{
 		PlayerBehaviourScript pbs = NewGame();
