@@ -196,10 +196,10 @@ public class HUDControl : MonoBehaviour {
 	const int BUTTON_PAGEDOWN = 2;
 	const int BUTTON_PAGEUP = 3;
 	const int BUTTON_MENUS = 10;
-	private string[] menuButtonNames = {"Menu", "Tasks", "News", "Food", "Beauty", "Mayors"};
+	private string[] menuButtonNames = {"Menu", "Tasks", "News", "Food", "Beauty", "Mayors", "Share"};
 	private MenuControl.Menus[] menuButtonMenus = {MenuControl.Menus.PAUSE_MENU, MenuControl.Menus.REVIEW_MENU,
 		MenuControl.Menus.MESSAGE_SUMMARY_MENU, MenuControl.Menus.FOOD_MENU, MenuControl.Menus.TOWN_BEAUTY_MENU,
-		MenuControl.Menus.PREVIOUS_MAYORS_MENU};
+		MenuControl.Menus.PREVIOUS_MAYORS_MENU, MenuControl.Menus.SCREENSHOT_MENU};
 
 	private string[] toolNames = {"Bug Net", "Bug Net Level 2", "Bug Net Level 3", "Shovel", "Shovel Level 2", "Shovel Level 3",
 		"Machete", "Machete Level 2", "Machete Level 3", "Pickaxe", "Pickaxe Level 2", "Pickaxe Level 3",
@@ -1174,7 +1174,7 @@ public class HUDControl : MonoBehaviour {
 				return BUTTON_PAGEUP;
 			}
 		}
-		if (!storageOn && !donateOn) {
+		if (!storageOn && !donateOn && !isSellOn()) {
 			for (int m = 0; m < menuButtonNames.Length; m++) {
 				if (buttonRect(BUTTON_MENUS + m).Contains(pos)) {
 					return BUTTON_MENUS + m;
@@ -1437,8 +1437,13 @@ public class HUDControl : MonoBehaviour {
 		return trayY() + cell();
 	}
 
+	/// <summary>
+	/// The strip runs from the player's corner (150 x 100, which PlayerBehaviourScript tests) to
+	/// the end of the tool tray. PlayerBehaviourScript measures it from the left edge, so a touch
+	/// in the corner's column gets no width and is left to it.
+	/// </summary>
 	public float getUIWidth() {
-		if (!isHudVisible()) {
+		if (!isHudVisible() || Input.mousePosition.x < trayX()) {
 			return 0f;
 		}
 		return trayX() + (TOOLTRAYSLOTS + 1) * cell();
@@ -1908,7 +1913,7 @@ public class HUDControl : MonoBehaviour {
 				drawTexture(p, panelTexture);
 				drawTexture(buttonRect(BUTTON_CLOSEPANEL), buttonTexture);
 				GUI.Label(guiRect(buttonRect(BUTTON_CLOSEPANEL)), "Close", textStyle(20, TextAnchor.MiddleCenter));
-			} else {
+			} else if (!isSellOn()) {
 				for (int m = 0; m < menuButtonNames.Length; m++) {
 					Rect b = buttonRect(BUTTON_MENUS + m);
 					drawTexture(b, buttonTexture);

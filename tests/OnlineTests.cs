@@ -22,6 +22,8 @@ public class OnlineTests
 	const string PopupConfirm = "tap 416 182";
 	const string PopupOk = "tap 516 192";
 	const string MayorsButton = "tap 960 356";
+	const string ShareButton = "tap 960 312";
+	const string MenuClose = "tap 850 520";
 	const string ScreenshotMenuFacebook = "tap 385 87";
 
 	const string RabbitFoot = "com.alterel.virtualtown.iap.rabbitfoot";
@@ -204,11 +206,9 @@ public class OnlineTests
 			Assert.Equal(logins + 1, SwrveEvents("VT.SOCIAL.LOGIN_FACEBOOK"));
 			Assert.Equal(MenuControl.Menus.FACEBOOK_LINKED_MENU, pbs.menuControl.getOpenMenu());
 
-			pbs.menuControl.closeAllMenus();
-			Play.Frames(30);
-			// The screenshot menu, opened by its number as the HUD opens menus.
-			pbs.hudcontrol.menuActivated = (int)MenuControl.Menus.SCREENSHOT_MENU;
-			Play.Frames(30);
+			// The menu closed with its corner; the screenshot menu opened with the HUD's Share button.
+			Play.Frames(60, "30 " + MenuClose);
+			Play.Frames(30, "1 " + ShareButton);
 			Play.Frames(10, "1 " + ScreenshotMenuFacebook);
 			StandInRecord post = FB.StandInGraphCalls.Last();
 			Assert.Equal("me/photos", post.Name);

@@ -482,10 +482,15 @@ public class TownspeopleTests
 		Assert.Equal(NPCControl.childCommands.HELP_FIND_BUGS, child.currentChildCommand);
 		Assert.True(Until(() => !pbs.speechDialogOn, 900));
 
-		// The mayor's record, as a tap on the mayor's figure with the pockets open shows it.
+		// A tap in the bottom-left corner turns the camera to the next view on the mayor; with the
+		// pockets open it shows the mayor's record.
 		string mayor = pbs.hudcontrol.playerName.text;
-		pbs.mayorAdoptionControl.initMayorSummary();
-		Play.Frames(2);
+		int view = pbs.newCameraPosition;
+		Tap("1 tap 75 50");
+		Assert.Equal(view + 1, pbs.newCameraPosition);
+		Assert.False(pbs.mayorAdoptionControl.mayorSummaryScreenOn);
+		Tap("1 tap 186 44");
+		Tap("1 tap 75 50");
 		Assert.Contains("Mayor " + mayor, ScreenRecord.Describe());
 		Assert.Contains("Conversations: 4", ScreenRecord.Describe());
 		Tap(TapOnScreen("Close"));
