@@ -157,11 +157,12 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 	public float[] cinemaLobbyPlayerLimits = { -13f, 9f, 13f, 1f };
 	public float[] cinemaLobbyCameraLimits = { -10f, 6f, 0f, -20f };
 
-	// The bridge over the river to the northern lands: its south and north ends and its middle.
-	// The river lies north of the ground the code keeps south of it (z -140 to -42).
-	public Vector3 bridgeStart = new Vector3(0f, 0f, -44f);
-	public Vector3 bridgeEnd = new Vector3(0f, 0f, -26f);
-	public Vector3 bridgeCenter = new Vector3(0f, 0f, -35f);
+	// The bridge over the river to the northern lands: its south and north ends and its middle,
+	// where CapitalProjectsControl.openBridge opens the path grid (x -142, z 8 to 48). The river
+	// crosses the map at z 14 to 42 there.
+	public Vector3 bridgeStart = new Vector3(-142f, 0f, 10f);
+	public Vector3 bridgeEnd = new Vector3(-142f, 0f, 46f);
+	public Vector3 bridgeCenter = new Vector3(-142f, 0f, 27.7f);
 
 	public Vector3 offscreen = new Vector3(0f, -1000f, 0f);
 	public Vector3 planeorient = Vector3.up;

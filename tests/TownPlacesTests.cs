@@ -166,15 +166,6 @@ public class TownPlacesTests
 		FirstLessonOver(pbs);
 		pbs.hudcontrol.addToCoins(2000);
 
-		// The bridge needs four townsfolk; the town has three.
-		Vector3 bridge = GameObject.Find("Bridge Sign").transform.position + Vector3.up * 3f;
-		Press(pbs, bridge, () => pbs.menuControl.isMenuOpen() && !Lesson());
-		Play.Frames(30);
-		Assert.False(cpc.projectAvailable);
-		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
-		Tap(512, 100, 40);
-		Assert.False(pbs.menuControl.isMenuOpen());
-
 		Vector3 lake = GameObject.Find("Lake Sign").transform.position + Vector3.up * 3f;
 		WalkUntilShown(pbs, lake);
 		for (int day = 1; day <= 4; day++)
@@ -205,6 +196,59 @@ public class TownPlacesTests
 		Assert.True(WaitFor(() => ScreenRecord.Describe().Contains("The lake is clean again! Look at all the wildlife."), 300));
 		Assert.True(WaitFor(() => pbs.fireworks[3].particleCount > 0, 300));
 		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TapsNorthStopAtTheBrokenBridgeUntilFivePaidDaysRepairItThenItLeadsToTheBeach()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		CapitalProjectsControl cpc = pbs.cpc;
+		FirstLessonOver(pbs);
+		pbs.hudcontrol.addToCoins(2500);
+
+		// Taps ahead walk the player north through the town; the first one north of the river
+		// sends the player to the broken bridge's south end instead.
+		Vector3 southEnd = new Vector3(-142f, 0f, 2f);
+		WalkByTaps(pbs, 512, 480, () => pbs.playerOPC.pathTarget == southEnd);
+		Assert.Contains("VT: Destination in Northern Lands True", EngineHost.Log);
+		Assert.True(WaitFor(() => pbs.player.transform.position == southEnd, 1800));
+
+		// The bridge needs four townsfolk; the town has three. A fourth moves in at the next five
+		// o'clock (as the town's beauty brings one) and is welcomed at the town hall.
+		Vector3 sign = GameObject.Find("Bridge Sign").transform.position + Vector3.up * 3f;
+		Press(pbs, sign, () => pbs.menuControl.isMenuOpen() && !Lesson());
+		Play.Frames(30);
+		Assert.False(cpc.projectAvailable);
+		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
+		Tap(512, 100, 40);
+		PreviewLabs.PlayerPrefs.SetInt("NewNPC", 1);
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		Assert.True(WaitFor(() => pbs.totalNPCs == 4 && !pbs.isCutsceneOnOrPending(), 1500));
+		WalkByTaps(pbs, 512, 480, () => pbs.playerOPC.pathTarget == southEnd);
+		Assert.True(WaitFor(() => pbs.player.transform.position == southEnd, 1800));
+
+		// Five paid days of work, then the repaired bridge opens.
+		for (int day = 1; day <= 5; day++)
+		{
+			Assert.True(WaitFor(() => Enumerable.Range(0, pbs.totalNPCs).All(n => pbs.otherCharacters[n].activeSelf && pbs.otherCharacters[n].transform.position.x < 5000f), 3000));
+			int coins = pbs.hudcontrol.coins;
+			Press(pbs, sign, () => pbs.menuControl.isMenuOpen() && !Lesson());
+			Play.Frames(30);
+			Tap(362, 100, 40);
+			Assert.Equal(coins - 500, pbs.hudcontrol.coins);
+			cpc.fiveoclockreset = true;
+			Play.Frames(10);
+		}
+		Assert.True(pbs.bridgeIsFixed);
+		Assert.True(WaitFor(() => !pbs.isCutsceneOnOrPending(), 900));
+
+		// Over the bridge, then west along the north bank to the beach (x -250 to -208, z 34 to 97).
+		WalkByTaps(pbs, 512, 480, () => pbs.player.transform.position.z > 44f);
+		WalkByTaps(pbs, 200, 400, () => pbs.player.transform.position.x < -208f);
+		Assert.True(pbs.player.transform.position.z > 34f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -480,6 +524,20 @@ public class TownPlacesTests
 			TapOn(pbs, goal);
 			WaitFor(() => Vector3.Distance(pbs.player.transform.position, new Vector3(goal.x, p.y, goal.z)) < 3f, 600);
 		}
+	}
+
+	/// Taps one point of the screen, letting the player walk there each time, until done. A tap
+	/// that lands on something lying about is not meant to pick it up (its prompt is cancelled).
+	static void WalkByTaps(PlayerBehaviourScript pbs, float x, float y, Func<bool> done)
+	{
+		for (int i = 0; i < 10 && !done(); i++)
+		{
+			WaitFor(() => !pbs.zoomCamera, 300);
+			Tap(x, y, 2);
+			WaitFor(() => done() || pbs.playerOPC.playerTargetReached, 900);
+			if (ScreenRecord.Describe().Contains("texture=\"pickCancelLabel\"")) Tap(608, 261);
+		}
+		Assert.True(done(), "the player is at " + pbs.player.transform.position);
 	}
 
 	/// How many events of the name the analytics stand-in was sent.
