@@ -336,9 +336,12 @@ public class NatureTests
 		Assert.Equal(3, bugs.Length);
 
 		TakeTool(pbs, HUDControl.ToolID.NET);
-		// The one furthest from the way out (a tap on the exit would take the player out).
+		// Into the cave, then the bug furthest from the way out (a tap on the exit would take the
+		// player out) among those on its floor (not over the wall by the way in).
 		Vector3 exit = GameObject.Find("Exit").transform.position;
-		GameObject bug = bugs.Select(i => aic.insectObjects[i]).OrderBy(o => -Vector3.Distance(o.transform.position, exit)).First();
+		WalkTo(pbs, new Vector3(exit.x, 0, exit.z + 12), 0);
+		Assert.True(Play.Until(() => bugs.Any(i => pbs.pfc.getWalkable(aic.insectObjects[i].transform.position)), 900));
+		GameObject bug = bugs.Select(i => aic.insectObjects[i]).Where(o => pbs.pfc.getWalkable(o.transform.position)).OrderBy(o => -Vector3.Distance(o.transform.position, exit)).First();
 		AllInsectControl.InsectType type = (AllInsectControl.InsectType)System.Array.IndexOf(Names(aic), bug.name);
 		WalkTo(pbs, bug.transform.position, 2f);
 		DoubleTap(pbs, bug.transform.position, 90);

@@ -501,22 +501,23 @@ public class TownPlacesTests
 		return 266 + 80 * slot;
 	}
 
-	/// Walks the player along the street (taps on the ground ahead) until the point shows well
-	/// inside the screen.
+	/// Walks the player along the street (taps on the ground ahead), or just south of a point that
+	/// lies south of it, until the point shows well inside the screen.
 	static void WalkUntilShown(PlayerBehaviourScript pbs, Vector3 at)
 	{
+		float street = at.z < -100f ? at.z - 10f : -88f;
 		for (int i = 0; i < 10; i++)
 		{
 			CloseTutorialPanel();
 			WaitFor(() => !pbs.zoomCamera, 300);
-			float x = pbs.maincamera.WorldToScreenPoint(at).x;
+			Vector3 shown = pbs.maincamera.WorldToScreenPoint(at);
 			// Clear of the menu buttons at the right.
-			if (x >= 64f && x <= 880f) return;
+			if (shown.x >= 64f && shown.x <= 880f && shown.y >= 0f && shown.y <= Screen.height) return;
 			Vector3 p = pbs.player.transform.position;
 			Vector3 goal = p;
 			for (float step = 40f; step >= 10f; step -= 5f)
 			{
-				goal = new Vector3(p.x + Mathf.Sign(at.x - p.x) * step, 0f, -88f);
+				goal = new Vector3(p.x + Mathf.Sign(at.x - p.x) * step, 0f, street);
 				Vector3 s = pbs.maincamera.WorldToScreenPoint(goal);
 				// Clear of the pockets (bottom) and the menu buttons (right).
 				if (s.x >= 120f && s.x <= 880f && s.y >= 100f && s.y <= 320f) break;
