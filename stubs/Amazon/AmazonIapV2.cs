@@ -1,9 +1,8 @@
 // Stand-in for Amazon's In-App Purchasing plugin for Unity (com.amazon.device.iap.cpt): a plain
 // stand-in, not the plugin. There is no store, no Amazon user and no network, and it answers unpaid:
 // a purchase response says FAILED and carries no receipt. Product data comes back for the skus asked
-// (this store has no price list, so the price is empty). Purchase updates list only what a test's
-// own call to AmazonIapV2Impl.StandInRecordPurchase put there; nothing in the start or the game
-// calls it. Each answer goes to the listeners at once, during the request.
+// (this store has no price list, so the price is empty). Purchase updates list no receipts. Each
+// answer goes to the listeners at once, during the request.
 using System;
 using System.Collections.Generic;
 
@@ -120,20 +119,10 @@ namespace com.amazon.device.iap.cpt
 			}
 		}
 
-		// Purchases a test recorded, and the fulfilments the game reported.
-		static readonly List<PurchaseReceipt> receipts = new List<PurchaseReceipt>();
-		public static readonly List<NotifyFulfillmentInput> Fulfilments = new List<NotifyFulfillmentInput>();
-
 		GetUserDataResponseDelegate userDataListeners;
 		GetProductDataResponseDelegate productDataListeners;
 		PurchaseResponseDelegate purchaseListeners;
 		GetPurchaseUpdatesResponseDelegate purchaseUpdatesListeners;
-
-		// For tests only: records a purchase of sku, as a restore would find it.
-		public static void StandInRecordPurchase(string sku)
-		{
-			receipts.Add(new PurchaseReceipt { Sku = sku, ReceiptId = "standin." + (receipts.Count + 1) });
-		}
 
 		static RequestOutput NewRequest()
 		{
@@ -175,7 +164,7 @@ namespace com.amazon.device.iap.cpt
 		public RequestOutput GetPurchaseUpdates(ResetInput resetInput)
 		{
 			RequestOutput output = NewRequest();
-			GetPurchaseUpdatesResponse response = new GetPurchaseUpdatesResponse { RequestId = output.RequestId, AmazonUserData = new AmazonUserData(), Receipts = new List<PurchaseReceipt>(receipts), Status = "SUCCESSFUL", HasMore = false };
+			GetPurchaseUpdatesResponse response = new GetPurchaseUpdatesResponse { RequestId = output.RequestId, AmazonUserData = new AmazonUserData(), Receipts = new List<PurchaseReceipt>(), Status = "SUCCESSFUL", HasMore = false };
 			if (purchaseUpdatesListeners != null)
 				purchaseUpdatesListeners(response);
 			return output;
@@ -183,7 +172,6 @@ namespace com.amazon.device.iap.cpt
 
 		public void NotifyFulfillment(NotifyFulfillmentInput notifyFulfillmentInput)
 		{
-			Fulfilments.Add(notifyFulfillmentInput);
 		}
 
 		public void AddGetUserDataResponseListener(GetUserDataResponseDelegate responseDelegate)

@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): a plain stand-in, not the SDK. There is
-// no network: sign-in, the graph calls and the app events stay on this machine. As from the SDK, the
-// answer to a login or a graph call comes on a later frame (a hidden object's Update hands it on),
-// so the game sees its request pending first.
+// no network: sign-in and the graph calls stay on this machine, and app events go nowhere. As from
+// the SDK, the answer to a login or a graph call comes on a later frame (a hidden object's Update
+// hands it on), so the game sees its request pending first.
 //
 // Setting: sign-in succeeds only when FB.StandInUser names a user ("First Last"). It starts from
 // the environment variable FB_STAND_IN_USER; the start and the tests may set it. With no user named,
@@ -74,15 +74,11 @@ namespace Facebook.Unity
 		}
 	}
 
-	// What the game sent: a graph call, an app event or a purchase.
+	// What the game sent: a graph call.
 	public class StandInRecord
 	{
 		public string Name;
 		public HttpMethod Method;
-		public float? Value;
-		public string Currency;
-		public WWWForm Form;
-		public Dictionary<string, object> Parameters;
 	}
 
 	// Hands the stand-in's answers to the game in its Update, from the frame after they were asked for.
@@ -104,7 +100,6 @@ namespace Facebook.Unity
 		public static string StandInUser = Environment.GetEnvironmentVariable("FB_STAND_IN_USER");
 
 		public static readonly List<StandInRecord> StandInGraphCalls = new List<StandInRecord>();
-		public static readonly List<StandInRecord> StandInAppEvents = new List<StandInRecord>();
 
 		static int postCount;
 
@@ -146,7 +141,7 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData = null)
 		{
-			StandInGraphCalls.Add(new StandInRecord { Name = query, Method = method, Form = formData });
+			StandInGraphCalls.Add(new StandInRecord { Name = query, Method = method });
 
 			StandInResult result;
 			string path = query.TrimStart('/');
@@ -193,12 +188,10 @@ namespace Facebook.Unity
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{
-			StandInAppEvents.Add(new StandInRecord { Name = logEvent, Value = valueToSum, Parameters = parameters });
 		}
 
 		public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
 		{
-			StandInAppEvents.Add(new StandInRecord { Name = "fb_mobile_purchase", Value = logPurchase, Currency = currency, Parameters = parameters });
 		}
 
 		static StandInAnswers answers;

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Etcetera plugin for Android (Prime31.EtceteraAndroid): a plain stand-in,
-// not the plugin. Nothing is shown on a device: it keeps the review prompts, web pages and local
-// notifications it was asked for.
+// not the plugin. Nothing is shown on a device: it keeps the review prompts and local notifications
+// it was asked for.
 using System.Collections.Generic;
 
 namespace Prime31
@@ -8,23 +8,18 @@ namespace Prime31
 	public class AndroidNotificationConfiguration
 	{
 		public long secondsFromNow;
-		public string title;
 		public string subtitle;
-		public string tickerText;
 
 		public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
 		{
 			this.secondsFromNow = secondsFromNow;
-			this.title = title;
 			this.subtitle = subtitle;
-			this.tickerText = tickerText;
 		}
 	}
 
 	public static class EtceteraAndroid
 	{
 		public static readonly List<string[]> ReviewRequests = new List<string[]>();
-		public static readonly List<string> WebViews = new List<string>();
 		// The notifications still scheduled, by id.
 		public static readonly Dictionary<int, AndroidNotificationConfiguration> Notifications = new Dictionary<int, AndroidNotificationConfiguration>();
 
@@ -37,7 +32,6 @@ namespace Prime31
 
 		public static void showWebView(string url)
 		{
-			WebViews.Add(url);
 		}
 
 		public static int scheduleNotification(AndroidNotificationConfiguration config)

@@ -19,11 +19,8 @@ public static class IAP
 {
 	public static List<GooglePurchase> androidPurchasedItems = new List<GooglePurchase>();
 
-	public static string PublicKey { get; private set; }
-
 	public static void init(string androidPublicKey)
 	{
-		PublicKey = androidPublicKey;
 	}
 
 	// None of the ids asked is listed by this store.

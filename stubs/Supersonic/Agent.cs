@@ -5,21 +5,12 @@ namespace Supersonic
 {
 	public static class Agent
 	{
-		public static bool Started { get; private set; }
-		public static string AppKey { get; private set; }
-		public static string UserId { get; private set; }
-		public static bool Paused { get; private set; }
-		public static int ShowRequests { get; private set; }
-
 		public static void start()
 		{
-			Started = true;
 		}
 
 		public static void initRewardedVideo(string appKey, string userId)
 		{
-			AppKey = appKey;
-			UserId = userId;
 		}
 
 		public static bool isRewardedVideoAvailable()
@@ -30,17 +21,14 @@ namespace Supersonic
 		public static void showRewardedVideo()
 		{
 			// No video is available, so nothing is shown.
-			ShowRequests++;
 		}
 
 		public static void onPause()
 		{
-			Paused = true;
 		}
 
 		public static void onResume()
 		{
-			Paused = false;
 		}
 	}
 }

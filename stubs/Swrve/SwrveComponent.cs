@@ -43,16 +43,10 @@ public class SwrveSDK
 	public readonly List<SwrveEvent> Queued = new List<SwrveEvent>();
 	public readonly List<SwrveEvent> Sent = new List<SwrveEvent>();
 
-	public int AppId { get; private set; }
-	public string ApiKey { get; private set; }
-	public string AppStore { get; private set; }
 	public string UserId { get; private set; }
 
 	internal void Init(int appId, string apiKey, SwrveConfig config)
 	{
-		AppId = appId;
-		ApiKey = apiKey;
-		AppStore = config.AppStore;
 		if (UserId == null)
 			UserId = Guid.NewGuid().ToString();
 	}
@@ -69,22 +63,22 @@ public class SwrveSDK
 
 	public void Purchase(string item, string currency, int cost, int quantity)
 	{
-		Queued.Add(new SwrveEvent { Type = "purchase", Name = item, Currency = currency, Amount = cost, Quantity = quantity });
+		Queued.Add(new SwrveEvent { Type = "purchase", Name = item });
 	}
 
 	public void CurrencyGiven(string givenCurrency, double amount)
 	{
-		Queued.Add(new SwrveEvent { Type = "currency_given", Currency = givenCurrency, Amount = amount });
+		Queued.Add(new SwrveEvent { Type = "currency_given" });
 	}
 
 	public void Iap(int quantity, string productId, double productPrice, string currency)
 	{
-		Queued.Add(new SwrveEvent { Type = "iap", Name = productId, Amount = productPrice, Currency = currency, Quantity = quantity, AppStore = AppStore });
+		Queued.Add(new SwrveEvent { Type = "iap", Name = productId });
 	}
 
 	public void IapGooglePlay(string productId, double productPrice, string currency, string purchaseData, string dataSignature)
 	{
-		Queued.Add(new SwrveEvent { Type = "iap", Name = productId, Amount = productPrice, Currency = currency, Quantity = 1, AppStore = "google", Receipt = purchaseData, Signature = dataSignature });
+		Queued.Add(new SwrveEvent { Type = "iap", Name = productId });
 	}
 
 	public void SendQueuedEvents()
@@ -107,12 +101,6 @@ namespace Swrve
 		public string Type;
 		public string Name;
 		public Dictionary<string, string> Payload;
-		public string Currency;
-		public double Amount;
-		public int Quantity;
-		public string AppStore;
-		public string Receipt;
-		public string Signature;
 	}
 }
 

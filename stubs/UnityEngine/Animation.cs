@@ -21,21 +21,18 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		readonly string stateName;
 		AnimationClip clipValue;
 		bool enabledValue;
 		float timeValue, speedValue = 1f, stamp;
 		public float weight;
 		public WrapMode wrapMode;
 
-		internal AnimationState(string name, AnimationClip clip)
+		internal AnimationState(AnimationClip clip)
 		{
-			stateName = name;
 			clipValue = clip;
 			wrapMode = clip.wrapMode;
 		}
 
-		public string name { get { return stateName; } }
 		public AnimationClip clip { get { return clipValue; } }
 		public float length { get { return clipValue.length; } }
 
@@ -117,7 +114,7 @@ namespace UnityEngine
 				return live.GetValue(this, a =>
 				{
 					Dictionary<string, AnimationState> d = new Dictionary<string, AnimationState>();
-					for (int i = 0; i < a.clips.Length; i++) d[a.clipNames[i]] = new AnimationState(a.clipNames[i], a.clips[i]);
+					for (int i = 0; i < a.clips.Length; i++) d[a.clipNames[i]] = new AnimationState(a.clips[i]);
 					return d;
 				});
 			}
@@ -130,7 +127,7 @@ namespace UnityEngine
 			Array.Resize(ref clipNames, n + 1);
 			clips[n] = clip;
 			clipNames[n] = newName;
-			states[newName] = new AnimationState(newName, clip);
+			states[newName] = new AnimationState(clip);
 			if (this.clip == null) this.clip = clip;
 		}
 
@@ -144,22 +141,13 @@ namespace UnityEngine
 					AnimationClip c = new AnimationClip();
 					c.name = name;
 					c.wrapMode = wrapMode;
-					s = new AnimationState(name, c);
+					s = new AnimationState(c);
 					states[name] = s;
 				}
 				return s;
 			}
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in states.Values)
-					if (s.enabled) return true;
-				return false;
-			}
-		}
 		public bool IsPlaying(string name) { return this[name].enabled; }
 
 		/// Plays the default clip.

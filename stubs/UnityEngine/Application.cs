@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
 		public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
 		public static bool isMobilePlatform { get { return false; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate = -1;
 
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }

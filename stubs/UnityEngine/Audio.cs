@@ -22,8 +22,8 @@ namespace UnityEngine
 		public bool mute;
 		public bool bypassEffects;
 		public bool bypassListenerEffects;
-		bool playing, paused;
-		float startAt, pausedAt, oneShotUntil = float.NegativeInfinity;
+		bool playing;
+		float startAt;
 
 		float Elapsed { get { return (Time.time - startAt) * Math.Abs(pitch); } }
 
@@ -34,14 +34,13 @@ namespace UnityEngine
 			get
 			{
 				if (playing && !loop && Ended(clip, Elapsed)) playing = false;
-				return playing || Time.time < oneShotUntil;
+				return playing;
 			}
 		}
 
 		public void Play()
 		{
 			playing = true;
-			paused = false;
 			startAt = Time.time;
 		}
 
@@ -55,31 +54,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			playing = false;
-			paused = false;
-		}
-
-		/// UnPause goes on from where it was paused.
-		public void Pause()
-		{
-			if (!isPlaying || !playing) return;
-			playing = false;
-			paused = true;
-			pausedAt = Elapsed;
-		}
-		public void UnPause()
-		{
-			if (!paused) return;
-			paused = false;
-			playing = true;
-			startAt = Time.time - pausedAt / Math.Max(Math.Abs(pitch), 1e-6f);
-		}
-
-		/// Plays the clip over whatever plays; it counts in isPlaying for its length.
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip != null && clip.length > 0f)
-				oneShotUntil = Math.Max(oneShotUntil, Time.time + clip.length / Math.Max(Math.Abs(pitch), 1e-6f));
 		}
 	}
 }

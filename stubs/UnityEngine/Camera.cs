@@ -12,20 +12,8 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public RenderTexture targetTexture;
-
-		/// The first enabled camera on an active object tagged "MainCamera".
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in Object.FindObjectsOfType<Camera>())
-					if (c.enabled && c.gameObject.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
 
 		/// The target texture's size, else the screen's.
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }

@@ -19,17 +19,10 @@ namespace UnityEngine
 			get { return gameObjectValue.name; }
 			set { gameObjectValue.name = value; }
 		}
-		public string tag
-		{
-			get { return gameObjectValue.tag; }
-			set { gameObjectValue.tag = value; }
-		}
-		public bool CompareTag(string t) { return gameObjectValue.tag == t; }
 
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
 		public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }

@@ -50,8 +50,6 @@ namespace UnityEngine
 		/// Application.internetReachability.
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-		/// Frames stepped since Reset (Time.frameCount).
-		public static int Frame { get { return Time.frameCount; } }
 		/// True while Step runs.
 		public static bool InFrame { get; private set; }
 
@@ -319,12 +317,6 @@ namespace UnityEngine
 			string line = "Exception in " + c.GetType().Name + "." + message + ": " + e.GetType().Name + ": " + e.Message + where;
 			Log.Add(line);
 			Console.Out.WriteLine(line);
-		}
-
-		/// Sends a message (e.g. OnCollisionEnter) to the running components of one object.
-		public static void SendMessage(GameObject go, string message, params object[] args)
-		{
-			foreach (Component c in go.components.ToArray()) if (c.awoken && Runs(c)) Call(c, message, args);
 		}
 
 		static void SendAll(string message, params object[] args)

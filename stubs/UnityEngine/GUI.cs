@@ -31,7 +31,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 
 	public class GUIStyle
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public bool wordWrap;
-		public bool richText;
 		public GUIStyleState normal = new GUIStyleState();
 
 		float Size { get { return fontSize > 0 ? fontSize : DefaultFontSize; } }

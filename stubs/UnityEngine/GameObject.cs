@@ -54,8 +54,6 @@ namespace UnityEngine
 			if (value) EngineHost.Activated(this);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		// ---- components ----
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -143,7 +141,6 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{

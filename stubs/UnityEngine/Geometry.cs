@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return centerValue; } set { centerValue = value; } }
 		public Vector3 size { get { return extentsValue * 2f; } set { extentsValue = value * 0.5f; } }
-		public Vector3 extents { get { return extentsValue; } set { extentsValue = value; } }
 		public Vector3 min { get { return centerValue - extentsValue; } }
 		public Vector3 max { get { return centerValue + extentsValue; } }
 
@@ -105,9 +104,6 @@ namespace UnityEngine
 			distanceValue = -Vector3.Dot(normalValue, inPoint);
 		}
 
-		public Vector3 normal { get { return normalValue; } }
-		public float distance { get { return distanceValue; } }
-
 		/// enter: the distance along the ray to the plane; false when the ray is parallel to it or
 		/// the plane lies behind the ray's origin (enter is then negative, or 0 when parallel).
 		public bool Raycast(Ray ray, out float enter)
@@ -130,6 +126,5 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
 
 		public static int touchCount { get { return frameTouches.Length; } }
 		public static Touch GetTouch(int index) { return frameTouches[index]; }
-		public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
 		public static bool multiTouchEnabled = true;
 	}
 }

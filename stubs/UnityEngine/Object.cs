@@ -145,17 +145,9 @@ namespace UnityEngine
 		// ---- destruction ----
 
 		public static void Destroy(Object obj) { EngineHost.Destroy(obj, false); }
-		public static void DestroyImmediate(Object obj) { EngineHost.Destroy(obj, true); }
-		public static void DontDestroyOnLoad(Object target) { }
 
 		// ---- finding ----
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 
 		/// The active scene objects (or their components) of the type; the array has that element type.

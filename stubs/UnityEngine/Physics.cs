@@ -73,12 +73,10 @@ namespace UnityEngine
 		public float skinWidth = 0.08f;
 		public float stepOffset = 0.3f;
 		CollisionFlags flags;
-		Vector3 velocityValue;
 		float fallSpeed;
 
 		public CollisionFlags collisionFlags { get { return flags; } }
 		public bool isGrounded { get { return (flags & CollisionFlags.Below) != 0; } }
-		public Vector3 velocity { get { return velocityValue; } }
 
 		internal override Bounds WorldBounds() { return BoxAt(transform.position); }
 
@@ -100,7 +98,7 @@ namespace UnityEngine
 			List<Collider> others = new List<Collider>();
 			foreach (Collider c in Physics.ActiveColliders())
 				if (!c.isTrigger && !c.Under(transform)) others.Add(c);
-			Vector3 start = transform.position, pos = start;
+			Vector3 pos = transform.position;
 			Bounds now = BoxAt(pos);
 
 			// Sideways: stopped by a collider it would newly overlap that stands above the step height.
@@ -148,7 +146,6 @@ namespace UnityEngine
 			}
 
 			transform.position = pos;
-			velocityValue = Time.deltaTime > 0f ? (pos - start) / Time.deltaTime : Vector3.zero;
 			flags = result;
 			return result;
 		}
@@ -172,16 +169,13 @@ namespace UnityEngine
 
 		internal Collision(Collider other) { this.other = other; }
 
-		public Collider collider { get { return other; } }
 		public GameObject gameObject { get { return other.gameObject; } }
-		public Transform transform { get { return other.transform; } }
 	}
 
 	public static class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 

@@ -326,14 +326,7 @@ namespace UnityEngine
 	/// Points set one by one (the list grows to the highest index set).
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[0];
-
-		public void SetPosition(int index, Vector3 position)
-		{
-			if (index >= positions.Length) Array.Resize(ref positions, index + 1);
-			positions[index] = position;
-		}
-		public Vector3 GetPosition(int index) { return positions[index]; }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public class Mesh : Object

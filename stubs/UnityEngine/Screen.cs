@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		public static int width { get; internal set; }
 		public static int height { get; internal set; }
-		public static float dpi { get { return 160f; } }
 		/// SleepTimeout.NeverSleep or SystemSetting; kept, nothing sleeps here.
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 	}
