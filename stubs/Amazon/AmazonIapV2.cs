@@ -75,7 +75,6 @@ namespace com.amazon.device.iap.cpt
 
 	public class PurchaseResponse
 	{
-		public string RequestId;
 		public PurchaseReceipt PurchaseReceipt;
 		public string Status;
 	}
@@ -155,7 +154,7 @@ namespace com.amazon.device.iap.cpt
 		public RequestOutput Purchase(SkuInput skuInput)
 		{
 			RequestOutput output = NewRequest();
-			PurchaseResponse response = new PurchaseResponse { RequestId = output.RequestId, PurchaseReceipt = null, Status = "FAILED" };
+			PurchaseResponse response = new PurchaseResponse { PurchaseReceipt = null, Status = "FAILED" };
 			if (purchaseListeners != null)
 				purchaseListeners(response);
 			return output;

@@ -1,5 +1,5 @@
 // Stand-in for the game engine (UnityEngine): not the engine; legacy Animation keeps which clips
-// play, their weights and times. A state's time is worked out when read, from Time.time and its
+// play and their times. A state's time is worked out when read, from Time.time and its
 // speed since it was last set; a clip that plays once stops (time back to 0) at its end.
 using System;
 using System.Collections.Generic;
@@ -24,7 +24,6 @@ namespace UnityEngine
 		AnimationClip clipValue;
 		bool enabledValue;
 		float timeValue, speedValue = 1f, stamp;
-		public float weight;
 		public WrapMode wrapMode;
 
 		internal AnimationState(AnimationClip clip)
@@ -79,12 +78,11 @@ namespace UnityEngine
 		}
 
 		/// Starts from the beginning unless it is already playing.
-		internal void Start(float toWeight)
+		internal void Start()
 		{
 			Advance();
 			if (!enabledValue) timeValue = 0f;
 			enabledValue = true;
-			weight = toWeight;
 		}
 
 		internal void Halt()
@@ -104,7 +102,6 @@ namespace UnityEngine
 		string[] clipNames = new string[0];
 		AnimationClip[] clips = new AnimationClip[0];
 		static readonly ConditionalWeakTable<Animation, Dictionary<string, AnimationState>> live = new ConditionalWeakTable<Animation, Dictionary<string, AnimationState>>();
-		public AnimationClip clip;
 		public WrapMode wrapMode = WrapMode.Default;
 
 		Dictionary<string, AnimationState> states
@@ -128,7 +125,6 @@ namespace UnityEngine
 			clips[n] = clip;
 			clipNames[n] = newName;
 			states[newName] = new AnimationState(clip);
-			if (this.clip == null) this.clip = clip;
 		}
 
 		public AnimationState this[string name]
@@ -150,40 +146,27 @@ namespace UnityEngine
 
 		public bool IsPlaying(string name) { return this[name].enabled; }
 
-		/// Plays the default clip.
-		public bool Play()
-		{
-			if (clip == null) return false;
-			if (!states.ContainsKey(clip.name)) AddClip(clip, clip.name);
-			return Play(clip.name);
-		}
-
 		/// Stops the others; the named one plays on if it is already playing, else from its start.
 		public bool Play(string animation)
 		{
 			AnimationState target = this[animation];
 			foreach (AnimationState s in states.Values)
 				if (s != target) s.Halt();
-			target.Start(1f);
+			target.Start();
 			return true;
 		}
 
 		/// As Play: the fade is not modelled, the others stop at once.
 		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
-		/// Moves the named state to targetWeight, leaving the others; weight 0 stops it.
+		/// Plays the named state if targetWeight is above 0, else stops it, leaving the others.
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
 			AnimationState s = this[animation];
-			if (targetWeight > 0f) s.Start(targetWeight);
+			if (targetWeight > 0f) s.Start();
 			else s.Halt();
 		}
 
-		public void Stop()
-		{
-			foreach (AnimationState s in states.Values) s.Halt();
-		}
 		public void Stop(string name) { this[name].Halt(); }
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
 		public static void LoadLevel(int index) { EngineHost.LoadedLevels.Add(index.ToString()); }
-		public static void LoadLevel(string name) { EngineHost.LoadedLevels.Add(name); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
 

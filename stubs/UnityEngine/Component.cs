@@ -22,9 +22,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
 	}

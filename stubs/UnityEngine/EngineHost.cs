@@ -92,8 +92,6 @@ namespace UnityEngine
 			Resources.types.Clear();
 		}
 
-		public static void Seed(int seed) { Random.InitState(seed); }
-
 		public static void SetScreen(int width, int height)
 		{
 			Screen.width = width;
@@ -206,7 +204,6 @@ namespace UnityEngine
 				Touch t = new Touch();
 				t.fingerId = i;
 				t.position = nextTouches[i];
-				t.tapCount = 1;
 				t.phase = TouchPhase.Began;
 				foreach (Touch b in before)
 				{

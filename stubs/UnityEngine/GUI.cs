@@ -21,11 +21,9 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text = "";
-		public Texture image;
 
 		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
 	}
 
 	public class GUIStyleState
@@ -94,10 +92,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = Color.white;
-		public static Color backgroundColor = Color.white;
-		public static Color contentColor = Color.white;
 		public static bool enabled = true;
-		public static int depth;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
 		// Open groups: each one's rect and the clip (both in GUI space before the matrix).
@@ -109,9 +104,8 @@ namespace UnityEngine
 		/// Back to the state an OnGUI starts with (the name that has focus stays).
 		internal static void Reset()
 		{
-			color = backgroundColor = contentColor = Color.white;
+			color = Color.white;
 			enabled = true;
-			depth = 0;
 			matrix = Matrix4x4.identity;
 			groups.Clear();
 			clips.Clear();
@@ -155,7 +149,6 @@ namespace UnityEngine
 			item.text = text;
 			item.texture = texture != null ? texture.name : null;
 			item.color = color;
-			item.name = nextControlName;
 			item.focused = nextControlName != null && nextControlName == focusedControl;
 			nextControlName = null;
 			ScreenRecord.Add(item);
@@ -163,9 +156,6 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Record("Label", position, text, null); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text, null); }
-		public static void Label(Rect position, Texture image) { Record("Label", position, null, image); }
-		public static void Label(Rect position, GUIContent content) { Record("Label", position, content.text, content.image); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content.text, content.image); }
 
 		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, null, image); }
 
@@ -173,19 +163,12 @@ namespace UnityEngine
 
 		/// True in the frame the mouse button is released over it (and the GUI is enabled).
 		public static bool Button(Rect position, string text) { Record("Button", position, text, null); return Click(position); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-		public static bool Button(Rect position, Texture image) { Record("Button", position, null, image); return Click(position); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, image); }
-		public static bool Button(Rect position, GUIContent content) { Record("Button", position, content.text, content.image); return Click(position); }
 
 		static bool Click(Rect position) { return enabled && Input.GetMouseButtonUp(0) && MouseOver(position); }
 
 		/// No keyboard input comes in here, so the text comes back as it went in (cut to maxLength).
-		public static string TextField(Rect position, string text) { return TextField(position, text, -1, null); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Text("TextField", position, text, maxLength); }
-		public static string TextArea(Rect position, string text) { return TextArea(position, text, -1, null); }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1, style); }
 		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return Text("TextArea", position, text, maxLength); }
 
 		static string Text(string kind, Rect position, string text, int maxLength)

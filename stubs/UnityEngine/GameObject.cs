@@ -75,11 +75,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
 
 		public T[] GetComponents<T>()
 		{

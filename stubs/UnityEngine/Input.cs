@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
-		public int tapCount { get; internal set; }
 	}
 
 	public static class Input
@@ -31,6 +30,5 @@ namespace UnityEngine
 
 		public static int touchCount { get { return frameTouches.Length; } }
 		public static Touch GetTouch(int index) { return frameTouches[index]; }
-		public static bool multiTouchEnabled = true;
 	}
 }

@@ -50,8 +50,6 @@ namespace UnityEngine
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return copy;
 		}
-		public static Object Instantiate(Object original) { return Clone(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
 
 		static Transform TransformOf(Object o)
 		{

@@ -21,11 +21,9 @@ namespace UnityEngine
 		public void Clear() { count = 0; }
 	}
 
-	/// The legacy emitter: particles per second between minEmission and maxEmission while emit is on.
+	/// The legacy emitter: particles per second up to maxEmission.
 	public class ParticleEmitter : Component
 	{
-		public bool emit = true;
-		public float minEmission = 50f;
 		public float maxEmission = 50f;
 	}
 }

@@ -189,9 +189,6 @@ namespace UnityEngine
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		/// The nearest collider box the ray enters within maxDistance, on a layer in layerMask; a
@@ -202,7 +199,6 @@ namespace UnityEngine
 			Ray ray = new Ray(origin, direction);
 			bool found = false;
 			float best = maxDistance;
-			Bounds bestBox = new Bounds();
 			foreach (Collider c in ActiveColliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
@@ -210,30 +206,13 @@ namespace UnityEngine
 				float d;
 				if (b.Contains(origin) || !b.IntersectRay(ray, out d) || d > best) continue;
 				best = d;
-				bestBox = b;
 				hitInfo.collider = c;
 				found = true;
 			}
 			if (!found) return false;
-			Vector3 p = ray.GetPoint(best);
-			hitInfo.point = p;
+			hitInfo.point = ray.GetPoint(best);
 			hitInfo.distance = best;
-			hitInfo.normal = FaceNormal(bestBox, p);
 			return true;
-		}
-
-		/// The outward normal of the box face nearest the point.
-		static Vector3 FaceNormal(Bounds b, Vector3 p)
-		{
-			Vector3 lo = b.min, hi = b.max, n = Vector3.zero;
-			float best = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				float dl = Math.Abs(p[i] - lo[i]), dh = Math.Abs(p[i] - hi[i]);
-				if (dl < best) { best = dl; n = Vector3.zero; n[i] = -1f; }
-				if (dh < best) { best = dh; n = Vector3.zero; n[i] = 1f; }
-			}
-			return n;
 		}
 
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();

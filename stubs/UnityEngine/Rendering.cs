@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format = TextureFormat.RGBA32;
 
 		internal Texture2D() { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
@@ -30,7 +29,6 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 		}
 
 		Color[] Pixels
@@ -85,7 +83,6 @@ namespace UnityEngine
 
 		/// The same raw encoding as EncodeToPNG.
 		public byte[] EncodeToJPG() { return EncodeToPNG(); }
-		public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 
 		static byte Byte(float v) { return (byte)Math.Round(Math.Max(0f, Math.Min(1f, v)) * 255f); }
 
@@ -143,7 +140,6 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		Color[] pixels;
-		public int depth;
 		public bool useMipMap;
 
 		/// Where ReadPixels reads from (null: the screen).
@@ -154,7 +150,6 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
 		}
 
 		Color[] Pixels
@@ -377,14 +372,12 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
 		public Color color = Color.white;
-		public float range = 10f;
 		/// The texture projected by the light (cloud shadows).
 		public Texture cookie;
 	}
@@ -393,6 +386,5 @@ namespace UnityEngine
 	{
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		public static bool fog;
-		public static Color fogColor = Color.gray;
 	}
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 			return best == null ? null : Load(path, types[best]);
 		}
 
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string key = systemTypeInstance.FullName + ":" + path;

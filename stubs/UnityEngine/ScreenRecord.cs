@@ -10,8 +10,8 @@ namespace UnityEngine
 	public static class ScreenRecord
 	{
 		/// One thing OnGUI drew. rect: on the screen in GUI pixels (origin top-left), after groups
-		/// and GUI.matrix; texture: the texture's name; color: GUI.color then; name: the control
-		/// name set by GUI.SetNextControlName; focused: that name has the keyboard focus.
+		/// and GUI.matrix; texture: the texture's name; color: GUI.color then; focused: the control
+		/// name set by GUI.SetNextControlName has the keyboard focus.
 		public class Item
 		{
 			public string kind;
@@ -19,7 +19,6 @@ namespace UnityEngine
 			public string text;
 			public string texture;
 			public Color color;
-			public string name;
 			public bool focused;
 		}
 
