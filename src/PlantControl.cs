@@ -146,7 +146,8 @@ public class PlantControl : MonoBehaviour {
 		plantX[i] = x;
 		plantZ[i] = z;
 		plantedTime[i] = planted;
-		plantWateredTime[i] = watered;
+		// A seed just sown has had no water: its watered time is before its planting.
+		plantWateredTime[i] = (type == 1) ? planted - 1 : watered;
 		plantFertilized[i] = fertilized;
 		plantGrowthComplete[i] = false;
 
@@ -228,11 +229,11 @@ public class PlantControl : MonoBehaviour {
 	}
 
 	// A plant is grown once its growing time has passed and it has had water since it was put in
-	// the ground.
+	// the ground (in the same second or later).
 	void updateGrowth(int i, long time) {
 		long need = getGrowTime(i);
 		long age = time - plantedTime[i];
-		if (age >= need && plantWateredTime[i] > plantedTime[i]) {
+		if (age >= need && plantWateredTime[i] >= plantedTime[i]) {
 			setGrowthComplete(i);
 			return;
 		}

@@ -1315,6 +1315,16 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 
 						}
 
+						if ( !dragMap )
+
+						{
+
+							cameraFocus = player.transform.position;
+
+							cameraFocusStart = player.transform.position;
+
+						}
+
 						dragMap = true;
 
 						return;

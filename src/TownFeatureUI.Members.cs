@@ -352,6 +352,8 @@ public partial class TownFeatureUI : MonoBehaviour
 		}
 		for (int i = 0; i < uiBoxID.Length; i++) {
 			uiBoxID[i] = (i < categorytots[cat]) ? i : 0;
+			// Boxes wait beside the carousel (x 10) until its update moves one into view.
+			uiBox[i].transform.position = new Vector3(10f, 0f, 0f);
 		}
 		resetScroll();
 	}

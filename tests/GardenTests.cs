@@ -225,6 +225,52 @@ public class GardenTests
 	}
 
 	[Fact]
+	public void ShovelDigsWhereTappedAfterLeavingABuilding()
+	{
+		PlayerBehaviourScript pbs = NewGame();
+		// (the first day's lesson on the old tools, half a minute in, read and closed)
+		Until(() => ScreenRecord.Describe().Contains("Your old tools are lying around town."), 900);
+		ClosePanel();
+		// Into the town hall and out again (the way out sets the camera's focus at the door), then
+		// two taps that walk the player away from it.
+		Vector3 door = GameObject.Find("TownHall").transform.position;
+		Play.Frames(3, TapAt(pbs, 1, door));
+		UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Play.Frames(30, "1 tap 512 300");
+		Play.Frames(60);
+		Play.Frames(3, TapAt(pbs, 1, GameObject.Find("Exit").transform.position));
+		UntilClosingLessons(pbs, () => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+		for (int k = 1; k <= 2; k++)
+		{
+			Play.Frames(3, TapAt(pbs, 1, new Vector3(door.x + 12 * k, 0, door.z - 4)));
+			UntilClosingLessons(pbs, () => pbs.playerOPC.playerTargetReached, 400);
+		}
+		TakeInHand(pbs, HUDControl.UIObjectID.TOOL, 3);
+
+		// Twice: the double tap beside the player leaves the camera where it is, on the player, and
+		// the hole is dug where it was tapped.
+		for (int k = 1; k <= 2; k++)
+		{
+			ClosePanel();
+			Vector3 spot = FreeSpot(pbs);
+			Vector3 camera = pbs.maincamera.transform.position;
+			Play.Frames(30, TapAt(pbs, 1, spot), TapAt(pbs, 4, spot));
+			Assert.True(Vector3.Distance(camera, pbs.maincamera.transform.position) < 1f);
+			Play.Frames(3, TapOn(1, pbs.shovelLabel));
+			Assert.True(UntilClosingLessons(pbs, () => pbs.testHoleExistsAt(spot) && !pbs.shovelInUse, 300));
+			Assert.Equal(k, pbs.totalholes);
+		}
+
+		// A double tap on a building (the town hall's front, beside its door): the target says it is
+		// not ground to dig.
+		Vector3 wall = door + new Vector3(8, 1, 0);
+		Play.Frames(30, TapAt(pbs, 1, wall), TapAt(pbs, 4, wall));
+		Assert.Contains(EngineHost.Log, l => l.Contains("VT: Shovel target is non-walkable"));
+		Assert.False(pbs.shovelLabel.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void SeedIsSownWateredSprayedPickedAndReplanted()
 	{
 		PlayerBehaviourScript pbs = NewGame();
@@ -244,12 +290,13 @@ public class GardenTests
 		Assert.Equal(0, pbs.totalholes);
 		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.SEED, 0));
 		Assert.Equal(seeds + 1, pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits - 1, PortraitGrabber.TOTALSEEDS]);
+		Assert.True(pc.plantWateredTime[n] < pc.plantedTime[n]);
 
-		// The watering can: a tap on the seedling waters it.
+		// The watering can: a tap on the seedling waters it (in the sowing second or later).
 		TakeInHand(pbs, HUDControl.UIObjectID.TOOL, 12);
 		Play.Frames(10, TapAt(pbs, 1, spot));
 		Until(() => !pbs.playerWateringPlant);
-		Assert.True(pc.plantWateredTime[n] > pc.plantedTime[n]);
+		Assert.True(pc.plantWateredTime[n] >= pc.plantedTime[n]);
 		long watered = pc.plantWateredTime[n];
 		PutAway(pbs, HUDControl.UIObjectID.TOOL, 12);
 		Assert.False(pbs.playerHasWateringCan);
@@ -305,9 +352,10 @@ public class GardenTests
 
 		// Plant food (strength 1) on the buttercup: fertilised and watered.
 		TakeInHand(pbs, HUDControl.UIObjectID.GARDENING, 0);
+		long fed = pbs.systemTime;
 		UseOnPlant(pbs, b);
 		Assert.Equal(1, pc.plantFertilized[bu]);
-		Assert.InRange(pc.plantWateredTime[bu], pbs.systemTime - 5, pbs.systemTime);
+		Assert.InRange(pc.plantWateredTime[bu], fed, pbs.systemTime);
 
 		// The mutation spray turns the daisy into the next species up, a tulip, bred for the first time.
 		TakeInHand(pbs, HUDControl.UIObjectID.GARDENING, 5);
@@ -415,12 +463,13 @@ public class GardenTests
 
 		// The irrigation system bought (the store's answer to the purchase): the sprinklers come on
 		// and water the garden; the next watering is due in 8 hours.
+		long bought = pbs.systemTime;
 		pbs.iapControl.makePurchase(8);
 		Play.Frames(40);
 		Assert.True(pbs.irrigationControl.botanicalGardenSprinkler.activeSelf);
 		Assert.True(pc.plantGrowthComplete[inGarden]);
 		Assert.False(pc.plantGrowthComplete[outside]);
-		Assert.InRange(PlayerPrefs.GetLong("NextIrrigation") - pbs.systemTime, 28790, 28800);
+		Assert.InRange(PlayerPrefs.GetLong("NextIrrigation"), bought + 28800, pbs.systemTime + 28800);
 		Assert.True(PlayerPrefs.GetBool("Irrigation"));
 		Assert.Empty(EngineHost.Exceptions);
 	}

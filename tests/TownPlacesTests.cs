@@ -127,6 +127,66 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void StoreCarouselSellsTheCentredItemAfterAnotherCategory()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		// Two tools at 100, two packs of vegetable seeds at 50, and one coin short of the dearest
+		// gardening item (1500).
+		pbs.hudcontrol.addToCoins(1799);
+		FirstLessonOver(pbs);
+		EnterBy(pbs, "Store", PlayerBehaviourScript.ROOMIDS.GENERAL_STORE);
+		TalkThrough(pbs);
+		TownFeatureUI ui = pbs.townFeatureUI;
+		Action<int> tab = c => Tap(ui.categoryBox[c].pixelInset.center.x, ui.categoryBox[c].pixelInset.center.y, 30);
+		Action next = () => Tap(760, 228, 30);
+		Func<string> popup = () =>
+		{
+			Tap(512, 228);
+			Assert.True(pbs.menuControl.isPopupOn());
+			return Shown("popupDescription");
+		};
+		Action<string> answer = texture =>
+		{
+			ScreenRecord.Item button = ScreenRecord.Items.Last(i => i.texture == texture);
+			Tap(button.rect.center.x, Screen.height - button.rect.center.y);
+		};
+
+		// The tools: the Shovel (tenth) and the Watering Can (twelfth) bought.
+		tab(1);
+		for (int i = 0; i < 9; i++) next();
+		Assert.Equal("Shovel", popup());
+		answer("buttons 1");
+		next();
+		next();
+		Assert.Equal("Watering Can", popup());
+		answer("buttons 1");
+
+		// The gardening items, one by one: the popup names the one label at the centre; the
+		// sixth and seventh, the carrot and potato seeds, are bought.
+		tab(4);
+		for (int i = 0; i < 20; i++)
+		{
+			string[] centre = ui.textTitle.Where(t => t.enabled && t.transform.position.x >= 0.1f && t.transform.position.x <= 0.9f).Select(t => t.text).ToArray();
+			string name = popup();
+			Assert.Equal(new[] { name }, centre);
+			bool buy = i == 5 || i == 6;
+			if (buy) Assert.Equal(pbs.hudcontrol.getObjectStringID((int)HUDControl.UIObjectID.VEGSEEDPACKS, i - 5), name);
+			answer(buy ? "buttons 1" : "buttons 2");
+			next();
+		}
+		Assert.Equal(1499, pbs.hudcontrol.coins);
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.VEGSEEDPACKS, 0));
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.VEGSEEDPACKS, 1));
+
+		// The last, at 1500 coins, is too dear: the coin store opens instead.
+		Tap(512, 228);
+		Assert.False(pbs.menuControl.isPopupOn());
+		Assert.Equal(MenuControl.Menus.COINS_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Equal(1499, pbs.hudcontrol.coins);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// ---- job 24: the bank
 
 	[Fact]
