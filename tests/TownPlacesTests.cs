@@ -61,6 +61,11 @@ public class TownPlacesTests
 		Assert.Equal(20000 - cost, pbs.hudcontrol.coins);
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.MINERAL, 3));
 		Assert.Equal((char)1, PreviewLabs.PlayerPrefs.GetString("SoldItems")[0]);
+
+		// The panel's close corner closes it, and no HUD menu under it opens.
+		Tap(960, 480);
+		Assert.False(pbs.storeInteractionControl.sellOpen);
+		Assert.False(pbs.menuControl.isMenuOpen());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
