@@ -64,6 +64,8 @@ public class CharacterGeneration : MonoBehaviour {
 	/// <summary>1 for grown-ups, down to 0.5 for the youngest child: the body's scale.</summary>
 	public float heightAdjust = 1.0f;
 	public bool dontAge;
+	/// <summary>The game's clock (pbs.systemTime) that age was last counted up to; 0 while held.</summary>
+	public long ageTime;
 	public bool isAdopted;
 	public bool isHUD;
 
@@ -178,6 +180,7 @@ public class CharacterGeneration : MonoBehaviour {
 
 	void Update () {
 		if (isHUD || dontAge) {
+			ageTime = 0;
 			return;
 		}
 		if (isPlayer()) {
@@ -185,8 +188,13 @@ public class CharacterGeneration : MonoBehaviour {
 			if (pbs.loaded && pbs.playerAge > 0) {
 				age = pbs.playerAge;
 			}
-		} else {
-			age += Time.deltaTime / SECONDSPERYEAR;
+		} else if (pbs.loaded) {
+			// By the game's clock, as the mayor ages: the time since the age was counted (in the
+			// save, since it was saved) is added, whether the game ran or not.
+			if (ageTime > 0) {
+				age += (pbs.systemTime - ageTime) / SECONDSPERYEAR;
+			}
+			ageTime = pbs.systemTime;
 		}
 	}
 
@@ -294,12 +302,15 @@ public class CharacterGeneration : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Writes the look and age from pos on, each value shifted so no char is 0. Returns the next
-	/// position.
+	/// Writes the look, the age and its clock time (the bits above 22, then two 11-bit parts) from
+	/// pos on, each value shifted so no char is 0. Returns the next position.
 	/// </summary>
 	public int saveCG(char[] data, int pos) {
 		data[pos++] = (char)((int)npcGender + 1);
 		data[pos++] = (char)(Mathf.RoundToInt(age * 100f) + 1);
+		data[pos++] = (char)((ageTime >> 22) + 1);
+		data[pos++] = (char)(((ageTime >> 11) & 2047) + 1);
+		data[pos++] = (char)((ageTime & 2047) + 1);
 		data[pos++] = (char)(randomTop + 2);
 		data[pos++] = (char)(randomBottom + 2);
 		data[pos++] = (char)(randomFootwear + 2);
@@ -316,6 +327,7 @@ public class CharacterGeneration : MonoBehaviour {
 	public int loadCG(char[] data, int pos) {
 		npcGender = (gender)(data[pos++] - 1);
 		age = (data[pos++] - 1) / 100f;
+		ageTime = ((long)(data[pos++] - 1) << 22) + ((data[pos++] - 1) << 11) + (data[pos++] - 1);
 		randomTop = data[pos++] - 2;
 		randomBottom = data[pos++] - 2;
 		randomFootwear = data[pos++] - 2;

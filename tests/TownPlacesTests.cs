@@ -24,6 +24,7 @@ public class TownPlacesTests
 		EnterBy(pbs, "Store", PlayerBehaviourScript.ROOMIDS.GENERAL_STORE);
 
 		// Felix greets a first visitor by himself, then shows his stock: tap the item, confirm.
+		Assert.True(WaitFor(() => pbs.otherSpeechTextFull.Replace("\n", " ").Contains("Welcome to my store! I'm Felix Middlesome."), 300));
 		TalkThrough(pbs);
 		Assert.True(pbs.townFeatureUI.townStoreUIOn);
 		Tap(512, 228);

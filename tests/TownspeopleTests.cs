@@ -361,6 +361,8 @@ public class TownspeopleTests
 		pbs.adoptionWoman.transform.position = pbs.player.transform.position + new Vector3(5, 0, 4);
 		Play.Frames(5);
 		Play.Frames(2, TapOn(pbs, pbs.adoptionWoman.transform.position));
+		Assert.True(Until(() => pbs.speechDialogOn, 300));
+		Assert.Equal("Miss Goode", pbs.otherSpeechName.text);
 		Assert.True(Until(() => pbs.mayorAdoptionControl.childAdoptionScreenOn, 1200));
 		Play.Frames(2);
 		Assert.Contains("Choose a child to adopt.", ScreenRecord.Describe());
@@ -400,6 +402,12 @@ public class TownspeopleTests
 		string name = child.characterName;
 		float age = child.cg.age;
 		Play.Frames(2, "1 pause");
+		// The next run is a day later: the clock is moved on 24 hours (the game's time skip, kept
+		// with the saved game) after the save.
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		PreviewLabs.PlayerPrefs.saveGameOnDevice(0);
 
 		PlayerBehaviourScript again = Play.Reload(data);
 		Assert.True(again.childAdopted);
@@ -407,7 +415,8 @@ public class TownspeopleTests
 		Assert.Equal(name, back.characterName);
 		Assert.True(back.isAdopted);
 		Assert.Equal(NPCControl.childCommands.GO_PLAY, back.currentChildCommand);
-		Assert.Equal((int)age, (int)back.cg.age);
+		// A year for every 8 hours of the clock, as the mayor ages.
+		Assert.InRange(back.cg.age, age + 3f, age + 3.1f);
 		Assert.False(again.adoptionWoman.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -449,13 +458,19 @@ public class TownspeopleTests
 	{
 		PlayerBehaviourScript pbs = NewTown();
 		NPCControl child = AdoptAChild(pbs);
+		float adopted = child.cg.age;
 		Assert.True(Until(() => !pbs.cutsceneOn, 1200));
 		ClosePanel();
 
-		// Grown to 12 and ready to learn (the daily reset says so), the child comes to ask.
-		child.cg.age = 12f;
+		// The clock moves on (the game's time skip, 8 hours a time) and the child grows a year each
+		// time, as the mayor does; at 10, ready to learn (the daily reset says so), it comes to ask.
+		int years = 0;
+		for (; adopted + years < 10f; years++)
+			pbs.timeAdvance();
+		Play.Frames(2);
+		Assert.InRange(child.cg.age, adopted + years, adopted + years + 0.1f);
+		Assert.Equal(20 + years, pbs.playerAge);
 		child.changeHitPoints(10);
-		PreviewLabs.PlayerPrefs.SetBool("ChildReadyToLearn", true);
 		child.setActionIdle(1f);
 		Assert.True(UntilClosingLessons(pbs, () => pbs.speechDialogOn && ScreenRecord.Items.Any(i => i.text != null && i.text.StartsWith("> ")), 1800));
 		Assert.Contains("What should I learn?", ScreenRecord.Describe());
@@ -497,7 +512,7 @@ public class TownspeopleTests
 		Assert.False(pbs.mayorAdoptionControl.mayorSummaryScreenOn);
 
 		// At 60 the mayor retires (seen when the clock's minute turns) and the child takes over.
-		pbs.playerBornTime -= 40 * 28800;
+		pbs.playerBornTime -= (60 - pbs.playerAge) * 28800;
 		Play.Frames(2);
 		Assert.Equal(60f, pbs.playerOPC.cg.age);
 		pbs.pTimeOfDayMinutes = -1f;
@@ -514,7 +529,9 @@ public class TownspeopleTests
 		Assert.Equal(child.characterName, PreviewLabs.PlayerPrefs.GetString("MayorName"));
 		Assert.False(pbs.childAdopted);
 		Assert.False(child.gameObject.activeSelf);
+		// As each new mayor, at 20 by the clock.
 		Play.Frames(30);
+		Assert.Equal(20, pbs.playerAge);
 		Assert.Equal(20f, pbs.playerOPC.cg.age);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -661,7 +678,9 @@ public class TownspeopleTests
 		GoThrough(pbs, "Tent Door", true);
 		Assert.Equal(PlayerBehaviourScript.ROOMIDS.TENT, pbs.insideRoomID);
 
-		// After the greeting the stall opens; the middle item is bought.
+		// The trader greets with a name, then the stall opens; the middle item is bought.
+		string trader = new[] { "Madame Vaduva", "Reginald Foster", "Wilburt Moss", "Cuthbert Gibbs" }[pbs.tentControl.currentTrader];
+		Assert.True(Until(() => pbs.otherSpeechTextFull.Replace("\n", " ").Contains("Hello! I'm " + trader + ". I travel"), 900));
 		Assert.True(Until(() => pbs.townFeatureUI.townStoreUIOn, 1800));
 		Play.Frames(60);
 		string item = ShownText("textTitle", 512f);
