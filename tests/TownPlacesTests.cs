@@ -321,13 +321,15 @@ public class TownPlacesTests
 	// ---- job 26: the museum
 
 	[Fact]
-	public void MuseumCuratorTakesEachBugOnceAndTheBugRoomShowsIt()
+	public void MuseumTakesTwoBugsButNotTheNetAndATappedExhibitIsNamedAndMovesAlone()
 	{
 		PlayerBehaviourScript pbs = Play.NewGame();
 		FirstLessonOver(pbs);
-		int bug = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 5);
-		int again = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 5);
-		string name = pbs.hudcontrol.getObjectStringID((int)HUDControl.UIObjectID.BUG, 5);
+		// The old bug net lies close by; a tap on it picks it up.
+		Press(pbs, pbs.tutorialControl.getInitialToolLocation(0), () => pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, 0));
+		int net = pbs.hudcontrol.getIconSelected(HUDControl.UIObjectID.TOOL, 0);
+		int butterfly = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 5);
+		int beetle = pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, 20);
 		EnterBy(pbs, "Museum Door", PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY);
 
 		// The curator greets a first visitor by himself; his talk ends on the donations panel.
@@ -335,23 +337,51 @@ public class TownPlacesTests
 		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("CuratorMet"));
 		Vector2 panel = LabelCentre("Drop an object here");
-		Play.Frames(40, "1 drag " + SlotX(bug) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
-		Assert.Contains("text=\"Thank you for your donation of the " + name + "!\"", ScreenRecord.Describe());
-		Assert.Equal(1, pbs.museumCollections.getTotalBugDonations());
-		// The same bug again is turned down and stays in the pockets.
-		Play.Frames(40, "1 drag " + SlotX(again) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		foreach (int slot in new[] { butterfly, beetle })
+		{
+			string name = pbs.hudcontrol.getObjectStringID((int)HUDControl.UIObjectID.BUG, slot == butterfly ? 5 : 20);
+			Play.Frames(40, "1 drag " + SlotX(slot) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+			Assert.Contains("text=\"Thank you for your donation of the " + name + "!\"", ScreenRecord.Describe());
+		}
+		Assert.Equal(2, pbs.museumCollections.getTotalBugDonations());
+		// The net is turned down and stays in the pockets.
+		Play.Frames(40, "1 drag " + SlotX(net) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
 		Assert.Contains("text=\"The museum can't take this.\"", ScreenRecord.Describe());
-		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, 5));
-		Assert.Equal(1, pbs.museumCollections.getTotalBugDonations());
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, 0));
 
-		// In the bug room the donated bug is on show, and only it.
+		// In the bug room the two donated bugs are on show, and only they.
 		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
 		Vector3 door = GameObject.Find("Bug Collection").transform.position;
 		Press(pbs, door, () => pbs.playerEntersHousePhase > 0);
 		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0, 1500));
-		Assert.True(pbs.museumCollections.bugExhibits[5].activeInHierarchy);
-		Assert.Equal(1, pbs.museumCollections.bugExhibits.Count(e => e.activeInHierarchy));
+		GameObject[] exhibits = pbs.museumCollections.bugExhibits;
+		Assert.Equal(new[] { 5, 20 }, Enumerable.Range(0, exhibits.Length).Where(i => exhibits[i] != null && exhibits[i].activeInHierarchy));
+
+		// A tap on each names it at the top of the screen, and it alone moves about its place, for
+		// the five seconds of the tap.
+		TapExhibit(pbs, exhibits[5], exhibits[20], "Blue Morpho Butterfly");
+		TapExhibit(pbs, exhibits[20], exhibits[5], "Goliath Beetle");
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// Taps the exhibit where it shows: its name comes up on the screen, and over the next frames
+	/// it moves (within a unit and a half of its place) while the tap lasts, and the other not.
+	static void TapExhibit(PlayerBehaviourScript pbs, GameObject exhibit, GameObject other, string name)
+	{
+		Vector3 place = exhibit.transform.position, otherPlace = other.transform.position;
+		Vector3 s = pbs.maincamera.WorldToScreenPoint(place);
+		Tap(s.x, s.y, 2);
+		Assert.Contains("GUIText \"Object ID Text\" at=(512, 540) text=\"" + name + "\"", ScreenRecord.Describe());
+		int moving = 0;
+		for (int frame = 0; frame < 180; frame++)
+		{
+			Vector3 was = exhibit.transform.position;
+			Play.Frames(1);
+			if (exhibit.transform.position != was) moving++;
+			Assert.InRange(Vector3.Distance(exhibit.transform.position, place), 0f, 1.5f);
+			Assert.Equal(otherPlace, other.transform.position);
+		}
+		Assert.InRange(moving, 140, 150);
 	}
 
 	// ---- job 27: the cinema
