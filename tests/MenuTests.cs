@@ -186,10 +186,18 @@ public class MenuTests
 		PlayerBehaviourScript pbs = Play.NewGame();
 		pbs.hudcontrol.addToCoins(1600);
 
-		// As sitting down in the town hall does.
-		pbs.hudcontrol.activateTownHallMenu();
+		// In the town hall, once Mrs Mottershead has greeted the new mayor, a tap on the desk (4
+		// past where its curator stands) seats the mayor there and opens the town hall menu.
+		Play.Frames(120);
+		Play.Frames(3, "1 tap " + At(pbs.maincamera.WorldToScreenPoint(GameObject.Find("TownHall").transform.position)));
+		Assert.True(Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900));
+		Assert.True(Play.UntilClosingLessons(pbs, () => pbs.speechDialogOn, 300));
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Play.Frames(30, "1 tap 512 300");
+		Play.UntilClosingLessons(pbs, () => false, 60);
+		Play.Frames(3, "1 tap " + At(pbs.maincamera.WorldToScreenPoint(pbs.townhallCurator.transform.position + new Vector3(0f, 0f, 4f))));
+		Assert.True(Play.Until(() => pbs.menuControl.getOpenMenu() == MenuControl.Menus.TOWNHALL_MENU, 300));
+		Assert.Equal(5, pbs.playerSitDown);
 		Play.Frames(40);
-		Assert.Equal(MenuControl.Menus.TOWNHALL_MENU, pbs.menuControl.getOpenMenu());
 		Play.Frames(60, "1 tap " + TOWNHALLORDINANCES);
 		Assert.Equal(MenuControl.Menus.ORDINANCE_MENU, pbs.menuControl.getOpenMenu());
 
@@ -222,6 +230,14 @@ public class MenuTests
 
 		string saved = PlayerPrefs.GetString("Ordinances");
 		Assert.Equal(new[] { 2, 1, 1 }, new[] { (int)saved[0], (int)saved[1], (int)saved[2] });
+
+		// Back in the town hall menu, its stats button shows the town's figures.
+		Play.Frames(40, "1 tap " + MENUEXIT);
+		Assert.Equal(MenuControl.Menus.TOWNHALL_MENU, pbs.menuControl.getOpenMenu());
+		Rect stats = pbs.menuControl.townHallStatsIcon.pixelInset;
+		Play.Frames(40, "1 tap " + (int)stats.center.x + " " + (int)stats.center.y);
+		Assert.Equal(MenuControl.Menus.TOWN_STATS_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Matches("text=\"Trees\"\nOnGUI Label \\([^)]*\\) text=\"" + pbs.treeControl.getTotalExistingTrees() + "\"", ScreenRecord.Describe());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

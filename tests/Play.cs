@@ -31,6 +31,9 @@ public static class Play
 		PlayerBehaviourScript pbs = Scene.Build();
 		EngineHost.DataPath = data ?? Folder();
 		Frames(470, "360 tap 920 34", "430 tap 512 60");
+		// On the trader's visiting days (Sundays and Wednesdays) one comes as play starts, and the
+		// town is shown the tent going up.
+		Until(() => !pbs.isCutsceneOnOrPending(), 900);
 		return pbs;
 	}
 

@@ -450,8 +450,8 @@ public class TownPlacesTests
 	{
 		PlayerBehaviourScript pbs = Play.NewGame();
 		FirstLessonOver(pbs);
-		// A trader comes to town (Sundays and Wednesdays at five o'clock): the town is shown the
-		// tent going up, in the trader's colour.
+		// A trader comes to town (by itself on Sundays and Wednesdays; here, whatever the day, by
+		// the game's own call): the town is shown the tent going up, in the trader's colour.
 		pbs.testForNewTraveller(true);
 		int trader = pbs.tentControl.currentTrader;
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("TravellerInTown"));
@@ -461,7 +461,10 @@ public class TownPlacesTests
 		Assert.True(tent.activeSelf);
 		Assert.Equal(pbs.tentControl.tentColors[trader], tent.GetComponent<MeshRenderer>().material.color);
 
-		// Inside, only that trader sits at the table, and greets a first visitor by name.
+		// Inside (the tent stands back from the street: the mayor walks up to it first), only that
+		// trader sits at the table, and greets a first visitor by name.
+		Vector3 front = new Vector3(16f, 0f, -116f);
+		Press(pbs, front, () => Vector3.Distance(pbs.player.transform.position, front) < 3f);
 		EnterBy(pbs, "Tent Door", PlayerBehaviourScript.ROOMIDS.TENT);
 		Assert.Equal(pbs.tentControl.allCharacters[trader], pbs.tentControl.tentCharacter);
 		Assert.Equal(1, pbs.tentControl.allCharacters.Count(c => c.gameObject.activeSelf));

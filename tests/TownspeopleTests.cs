@@ -435,8 +435,8 @@ public class TownspeopleTests
 		// She has been to town once; the town hall (where the mayor sits at the desk) can call her.
 		PreviewLabs.PlayerPrefs.SetBool("AdoptionWomanBeen", true);
 		pbs.hudcontrol.addToCoins(150);
-		pbs.hudcontrol.activateTownHallMenu();
-		Play.Frames(30);
+		GoThrough(pbs, "TownHall", true);
+		SitAtTheDesk(pbs);
 		TapIcon(pbs.menuControl.townHallAdoptionButton);
 		Play.Frames(30);
 		TapIcon(pbs.menuControl.adoptionConfirmButton);
@@ -565,11 +565,23 @@ public class TownspeopleTests
 		Settle(pbs);
 	}
 
-	/// The town hall menu (as sitting at the desk opens it), then its Town Upgrades button.
+	/// Sitting down at the town hall desk opens the town hall menu: Mrs Mottershead's greeting (to
+	/// a first visitor) is heard out, then the desk (4 past where its curator stands) is tapped.
+	static void SitAtTheDesk(PlayerBehaviourScript pbs)
+	{
+		Until(() => pbs.speechDialogOn, 60);
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++)
+			Play.Frames(30, "1 tap 512 300");
+		Settle(pbs);
+		Tap(TapOn(pbs, pbs.townhallCurator.transform.position + new Vector3(0f, 0f, 4f)));
+		Assert.True(Until(() => pbs.menuControl.getOpenMenu() == MenuControl.Menus.TOWNHALL_MENU, 300));
+		Play.Frames(30);
+	}
+
+	/// The town hall menu, then its Town Upgrades button.
 	static void OpenTownUpgrades(PlayerBehaviourScript pbs)
 	{
-		pbs.hudcontrol.activateTownHallMenu();
-		Play.Frames(30);
+		SitAtTheDesk(pbs);
 		TapIcon(pbs.menuControl.townHallTownButton);
 		Play.Frames(60);
 		Assert.True(pbs.townFeatureUI.townFeatureUIOn);
