@@ -153,7 +153,7 @@ public class TreeControl : MonoBehaviour {
 
 	/// <summary>
 	/// Every frame: the first call restores the trees; felled trees topple over in about a
-	/// second and are then gone, counting towards the trees chopped.
+	/// second and are then gone, counting towards the trees chopped and the first home's lumber.
 	/// </summary>
 	public void updateTrees() {
 		if (!treesLoaded) {
@@ -170,6 +170,7 @@ public class TreeControl : MonoBehaviour {
 				Object.Destroy(trees[i]);
 				trees[i] = null;
 				pbs.playerOPC.setMiscData(ObjectPathController.TOTALTREESCHOPPED, -1);
+				pbs.tutorialControl.addLumberForFirstHome();
 				continue;
 			}
 			trees[i].transform.rotation = Quaternion.Euler(0, 0, -treeFallAngle[i]);

@@ -50,23 +50,125 @@ public class HomeTests
 		}, 900);
 	}
 
-	/// The deed the town hall gives is tapped in the tool tray and the house confirmed (the
-	/// confirm button) on the free plot it is offered on. Returns the plot's index.
-	static int BuildHouseSteps(PlayerBehaviourScript pbs)
+	/// The first home's lumber, as a new mayor gets it: the old axe, dropped at the edge of town
+	/// with the other old tools half a minute into the first day, is picked up, and four trees
+	/// near the start are felled with it (each double tap on a tree is a swing; the player walks
+	/// up to it first). The axe stays in hand.
+	static void FellFourTrees(PlayerBehaviourScript pbs)
 	{
-		pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.DEED, 0);
-		Play.Frames(60, "1 tap " + Slot(0), "40 tap 154 448");
+		Vector3 axe = pbs.tutorialControl.getInitialToolLocation(4);
+		WalkNear(pbs, axe + new Vector3(0f, 0f, 4f));
+		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0, 1500);
+		Gather(pbs, axe);
+		Play.UntilClosingLessons(pbs, () => pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, (int)HUDControl.ToolID.AXE), 300);
+		foreach (Vector3 tree in Trees)
+		{
+			WalkNear(pbs, tree + new Vector3(0f, 0f, -6f));
+			if (!pbs.playerHasAxe) TapAxe(pbs);
+			for (int swing = 0; swing < 8 && Standing(pbs, tree); swing++)
+			{
+				Settle(pbs);
+				Play.Frames(30, Tap(pbs, 1, tree), Tap(pbs, 4, tree));
+				Play.UntilClosingLessons(pbs, () => !pbs.axeInUse && pbs.playerOPC.playerTargetReached, 300);
+			}
+			// It topples over and is gone.
+			Play.UntilClosingLessons(pbs, () => Array.Find(pbs.treeControl.trees, t => t != null && t.transform.position == tree) == null, 120);
+		}
+	}
+
+	/// Grown trees (not fruit trees) that the new town has near the start, the nearest to the
+	/// axe first.
+	static readonly Vector3[] Trees = { new Vector3(12f, 0f, -138f), new Vector3(4f, 0f, -130f), new Vector3(4f, 0f, -128f), new Vector3(-2f, 0f, -116f) };
+
+	/// A tree still standing there (not felled).
+	static bool Standing(PlayerBehaviourScript pbs, Vector3 at)
+	{
+		TreeControl trees = pbs.treeControl;
+		for (int i = 0; i < trees.totalTrees; i++)
+		{
+			if (trees.trees[i] != null && trees.trees[i].transform.position == at) return trees.fellTree[i] < 3;
+		}
+		return false;
+	}
+
+	/// Taps the axe in the tool tray: taken in hand, or put away.
+	static void TapAxe(PlayerBehaviourScript pbs)
+	{
+		Settle(pbs);
+		Play.Frames(5, "1 tap " + Slot(pbs.hudcontrol.getIconSelected(HUDControl.UIObjectID.TOOL, (int)HUDControl.ToolID.AXE)));
+	}
+
+	/// In the town hall Mrs Mottershead takes the lumber and hands over the deed (her talk is
+	/// tapped through); the player goes back out.
+	static void DeedFromTheTownHall(PlayerBehaviourScript pbs)
+	{
+		GoIn(pbs, "TownHall");
+		Play.UntilClosingLessons(pbs, () => pbs.speechDialogOn, 300);
+		for (int i = 0; i < 40 && (pbs.speechDialogOn || pbs.objectHandOver || !pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.DEED, 0)); i++)
+		{
+			Play.Frames(30, "1 tap 512 300");
+		}
+		Settle(pbs);
+		Play.Frames(3, Tap(pbs, 1, GameObject.Find("Exit").transform.position));
+		Play.UntilClosingLessons(pbs, () => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+	}
+
+	/// The deed is tapped in the tool tray and the house confirmed (the confirm button) on the
+	/// free plot it is offered on. Returns the plot's index.
+	static int PlaceDeed(PlayerBehaviourScript pbs)
+	{
+		Settle(pbs);
+		Play.Frames(60, "1 tap " + Slot(pbs.hudcontrol.getIconSelected(HUDControl.UIObjectID.DEED, 0)), "40 tap 154 448");
 		return PreviewLabs.PlayerPrefs.GetInt("Player House") - 1;
 	}
 
-	/// A house built: placed with the deed, then ten minutes on.
+	/// Walks to the door of the building and through it.
+	static void GoIn(PlayerBehaviourScript pbs, string door)
+	{
+		Vector3 at = GameObject.Find(door).transform.position;
+		WalkNear(pbs, at + new Vector3(0f, -1.5f, -6f));
+		Settle(pbs);
+		Play.Frames(3, Tap(pbs, 1, at));
+		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
+	}
+
+	/// Walks the player there in steps, each a tap on the ground where it shows on the screen
+	/// (clear of the tool tray and the menu buttons).
+	static void WalkNear(PlayerBehaviourScript pbs, Vector3 to)
+	{
+		for (int i = 0; i < 30; i++)
+		{
+			Settle(pbs);
+			Vector3 from = pbs.player.transform.position;
+			Vector3 d = to - from;
+			d.y = 0f;
+			if (d.magnitude < 2f) return;
+			Vector3 step = to;
+			for (float k = Mathf.Min(d.magnitude, 40f); k >= 4f; k -= 2f)
+			{
+				step = from + d.normalized * k;
+				step.y = 0f;
+				Vector3 s = pbs.maincamera.WorldToScreenPoint(step);
+				if (s.x >= 100f && s.x <= 880f && s.y >= 110f && s.y <= 480f) break;
+			}
+			WalkTo(pbs, step);
+			if (Vector3.Distance(pbs.player.transform.position, from) < 0.5f) return;
+		}
+	}
+
+	/// A house built from the start: four trees felled, the deed from the town hall placed on a
+	/// free plot, then ten minutes on.
 	static void BuildHouse(PlayerBehaviourScript pbs)
 	{
-		BuildHouseSteps(pbs);
+		FellFourTrees(pbs);
+		TapAxe(pbs);
+		DeedFromTheTownHall(pbs);
+		PlaceDeed(pbs);
 		TenMinutesLater(pbs);
 	}
 
-	/// The game's clock (its time skip) ten minutes on.
+	/// The game's clock ten minutes on: the game reads the machine's clock, which a test can't
+	/// wait on, so its time skip stands for the player's wait.
 	static void TenMinutesLater(PlayerBehaviourScript pbs)
 	{
 		pbs.hudcontrol.timeofdayAdvance += 600;
@@ -78,8 +180,7 @@ public class HomeTests
 	{
 		Transform door = pbs.tfc.getPlayerHouseObject().transform.Find("Door3");
 		Vector3 near = door.position + new Vector3(5f, -1.5f, 8f);
-		WalkTo(pbs, Vector3.Lerp(pbs.player.transform.position, near, 0.5f));
-		WalkTo(pbs, near);
+		WalkNear(pbs, near);
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, door.position));
 		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
@@ -248,15 +349,15 @@ public class HomeTests
 		Assert.Equal(PlayerBehaviourScript.ROOMIDS.ROOM, pbs.insideRoomID);
 
 		HUDControl hud = pbs.hudcontrol;
-		hud.addObjectToInventory(HUDControl.UIObjectID.FURNITURE, 0);	// a bookshelf: storage
-		hud.addObjectToInventory(HUDControl.UIObjectID.WALLPAPER, 3);
-		hud.addObjectToInventory(MINERAL, 3);
-		hud.addObjectToInventory(HUDControl.UIObjectID.FURNITURE, 1);	// a chair
+		int shelf = hud.addObjectToInventory(HUDControl.UIObjectID.FURNITURE, 0);	// a bookshelf: storage
+		int wallpaper = hud.addObjectToInventory(HUDControl.UIObjectID.WALLPAPER, 3);
+		int mineral = hud.addObjectToInventory(MINERAL, 3);
+		int chair = hud.addObjectToInventory(HUDControl.UIObjectID.FURNITURE, 1);	// a chair
 		Vector3 spot = new Vector3(178f, 0f, 208f);
 		Settle(pbs);
-		Play.Frames(30, DragIcon(pbs, 1, 0, spot));
+		Play.Frames(30, DragIcon(pbs, 1, shelf, spot));
 		Settle(pbs);
-		Play.Frames(30, DragIcon(pbs, 1, 1, spot + new Vector3(0f, 0f, 8f)));
+		Play.Frames(30, DragIcon(pbs, 1, wallpaper, spot + new Vector3(0f, 0f, 8f)));
 
 		// It stands where it was let go, fitted into the room.
 		Assert.Equal(1, pbs.totalRoomObjects[0]);
@@ -277,7 +378,7 @@ public class HomeTests
 		Play.UntilClosingLessons(pbs, () => hud.isStorageOn(), 300);
 		Assert.True(hud.isStorageOn());
 		Settle(pbs);
-		Play.Frames(5, "1 tap " + Slot(2));
+		Play.Frames(5, "1 tap " + Slot(mineral));
 		Assert.False(hud.doesPlayerHaveThis(MINERAL, 3));
 		Assert.Equal(HUDControl.STORAGESLOTS - 1, hud.getEmptyStorage());
 		Play.Frames(5, "1 tap 964 52");
@@ -285,7 +386,7 @@ public class HomeTests
 
 		// A chair put in the room is sat on when tapped (job 18).
 		Settle(pbs);
-		Play.Frames(30, DragIcon(pbs, 1, 3, spot + new Vector3(6f, 0f, 0f)));
+		Play.Frames(30, DragIcon(pbs, 1, chair, spot + new Vector3(6f, 0f, 0f)));
 		Assert.Equal(2, pbs.totalRoomObjects[0]);
 		Assert.Equal("Furniture1(Clone)", pbs.roomObjects[0, 1].name);
 		Settle(pbs);
@@ -310,19 +411,38 @@ public class HomeTests
 	// ---- job 17: the player's house on a building plot ----
 
 	[Fact]
-	public void DeedBuildsTheHouseOnAFreePlotAndTheBankUpgradeIsDoneAtFive()
+	public void FelledTreesBringTheDeedForAHouseOnAFreePlotWhoseUpgradeFromTheBankIsDoneAtFive()
 	{
 		PlayerBehaviourScript pbs = Play.NewGame();
+		HUDControl hud = pbs.hudcontrol;
 		GameObject[] plots = pbs.generatedTown.buildingPlots;
-		int plot = BuildHouseSteps(pbs);
+
+		// Each tree felled with the axe is a piece of the first home's lumber in the pockets; a
+		// further swing where the last one stood gives none.
+		FellFourTrees(pbs);
+		Assert.Equal(4, hud.getTotalLumber());
+		Vector3 stump = Trees[Trees.Length - 1];
+		Settle(pbs);
+		Play.Frames(30, Tap(pbs, 1, stump), Tap(pbs, 4, stump));
+		Play.UntilClosingLessons(pbs, () => !pbs.axeInUse && pbs.playerOPC.playerTargetReached, 300);
+		Play.Frames(60);
+		Assert.Equal(4, hud.getTotalLumber());
+		Assert.Equal(4, pbs.playerOPC.miscData[ObjectPathController.TOTALTREESCHOPPED]);
+		TapAxe(pbs);
+
+		// Mrs Mottershead takes the lumber for the deed.
+		DeedFromTheTownHall(pbs);
+		Assert.Equal(0, hud.getTotalLumber());
+		Assert.True(hud.doesPlayerHaveThis(HUDControl.UIObjectID.DEED, 0));
 
 		// The house goes on the free plot nearest the view, which becomes the player's; the deed
 		// is used up and the building starts with a dig site.
+		int plot = PlaceDeed(pbs);
 		Assert.InRange(plot, 0, plots.Length - 1);
 		BuildingPlotControl bp = plots[plot].GetComponent<BuildingPlotControl>();
 		Assert.True(bp.isPlayerPlot);
 		Assert.Equal(plots[plot].transform.position, pbs.tfc.getPlayerHousePos());
-		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.DEED, 0));
+		Assert.False(hud.doesPlayerHaveThis(HUDControl.UIObjectID.DEED, 0));
 		Assert.False(bp.constructionComplete);
 		Assert.Null(pbs.tfc.getPlayerHouseObject().GetComponent<HouseControl>());
 
@@ -333,13 +453,26 @@ public class HomeTests
 		Assert.NotNull(house.GetComponent<HouseControl>());
 		Assert.Equal(plots[plot].transform.position + new Vector3(3f, 0f, 20f), house.transform.position);
 
-		// A bigger room bought at the bank: the house stands as it is until the five o'clock
-		// reset builds the upgrade.
+		// At the bank (Flora greets a first visitor with the balance menu: its close corner)
+		// Arthur's talk ends on his house screen, a bigger room first.
 		int rooms = pbs.townFeatureUI.interiorRoomLayout[0];
-		PreviewLabs.PlayerPrefs.SetInt("RoomUpgrade", 1);
-		PreviewLabs.PlayerPrefs.SetBool("HouseRebuild", true);
-		pbs.tfc.restartPlayerHouseConstruction();
-		Play.Frames(10);
+		GoIn(pbs, "Bank");
+		TalkThrough(pbs);
+		Play.Frames(40, "1 tap 850 520");
+		Settle(pbs);
+		Play.Frames(3, Tap(pbs, 1, pbs.bankInteractionControl.realEstateAgent.transform.position));
+		TalkThrough(pbs);
+		string screen = ScreenRecord.Describe();
+		Assert.Contains("text=\"House Upgrade\"", screen);
+		Assert.Contains("text=\"500 coins\"", screen);
+
+		// Bought (the middle box, then confirm) with the axe's 500 coins, and the screen closed
+		// (its corner): the house stands as it is until the five o'clock reset builds the upgrade.
+		Assert.Equal(500, hud.coins);
+		Play.Frames(60, "1 tap 512 228", "20 tap 416 182");
+		Assert.Equal(0, hud.coins);
+		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("RoomUpgrade"));
+		Play.Frames(40, "1 tap 805 489");
 		Assert.Same(house, pbs.tfc.getPlayerHouseObject());
 		Assert.Equal(rooms, pbs.townFeatureUI.interiorRoomLayout[0]);
 		pbs.fiveOClockReset = true;
@@ -348,7 +481,28 @@ public class HomeTests
 		Assert.Equal(0, PreviewLabs.PlayerPrefs.GetInt("RoomUpgrade"));
 		Assert.True(bp.constructionComplete);
 		Assert.NotNull(pbs.tfc.getPlayerHouseObject().GetComponent<HouseControl>());
+
+		// The next room costs more than is left: refused, and the coin store is offered.
+		Settle(pbs);
+		Play.Frames(3, Tap(pbs, 1, pbs.bankInteractionControl.realEstateAgent.transform.position));
+		TalkThrough(pbs);
+		Assert.Contains("text=\"1000 coins\"", ScreenRecord.Describe());
+		Play.Frames(30, "1 tap 512 228");
+		Assert.Equal(MenuControl.Menus.COINS_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Equal(0, hud.coins);
+		Assert.Equal(0, PreviewLabs.PlayerPrefs.GetInt("RoomUpgrade"));
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// Taps through a talk until it is over.
+	static void TalkThrough(PlayerBehaviourScript pbs)
+	{
+		Play.UntilClosingLessons(pbs, () => pbs.speechDialogOn, 300);
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++)
+		{
+			Play.Frames(30, "1 tap 512 300");
+		}
+		Play.Frames(30);
 	}
 
 	// ---- job 18: sitting down ----
