@@ -507,7 +507,9 @@ public partial class TownFeatureUI : MonoBehaviour
 
 	/// <summary>
 	/// Opens the bank's house screen: room expansions in category 0, restyles in category 1. With
-	/// every room built there are no expansions, and only the restyles show.
+	/// every room built there are no expansions, and only the restyles show. initBank builds them
+	/// from the player's house; before a house is placed the screen offers nothing and says what
+	/// its buy tap says then, that a house must be built first.
 	/// </summary>
 	public void initTownBankUI() {
 		townStoreUIOn = true;
@@ -515,6 +517,13 @@ public partial class TownFeatureUI : MonoBehaviour
 		clothesStoreOn = false;
 		bankOn = true;
 		openUI(bankTitle, bankCategoryTextures, 2);
+		if (pbs.tfc.getPlayerHousePos() == Vector3.zero) {
+			categorytots[0] = 0;
+			categorytots[1] = 0;
+			featureDescription.text = pbs.dialogControl.dt.needToBuildHouseFirst;
+			initStoreCategory(0);
+			return;
+		}
 		initBank();
 		houseInteriorComplete = (categorytots[0] == 0);
 		if (houseInteriorComplete) {

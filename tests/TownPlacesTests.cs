@@ -222,6 +222,31 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void RealEstateAgentWithoutAHouseSaysOneMustBeBuiltFirst()
+	{
+		PlayerBehaviourScript pbs = Play.NewGame();
+		FirstLessonOver(pbs);
+		EnterBy(pbs, "Bank", PlayerBehaviourScript.ROOMIDS.BANK);
+		TalkThrough(pbs);
+		// (the balance menu's close corner)
+		Tap(850, 520, 40);
+
+		// Arthur's talk ends on his house screen; before a house is placed it offers nothing and
+		// says so, as a tap on it does.
+		TapOn(pbs, pbs.bankInteractionControl.realEstateAgent.transform.position);
+		TalkThrough(pbs);
+		Play.Frames(30);
+		Assert.True(pbs.townFeatureUI.townStoreUIOn);
+		Assert.Equal("You need to build a house first.", Shown("featureDescription"));
+		Assert.DoesNotContain("textTitle", ScreenRecord.Describe());
+		Tap(512, 228);
+		Assert.Equal("You need to build a house first.", Shown("featureDescription"));
+		Assert.False(pbs.menuControl.isMenuOpen());
+		Assert.Equal(0, PreviewLabs.PlayerPrefs.GetInt("RoomUpgrade"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// ---- job 25: capital projects
 
 	[Fact]
