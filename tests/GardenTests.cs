@@ -148,9 +148,12 @@ public class GardenTests
 	}
 
 	/// Aims the plant target (the gardening item in hand) at a place and confirms it; the player
-	/// walks over and uses the item.
+	/// walks over and uses the item. The target stays where it was tapped on the screen, so it is
+	/// aimed once the camera is still (a lesson closed just before may have zoomed it to a tool).
 	static void UseOnPlant(PlayerBehaviourScript pbs, Vector3 place)
 	{
+		Until(() => !pbs.zoomCamera);
+		Play.Frames(10);
 		Play.Frames(30, TapAt(pbs, 1, place));
 		Play.Frames(10, TapOn(1, pbs.shovelLabel));
 		Until(() => !pbs.playerFertilizing);
@@ -158,12 +161,17 @@ public class GardenTests
 
 	/// Moves the game clock on 8 hours, as the game's time skip does, and plays on until a five
 	/// o'clock reset that it brings has ended (the reset walks the player out of the town hall).
+	/// A letter the reset brings takes the next tap anywhere, so the player closes it first.
 	static void EightHoursOn(PlayerBehaviourScript pbs)
 	{
 		pbs.timeAdvance();
 		Play.Frames(30);
 		Until(() => pbs.playerEntersHousePhase == 0);
 		Play.Frames(30);
+		for (int i = 0; i < 5 && pbs.hudcontrol.isLongMessageOn(); i++)
+		{
+			Play.Frames(3, "1 tap 512 300");
+		}
 	}
 
 	// Offsets from the player for a hole in reach for planting (closer than 3 units).

@@ -122,9 +122,13 @@ public class MenuTests
 		Assert.Equal(2, pbs.mrsMottershead.tutorialActionPoint);
 		Assert.False(pbs.mrsMottershead.holdPlayer);
 
-		// Tapping the nearest weed walks the player there and pulls it.
+		// Tapping the nearest weed walks the player there and pulls it. First-day lessons that are
+		// up (on a trader's day play starts later) or come up on the way are closed, as the player
+		// would.
+		Play.UntilClosingLessons(pbs, () => !pbs.menuControl.isMenuOpen() && !pbs.zoomCamera, 600);
 		Vector3 weed = pbs.plantControl.getClosestWeedToPlayer();
-		Play.Frames(500, "1 tap " + At(pbs.maincamera.WorldToScreenPoint(weed)));
+		Play.Frames(3, "1 tap " + At(pbs.maincamera.WorldToScreenPoint(weed)));
+		Play.UntilClosingLessons(pbs, () => pbs.mrsMottershead.tutorialActionPoint == 3, 500);
 		Assert.Equal(3, pbs.mrsMottershead.tutorialActionPoint);
 		Assert.Equal(3, PlayerPrefs.GetInt("MMTutorialPoint"));
 		Assert.Empty(EngineHost.Exceptions);
@@ -340,6 +344,8 @@ public class MenuTests
 		Assert.Equal("mus_vt_menu", sfx.music.clip.name);
 		Assert.InRange(sfx.music.volume, sfx.maxMusicVolume - 0.02f, sfx.maxMusicVolume + 0.02f);
 
+		// On a trader's day the town is shown the tent going up first.
+		Play.Until(() => !pbs.isCutsceneOnOrPending(), 900);
 		Play.Frames(80, "1 tap " + MENUBUTTON);
 		Assert.True(sfx.menumusic.isPlaying);
 		Assert.Equal(0f, sfx.music.volume);
