@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -35,8 +36,8 @@ public class HomeTests
 		return v.ToString("0.#", CultureInfo.InvariantCulture);
 	}
 
-	/// Waits until no menu, fade, talk or camera move is going on, so that the next tap reaches
-	/// the world where it was aimed.
+	/// Waits until no menu, fade, talk, camera move or pulling of a plant (a tap on the ground may
+	/// land on one) is going on, so that the next tap reaches the world where it was aimed.
 	static void Settle(PlayerBehaviourScript pbs)
 	{
 		Play.Frames(1);
@@ -46,23 +47,28 @@ public class HomeTests
 			Vector3 cam = pbs.maincamera.transform.position;
 			bool still = Vector3.Distance(cam, was) < 0.01f;
 			was = cam;
-			return still && !pbs.menuControl.isMenuOpen() && !pbs.speechDialogOn && pbs.hudcontrol.fading == 0 && !pbs.zoomCamera && !pbs.tfc.placingFeature && !pbs.mrsMottershead.holdPlayer && !pbs.gameStartActive && pbs.mayorAdoptionControl.gameStartDelay <= Time.time;
+			return still && !pbs.menuControl.isMenuOpen() && !pbs.speechDialogOn && pbs.hudcontrol.fading == 0 && !pbs.zoomCamera && !pbs.tfc.placingFeature && !pbs.playerGatheringPlant && !pbs.mrsMottershead.holdPlayer && !pbs.gameStartActive && pbs.mayorAdoptionControl.gameStartDelay <= Time.time;
 		}, 900);
 	}
 
 	/// The first home's lumber, as a new mayor gets it: the old axe, dropped at the edge of town
-	/// with the other old tools half a minute into the first day, is picked up, and four trees
-	/// near the start are felled with it (each double tap on a tree is a swing; the player walks
-	/// up to it first). The axe stays in hand.
-	static void FellFourTrees(PlayerBehaviourScript pbs)
+	/// with the other old tools half a minute into the first day, is picked up, and four grown
+	/// trees (not fruit trees) are felled with it, each the nearest one to the player (each double
+	/// tap on a tree is a swing; the player walks up to it first); one the player can't get at is
+	/// left for the next nearest. The axe stays in hand. Returns where the last one stood.
+	static Vector3 FellFourTrees(PlayerBehaviourScript pbs)
 	{
 		Vector3 axe = pbs.tutorialControl.getInitialToolLocation(4);
 		WalkNear(pbs, axe + new Vector3(0f, 0f, 4f));
 		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0, 1500);
 		Gather(pbs, axe);
 		Play.UntilClosingLessons(pbs, () => pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, (int)HUDControl.ToolID.AXE), 300);
-		foreach (Vector3 tree in Trees)
+		List<Vector3> tried = new List<Vector3>();
+		Vector3 tree = Vector3.zero;
+		for (int felled = 0; felled < 4 && tried.Count < 10; )
 		{
+			tree = NearestTree(pbs, tried);
+			tried.Add(tree);
 			WalkNear(pbs, tree + new Vector3(0f, 0f, -6f));
 			if (!pbs.playerHasAxe) TapAxe(pbs);
 			for (int swing = 0; swing < 8 && Standing(pbs, tree); swing++)
@@ -71,14 +77,26 @@ public class HomeTests
 				Play.Frames(30, Tap(pbs, 1, tree), Tap(pbs, 4, tree));
 				Play.UntilClosingLessons(pbs, () => !pbs.axeInUse && pbs.playerOPC.playerTargetReached, 300);
 			}
+			if (Standing(pbs, tree)) continue;
 			// It topples over and is gone.
+			felled++;
 			Play.UntilClosingLessons(pbs, () => Array.Find(pbs.treeControl.trees, t => t != null && t.transform.position == tree) == null, 120);
 		}
+		return tree;
 	}
 
-	/// Grown trees (not fruit trees) that the new town has near the start, the nearest to the
-	/// axe first.
-	static readonly Vector3[] Trees = { new Vector3(12f, 0f, -138f), new Vector3(4f, 0f, -130f), new Vector3(4f, 0f, -128f), new Vector3(-2f, 0f, -116f) };
+	/// The grown tree (not a fruit tree: types 3 to 5) nearest to the player, of those not tried yet.
+	static Vector3 NearestTree(PlayerBehaviourScript pbs, List<Vector3> tried)
+	{
+		Vector3 at = pbs.player.transform.position;
+		Vector3 best = Vector3.zero;
+		foreach (GameObject t in pbs.treeControl.trees)
+		{
+			if (t == null || int.Parse(t.name.Substring(5)) >= 3 || t.transform.localScale.x < 1f || tried.Contains(t.transform.position)) continue;
+			if (best == Vector3.zero || Vector3.Distance(t.transform.position, at) < Vector3.Distance(best, at)) best = t.transform.position;
+		}
+		return best;
+	}
 
 	/// A tree still standing there (not felled).
 	static bool Standing(PlayerBehaviourScript pbs, Vector3 at)
@@ -132,8 +150,8 @@ public class HomeTests
 		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
 	}
 
-	/// Walks the player there in steps, each a tap on the ground where it shows on the screen
-	/// (clear of the tool tray and the menu buttons).
+	/// Walks the player there in steps, each a tap on open ground (not a building, the river or
+	/// the like) where it shows on the screen (clear of the tool tray and the menu buttons).
 	static void WalkNear(PlayerBehaviourScript pbs, Vector3 to)
 	{
 		for (int i = 0; i < 30; i++)
@@ -149,7 +167,7 @@ public class HomeTests
 				step = from + d.normalized * k;
 				step.y = 0f;
 				Vector3 s = pbs.maincamera.WorldToScreenPoint(step);
-				if (s.x >= 100f && s.x <= 880f && s.y >= 110f && s.y <= 480f) break;
+				if (s.x >= 100f && s.x <= 880f && s.y >= 110f && s.y <= 480f && pbs.pfc.getWalkable(step)) break;
 			}
 			WalkTo(pbs, step);
 			if (Vector3.Distance(pbs.player.transform.position, from) < 0.5f) return;
@@ -186,11 +204,12 @@ public class HomeTests
 		Play.UntilClosingLessons(pbs, () => pbs.isInside && pbs.playerEntersHousePhase == 0, 900);
 	}
 
-	/// Taps the ground and waits until the player has walked there.
+	/// Taps the ground and waits until the player has walked there (with a tool in hand the walk
+	/// starts a quarter second after the tap, when no second tap came).
 	static void WalkTo(PlayerBehaviourScript pbs, Vector3 to)
 	{
 		Settle(pbs);
-		Play.Frames(3, Tap(pbs, 1, to));
+		Play.Frames(12, Tap(pbs, 1, to));
 		Play.UntilClosingLessons(pbs, () => pbs.playerOPC.playerTargetReached, 400);
 	}
 
@@ -201,6 +220,9 @@ public class HomeTests
 	{
 		PlayerBehaviourScript pbs = Play.NewGame();
 		HUDControl hud = pbs.hudcontrol;
+		// Half a minute into the first day the old tools are dropped at the edge of town; the
+		// objects on the ground are counted after that.
+		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0, 1500);
 		Settle(pbs);
 		hud.addObjectToInventory(MINERAL, 3);
 		hud.addObjectToInventory(HUDControl.UIObjectID.COIN, 0);
@@ -419,9 +441,8 @@ public class HomeTests
 
 		// Each tree felled with the axe is a piece of the first home's lumber in the pockets; a
 		// further swing where the last one stood gives none.
-		FellFourTrees(pbs);
+		Vector3 stump = FellFourTrees(pbs);
 		Assert.Equal(4, hud.getTotalLumber());
-		Vector3 stump = Trees[Trees.Length - 1];
 		Settle(pbs);
 		Play.Frames(30, Tap(pbs, 1, stump), Tap(pbs, 4, stump));
 		Play.UntilClosingLessons(pbs, () => !pbs.axeInUse && pbs.playerOPC.playerTargetReached, 300);
