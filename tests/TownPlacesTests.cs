@@ -389,10 +389,14 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	/// Taps the exhibit where it shows: its name comes up on the screen, and over the next frames
-	/// it moves (within a unit and a half of its place) while the tap lasts, and the other not.
+	/// Taps the exhibit where it shows once the view stands still (the camera glides into the room
+	/// as it fades in, and a tap whose release lands off the exhibit is a walk): its name comes up
+	/// on the screen, and over the next frames it moves (within a unit and a half of its place)
+	/// while the tap lasts, and the other not.
 	static void TapExhibit(PlayerBehaviourScript pbs, GameObject exhibit, GameObject other, string name)
 	{
+		Vector3 cam = Vector3.zero;
+		Play.Until(() => { Vector3 was = cam; cam = pbs.maincamera.transform.position; return Vector3.Distance(cam, was) < 0.01f; });
 		Vector3 place = exhibit.transform.position, otherPlace = other.transform.position;
 		Vector3 s = pbs.maincamera.WorldToScreenPoint(place);
 		Tap(s.x, s.y, 2);
