@@ -398,7 +398,8 @@ public class AllInsectControl : MonoBehaviour {
 				inCave++;
 			}
 		}
-		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position;
+		// The interior stands at the way in; the floor is the area updateRoomPaths opens 15 units on.
+		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(0, 0, 15.0f);
 		for (int n = inCave; n < allowed; n++) {
 			InsectType type = caveTypes[(int)(Random.value * caveTypes.Length) % caveTypes.Length];
 			Vector3 pos = centre + new Vector3(-8.0f + Random.value * 16.0f, 0.1f, -8.0f + Random.value * 16.0f);

@@ -47,7 +47,9 @@ public class NatureTests
 	}
 
 	/// Taps the ground dist short of a world point, on the player's side, and lets the player walk
-	/// there.
+	/// there, in legs of 12 units while it is further (a tap lands where the point shows on the
+	/// screen), each tapped once the view stands still (a lesson's camera zoom on the first day
+	/// ends first).
 	static void WalkTo(PlayerBehaviourScript pbs, Vector3 world, float dist)
 	{
 		Vector3 from = pbs.player.transform.position;
@@ -55,6 +57,14 @@ public class NatureTests
 		d.y = 0;
 		Vector3 spot = world + d.normalized * dist;
 		spot.y = 0;
+		for (int leg = 0; leg < 20; leg++)
+		{
+			Vector3 cam = Vector3.zero;
+			Play.Until(() => { Vector3 was = cam; cam = pbs.maincamera.transform.position; return !pbs.zoomCamera && Vector3.Distance(cam, was) < 0.01f; });
+			from = pbs.player.transform.position;
+			if (Vector3.Distance(from, spot) <= 12f) break;
+			Play.Frames(180, Tap(pbs, 1, Vector3.MoveTowards(new Vector3(from.x, 0, from.z), spot, 12f)));
+		}
 		Play.Frames(30 + (int)(Vector3.Distance(from, spot) / 2.5f * 30), Tap(pbs, 1, spot));
 		CloseTutorial(pbs);
 	}
@@ -91,6 +101,9 @@ public class NatureTests
 	public void AxeFellsATreeInThreeSwings()
 	{
 		PlayerBehaviourScript pbs = NewGame();
+		// The first day's first lesson (half a minute in) is read and closed, so it does not come
+		// up between the swings.
+		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0 && !pbs.menuControl.isMenuOpen(), 1500);
 		TakeTool(pbs, HUDControl.ToolID.AXE);
 		TreeControl trees = pbs.treeControl;
 		int standing = trees.getTotalExistingTrees();
@@ -336,21 +349,20 @@ public class NatureTests
 		Assert.Equal(3, bugs.Length);
 
 		TakeTool(pbs, HUDControl.ToolID.NET);
-		// Into the cave, then the bug furthest from the way out (a tap on the exit would take the
-		// player out) among those on its floor (not over the wall by the way in).
+		// The one furthest from the way out (a tap on the exit would take the player out).
 		Vector3 exit = GameObject.Find("Exit").transform.position;
-		WalkTo(pbs, new Vector3(exit.x, 0, exit.z + 12), 0);
-		Assert.True(Play.Until(() => bugs.Any(i => pbs.pfc.getWalkable(aic.insectObjects[i].transform.position)), 900));
-		GameObject bug = bugs.Select(i => aic.insectObjects[i]).Where(o => pbs.pfc.getWalkable(o.transform.position)).OrderBy(o => -Vector3.Distance(o.transform.position, exit)).First();
-		AllInsectControl.InsectType type = (AllInsectControl.InsectType)System.Array.IndexOf(Names(aic), bug.name);
+		GameObject[] objects = bugs.Select(i => aic.insectObjects[i]).ToArray();
+		string[] names = objects.Select(o => o.name).ToArray();
+		GameObject bug = objects.OrderBy(o => -Vector3.Distance(o.transform.position, exit)).First();
 		WalkTo(pbs, bug.transform.position, 2f);
 		DoubleTap(pbs, bug.transform.position, 90);
-		Assert.True(bug == null);
-		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, (int)type));
+		// The net takes the one it reaches first: that bug, or another that crawled as near.
+		int caught = Enumerable.Range(0, objects.Length).Single(k => objects[k] == null);
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, System.Array.IndexOf(Names(aic), names[caught])));
 		Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("CaveInsects"));
 
 		Play.Frames(200, Tap(pbs, 1, exit));
-		Assert.False(pbs.isInside);
+		Assert.True(Play.Until(() => !pbs.isInside && pbs.playerEntersHousePhase == 0));
 		Assert.Equal(8, Enumerable.Range(0, minerals.totalMinerals).Count(i => inCave(i) && !minerals.mineralObjects[i].activeSelf));
 		Assert.Empty(EngineHost.Exceptions);
 	}
