@@ -111,7 +111,8 @@ public class MineralControl : MonoBehaviour {
 				inCave++;
 			}
 		}
-		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position;
+		// The interior stands at the way in; the floor is the area updateRoomPaths opens 15 units on.
+		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(0, 0, 15.0f);
 		for (int n = inCave; n < CAVEMINERALS; n++) {
 			int id = getRandomMineral();
 			while (mineralRarity[id] == 0) {

@@ -281,7 +281,7 @@ public class NatureTests
 
 		pbs = Play.Reload(data);
 		MineralControl minerals = pbs.mineralControl;
-		Vector3 cave = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position;
+		Vector3 cave = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(0, 0, 15);
 		int[] inCave = Enumerable.Range(0, minerals.totalMinerals).Where(i => minerals.mineralObjects[i] != null && Vector3.Distance(minerals.mineralObjects[i].transform.position, cave) < 20).ToArray();
 		Assert.Equal(8, inCave.Length);
 		Assert.All(inCave, i => Assert.False(minerals.mineralObjects[i].activeSelf));
@@ -340,7 +340,7 @@ public class NatureTests
 		Assert.Equal(PlayerBehaviourScript.ROOMIDS.CAVE, pbs.insideRoomID);
 		MineralControl minerals = pbs.mineralControl;
 		AllInsectControl aic = pbs.aic;
-		Vector3 cave = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position;
+		Vector3 cave = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(0, 0, 15);
 		System.Func<int, bool> inCave = i => minerals.mineralObjects[i] != null && Vector3.Distance(minerals.mineralObjects[i].transform.position, cave) < 20;
 		Assert.Equal(8, Enumerable.Range(0, minerals.totalMinerals).Count(i => inCave(i) && minerals.mineralObjects[i].activeSelf));
 		string[] caveBugs = { "Cave Cricket", "Cave Spider", "Glow Worm", "Cave Beetle" };
