@@ -50,6 +50,20 @@ public class TownspeopleTests
 		return pbs;
 	}
 
+	/// A lesson that has come up is closed with its button, as the user does, and has slid away.
+	static void CloseLesson(PlayerBehaviourScript pbs)
+	{
+		if (pbs.menuControl.getOpenMenu() == MenuControl.Menus.TUTORIAL_MENU)
+			UntilClosingLessons(pbs, () => !pbs.menuControl.isMenuOpen(), 300);
+	}
+
+	/// Half a minute into a new game the first lesson comes and the mayor's old tools are put down
+	/// about town; the lesson is closed with its button, as the user does.
+	static void FirstLesson(PlayerBehaviourScript pbs)
+	{
+		Assert.True(UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0 && !pbs.menuControl.isMenuOpen(), 1500));
+	}
+
 	/// The townsperson stops what they are doing and stands beside the mayor.
 	static NPCControl Beside(PlayerBehaviourScript pbs, int i, Vector3 offset)
 	{
@@ -63,6 +77,7 @@ public class TownspeopleTests
 	/// the user must).
 	static void TapTownsperson(PlayerBehaviourScript pbs, NPCControl n)
 	{
+		CloseLesson(pbs);
 		ClosePanel();
 		if (pbs.hudcontrol.isLongMessageOn())
 			Play.Frames(3, "1 tap 512 300");
@@ -243,6 +258,7 @@ public class TownspeopleTests
 	public void AFriendAtAHundredHeartsAsksToBeBestieAndBringsADailyGiftToFullPockets()
 	{
 		PlayerBehaviourScript pbs = NewTown();
+		FirstLesson(pbs);
 		NPCControl n = Beside(pbs, 1, new Vector3(6, 0, 3));
 		n.adjustHeartScale(120);
 		Assert.Equal(100, n.heartScale);
@@ -415,8 +431,9 @@ public class TownspeopleTests
 		Assert.Equal(name, back.characterName);
 		Assert.True(back.isAdopted);
 		Assert.Equal(NPCControl.childCommands.GO_PLAY, back.currentChildCommand);
-		// A year for every 8 hours of the clock, as the mayor ages.
-		Assert.InRange(back.cg.age, age + 3f, age + 3.1f);
+		// A year for every 8 hours of the clock, as the mayor ages (the save keeps the age to a
+		// hundredth of a year).
+		Assert.InRange(back.cg.age, age + 2.995f, age + 3.1f);
 		Assert.False(again.adoptionWoman.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -501,6 +518,7 @@ public class TownspeopleTests
 		// pockets open it shows the mayor's record.
 		string mayor = pbs.hudcontrol.playerName.text;
 		int view = pbs.newCameraPosition;
+		CloseLesson(pbs);
 		Tap("1 tap 75 50");
 		Assert.Equal(view + 1, pbs.newCameraPosition);
 		Assert.False(pbs.mayorAdoptionControl.mayorSummaryScreenOn);
