@@ -397,6 +397,9 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 					}
 					else
 					{// ONLINE
+						// While the check is up, its own retry (server clock, cloud load) runs the held reset.
+						if(menuControl.getOpenMenu() == MenuControl.Menus.FIVE_OCLOCK_TEST_MENU)
+							return;
 						fiveOClockResetOnlineTest = false;
 						fiveOClockResetOnlineTestDone = true;
 

@@ -188,7 +188,12 @@ public class WalkClockWeatherTests
 		Assert.Contains("text=\"Unable to connect!\"", ScreenRecord.Describe());
 		Assert.Equal(2, Prefs.GetInt("Day"));
 		Assert.Equal(1, Prefs.GetInt("DaysPassed"));
-		Play.Frames(3, "1 online");
+		// Back online, the check stays up until a tap retries; the held day then starts once.
+		Play.Frames(60, "1 online");
+		Assert.Equal(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Equal(2, Prefs.GetInt("Day"));
+		Play.Frames(60, "1 tap 512 300");
+		Assert.NotEqual(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU, pbs.menuControl.getOpenMenu());
 		Assert.Equal(3, Prefs.GetInt("Day"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
