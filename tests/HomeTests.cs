@@ -478,11 +478,11 @@ public class HomeTests
 		// Arthur's talk ends on his house screen, a bigger room first.
 		int rooms = pbs.townFeatureUI.interiorRoomLayout[0];
 		GoIn(pbs, "Bank");
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Play.Frames(40, "1 tap 850 520");
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, pbs.bankInteractionControl.realEstateAgent.transform.position));
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		string screen = ScreenRecord.Describe();
 		Assert.Contains("text=\"House Upgrade\"", screen);
 		Assert.Contains("text=\"500 coins\"", screen);
@@ -506,24 +506,13 @@ public class HomeTests
 		// The next room costs more than is left: refused, and the coin store is offered.
 		Settle(pbs);
 		Play.Frames(3, Tap(pbs, 1, pbs.bankInteractionControl.realEstateAgent.transform.position));
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.Contains("text=\"1000 coins\"", ScreenRecord.Describe());
 		Play.Frames(30, "1 tap 512 228");
 		Assert.Equal(MenuControl.Menus.COINS_MENU, pbs.menuControl.getOpenMenu());
 		Assert.Equal(0, hud.coins);
 		Assert.Equal(0, PreviewLabs.PlayerPrefs.GetInt("RoomUpgrade"));
 		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	/// Taps through a talk until it is over.
-	static void TalkThrough(PlayerBehaviourScript pbs)
-	{
-		Play.UntilClosingLessons(pbs, () => pbs.speechDialogOn, 300);
-		for (int i = 0; i < 20 && pbs.speechDialogOn; i++)
-		{
-			Play.Frames(30, "1 tap 512 300");
-		}
-		Play.Frames(30);
 	}
 
 	// ---- job 18: sitting down ----

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Xunit;
 
 // Test helper: builds the scene through the start's own code and plays it with the start's
 // input-script loop, as a user would.
@@ -64,6 +65,15 @@ public static class Play
 			else Frames(1);
 		}
 		return done();
+	}
+
+	/// Taps through a talk until it is over; a lesson's panel that comes up before it is closed.
+	public static void TalkThrough(PlayerBehaviourScript pbs)
+	{
+		Assert.True(UntilClosingLessons(pbs, () => pbs.speechDialogOn, 300));
+		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Frames(30, "1 tap 512 300");
+		Assert.False(pbs.speechDialogOn);
+		Frames(30);
 	}
 
 	/// Runs frames with input-script lines whose frame numbers count from this call.

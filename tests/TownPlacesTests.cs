@@ -25,7 +25,7 @@ public class TownPlacesTests
 
 		// Felix greets a first visitor by himself, then shows his stock: tap the item, confirm.
 		Assert.True(WaitFor(() => pbs.otherSpeechTextFull.Replace("\n", " ").Contains("Welcome to my store! I'm Felix Middlesome."), 300));
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.True(pbs.townFeatureUI.townStoreUIOn);
 		Tap(512, 228);
 		int cost = int.Parse(Between(ScreenRecord.Describe(), "GUIText \"popupCost\" at=(0, 0) text=\"", "\""));
@@ -37,7 +37,7 @@ public class TownPlacesTests
 		// Oscar buys: a tap on him, his talk, then items dragged from the pockets onto his panel.
 		TapOn(pbs, pbs.storeInteractionControl.storeBuyer.transform.position);
 		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.True(pbs.storeInteractionControl.sellOpen);
 		Play.Frames(30);
 
@@ -127,7 +127,7 @@ public class TownPlacesTests
 		// The keeper greets a first visitor by herself; her talk ends on the clothes on sale.
 		FirstLessonOver(pbs);
 		EnterBy(pbs, "Clothes Store", PlayerBehaviourScript.ROOMIDS.CLOTHES_STORE);
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("clothesStoreTalk"));
 		Assert.True(pbs.townFeatureUI.townStoreUIOn && pbs.townFeatureUI.clothesStoreOn);
 		Assert.Empty(EngineHost.Exceptions);
@@ -142,7 +142,7 @@ public class TownPlacesTests
 		pbs.hudcontrol.addToCoins(1799);
 		FirstLessonOver(pbs);
 		EnterBy(pbs, "Store", PlayerBehaviourScript.ROOMIDS.GENERAL_STORE);
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		TownFeatureUI ui = pbs.townFeatureUI;
 		Action<int> tab = c => Tap(ui.categoryBox[c].pixelInset.center.x, ui.categoryBox[c].pixelInset.center.y, 30);
 		Action next = () => Tap(760, 228, 30);
@@ -205,7 +205,7 @@ public class TownPlacesTests
 		EnterBy(pbs, "Bank", PlayerBehaviourScript.ROOMIDS.BANK);
 
 		// Flora greets a first visitor by herself; her talk ends on the balance menu.
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("bankTellerTalk"));
 		Play.Frames(30);
 		Assert.True(pbs.menuControl.isMenuOpen());
@@ -228,14 +228,14 @@ public class TownPlacesTests
 		PlayerBehaviourScript pbs = Play.NewGame();
 		FirstLessonOver(pbs);
 		EnterBy(pbs, "Bank", PlayerBehaviourScript.ROOMIDS.BANK);
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		// (the balance menu's close corner)
 		Tap(850, 520, 40);
 
 		// Arthur's talk ends on his house screen; before a house is placed it offers nothing and
 		// says so, as a tap on it does.
 		TapOn(pbs, pbs.bankInteractionControl.realEstateAgent.transform.position);
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Play.Frames(30);
 		Assert.True(pbs.townFeatureUI.townStoreUIOn);
 		Assert.Equal("You need to build a house first.", Shown("featureDescription"));
@@ -358,7 +358,7 @@ public class TownPlacesTests
 		EnterBy(pbs, "Museum Door", PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY);
 
 		// The curator greets a first visitor by himself; his talk ends on the donations panel.
-		TalkThrough(pbs);
+		Play.TalkThrough(pbs);
 		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("CuratorMet"));
 		Vector2 panel = LabelCentre("Drop an object here");
@@ -612,15 +612,6 @@ public class TownPlacesTests
 	static bool Lesson()
 	{
 		return ScreenRecord.Describe().Contains("texture=\"tutorialTitleTexture\"");
-	}
-
-	/// Taps through a talk until it is over.
-	static void TalkThrough(PlayerBehaviourScript pbs)
-	{
-		Assert.True(WaitFor(() => pbs.speechDialogOn, 300));
-		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Tap(512, 300, 30);
-		Assert.False(pbs.speechDialogOn);
-		Play.Frames(10);
 	}
 
 	/// The middle of a tool tray slot on the screen (slots 0 to 5).
