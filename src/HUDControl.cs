@@ -1210,6 +1210,11 @@ public class HUDControl : MonoBehaviour {
 			}
 		}
 
+		// A touch the HUD takes is no long press on the town (the move of a town feature).
+		if (pressing) {
+			pbs.tfc.resetTD();
+		}
+
 		if (pressing && Input.GetMouseButton(0) && dragSlot < 0 && pressSlot >= 0 && uiIconID[pressSlot] >= 0) {
 			if (Vector3.Distance(pos, pressPos) > 16f * yoff()) {
 				dragSlot = pressSlot;

@@ -5,7 +5,8 @@ using UnityEngine;
 /// hits fell a grown tree; a grown fruit tree (types 3 to 5) is not felled but shakes down a
 /// fruit per hit, up to three a day, and drops fruit by itself at the daily reset. Fruit lies
 /// on the ground as fallen fruit of FarmingControl (fruit id = tree type). The trees are saved
-/// under "Trees" and come back on the first updateTrees; a new town gets its woods there.
+/// under "Trees" and come back on the first updateTrees or daily reset; a new town gets its woods
+/// there.
 /// </summary>
 public class TreeControl : MonoBehaviour {
 
@@ -156,10 +157,7 @@ public class TreeControl : MonoBehaviour {
 	/// second and are then gone, counting towards the trees chopped and the first home's lumber.
 	/// </summary>
 	public void updateTrees() {
-		if (!treesLoaded) {
-			loadTrees();
-			treesLoaded = true;
-		}
+		loadTrees();
 
 		for (int i = 0; i < totalTrees; i++) {
 			if (trees[i] == null || fellTree[i] < HITSTOFELL) {
@@ -179,9 +177,11 @@ public class TreeControl : MonoBehaviour {
 
 	/// <summary>
 	/// The daily reset after days days: axe marks heal, saplings grow, and each grown fruit tree
-	/// drops a fruit a day while fewer than three lie under it.
+	/// drops a fruit a day while fewer than three lie under it. At load it comes before the first
+	/// updateTrees, so it restores the trees first.
 	/// </summary>
 	public void fiveOClockReset(int days) {
+		loadTrees();
 		for (int i = 0; i < totalTrees; i++) {
 			if (trees[i] == null) {
 				continue;
@@ -229,6 +229,10 @@ public class TreeControl : MonoBehaviour {
 	}
 
 	void loadTrees() {
+		if (treesLoaded) {
+			return;
+		}
+		treesLoaded = true;
 		string str = PreviewLabs.PlayerPrefs.GetString("Trees");
 		if (string.IsNullOrEmpty(str)) {
 			// A new town: woods of grown trees, one in five a fruit tree.

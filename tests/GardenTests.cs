@@ -412,6 +412,10 @@ public class GardenTests
 		Assert.True(pc.plantGrowthComplete[da]);
 		Assert.Equal(1, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 0"));
 		Assert.Equal(0, ScreenRecord.Items.Count(i => i.texture == "gardeningTextures 3"));
+
+		// One tap on the Pockets button opens them.
+		Play.Frames(10, Tap(1, 186, 44));
+		Assert.True(pbs.hudcontrol.UIOpen);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -14,9 +14,9 @@ public class NatureTests
 	}
 
 	/// A new game whose camera has settled on the player.
-	static PlayerBehaviourScript NewGame()
+	static PlayerBehaviourScript NewGame(string data = null)
 	{
-		PlayerBehaviourScript pbs = Play.NewGame();
+		PlayerBehaviourScript pbs = Play.NewGame(data);
 		Play.Frames(60);
 		return pbs;
 	}
@@ -317,6 +317,63 @@ public class NatureTests
 		Assert.Equal(before, Trees(pbs.treeControl));
 		int sapling = Enumerable.Range(0, pbs.treeControl.totalTrees).Single(i => pbs.treeControl.trees[i].transform.position == spot);
 		Assert.Equal(0.25f, pbs.treeControl.trees[sapling].transform.localScale.x, 2);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Job 12: the next day's five o'clock reset, come as the game loads, drops a grown fruit
+	// tree's fruit under it, which is picked up with a tap; the next reset, come while playing,
+	// heals an axe mark and drops one fruit more.
+	[Fact]
+	public void FruitFallsAtTheResetAsTheGameLoadsAndAxeMarksHeal()
+	{
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = NewGame(data);
+		Vector3 p = pbs.player.transform.position;
+		Vector3 pear = new Vector3(Mathf.Round(p.x / 2) * 2 + 8, 0, Mathf.Round(p.z / 2) * 2);
+		Vector3 oak = pear + new Vector3(-16, 0, 0);
+		pbs.treeControl.initNewTree(4, pear, true);
+		pbs.treeControl.initNewTree(0, oak, true);
+		Play.Frames(2, "1 pause");
+		// The next run is a day later: the clock is moved on 24 hours (the game's time skip, kept
+		// with the saved game) after the save.
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		pbs.timeAdvance();
+		PreviewLabs.PlayerPrefs.saveGameOnDevice(0);
+
+		pbs = Play.Reload(data);
+		Assert.Contains("VT: FIVE OCLOCK RESET!!!  Days Past = 1", EngineHost.Log);
+		FarmingControl fc = pbs.farmingControl;
+		System.Func<int[]> pears = () => Enumerable.Range(0, fc.totalVeg).Where(i => fc.vegObjects[i] != null && fc.vegID[i] == 4 && Vector3.Distance(fc.vegObjects[i].transform.position, pear) < 3f).ToArray();
+		int[] fruit = pears();
+		Assert.Single(fruit);
+		Vector3 f = fc.vegObjects[fruit[0]].transform.position;
+		// The first lesson of the day (half a minute in) is read and closed first.
+		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0 && !pbs.menuControl.isMenuOpen(), 1500);
+		Play.Frames(10, Tap(pbs, 1, f));
+		Assert.True(Play.Until(() => pbs.pickLabel.gameObject.activeSelf));
+		Rect pick = pbs.pickLabel.pixelInset;
+		Play.Frames(10, "1 tap " + (int)pick.center.x + " " + (int)pick.center.y);
+		Assert.True(Play.Until(() => fc.vegObjects[fruit[0]] == null));
+		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.FRUITANDVEG, 4));
+
+		// An axe swing marks the oak; the next reset heals it and drops one pear.
+		TreeControl trees = pbs.treeControl;
+		int t = Enumerable.Range(0, trees.totalTrees).Single(i => trees.trees[i] != null && trees.trees[i].transform.position == oak);
+		CloseTutorial(pbs);
+		TakeTool(pbs, HUDControl.ToolID.AXE);
+		WalkTo(pbs, oak + new Vector3(0, 0, -3), 0f);
+		DoubleTap(pbs, oak, 75);
+		Assert.Equal(1, trees.fellTree[t]);
+		int resets = EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days"));
+		for (int k = 0; k < 3 && EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) == resets; k++)
+		{
+			pbs.timeAdvance();
+			Play.Until(() => EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) > resets, 60);
+		}
+		Play.Frames(1);
+		Assert.Equal(0, trees.fellTree[t]);
+		Assert.Single(pears());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
