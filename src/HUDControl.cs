@@ -1479,7 +1479,7 @@ public class HUDControl : MonoBehaviour {
 	}
 
 	public bool uiIsActive2() {
-		return uiIsActive() || storageOn || donateOn || isSellOn() || pbs.menuControl.isMenuOpen();
+		return uiIsActive() || storageOn || donateOn || isSellOn() || pbs.menuControl.isMenuOpen() || pbs.townFeatureUI.townStoreUIOn || pbs.townFeatureUI.townFeatureUIOn;
 	}
 
 	public bool uiIsActive3() {

@@ -31,6 +31,17 @@ public class TownPlacesTests
 		int cost = int.Parse(Between(ScreenRecord.Describe(), "GUIText \"popupCost\" at=(0, 0) text=\"", "\""));
 		Tap(416, 182);
 		Assert.Equal(20000 - cost, pbs.hudcontrol.coins);
+		// The tab in front of Felix opens its category (the wallpapers); he does not start talking.
+		Vector3 felix = pbs.maincamera.WorldToScreenPoint(pbs.storeInteractionControl.storeSeller.transform.position);
+		Rect tab = pbs.townFeatureUI.categoryBox.First(b => b.enabled && b.pixelInset.xMin < felix.x && felix.x < b.pixelInset.xMax).pixelInset;
+		Tap(felix.x, tab.y + 12);
+		Assert.False(pbs.speechDialogOn);
+		Tap(512, 228);
+		Assert.EndsWith("Wallpaper", Shown("popupDescription"));
+		cost += int.Parse(Shown("popupCost"));
+		Tap(416, 182);
+		Assert.Equal(20000 - cost, pbs.hudcontrol.coins);
+		Assert.Contains(Enumerable.Range(0, pbs.townFeatureUI.wallpaperTextures.Length), t => pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.WALLPAPER, t));
 		// (the store's close corner)
 		Tap(805, 489, 40);
 
@@ -67,6 +78,10 @@ public class TownPlacesTests
 		Tap(960, 480);
 		Assert.False(pbs.storeInteractionControl.sellOpen);
 		Assert.False(pbs.menuControl.isMenuOpen());
+		// With the panels and the pockets closed, a tap on Felix starts his talk.
+		Tap(186, 44);
+		TapOn(pbs, pbs.storeInteractionControl.storeSeller.transform.position);
+		Assert.True(WaitFor(() => pbs.speechDialogOn, 60));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
