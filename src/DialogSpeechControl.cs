@@ -390,6 +390,9 @@ public class DialogSpeechControl : MonoBehaviour {
 				endSoon(0f);
 				return;
 			}
+			if (cmd >= (int)NPCControl.childCommands.LEARN_FARMING) {
+				npc.childIsLearning = cmd - (int)NPCControl.childCommands.LEARN_FARMING;
+			}
 			pbs.adoptedChildOptionMade = cmd;
 			pbs.adoptedChildCommandChoice();
 			startPlayerLine(pbs.playerDialog[0], 0);

@@ -687,9 +687,6 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				}
 			}else{
 				//npc transfers to player
-				if(isFavor){
-					portraitGrabber.pmStats[(portraitGrabber.totalPortraits-1),PortraitGrabber.TOTALFAVORSCOMPLETED]++;
-				}
 				
 				
 				handOverPhase++;	
@@ -768,6 +765,9 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				speechBubbleTransferObject.SetActive(false);
 				objectHandOver = false;
 				Debug.Log("VT: Hand over object complete");
+				if(isFavor){
+					portraitGrabber.pmStats[(portraitGrabber.totalPortraits-1),PortraitGrabber.TOTALFAVORSCOMPLETED]++;
+				}
 				if(playerTaskPending){
 					playerTaskPending = false;
 					tempScript.taskObject = -1;	

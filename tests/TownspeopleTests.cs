@@ -250,6 +250,7 @@ public class TownspeopleTests
 		Assert.True(Until(() => !pbs.objectHandOver, 300));
 		Assert.Equal(-1, n.taskObject);
 		Assert.Equal(20, n.heartScale);
+		Assert.Equal(1, pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits - 1, PortraitGrabber.TOTALFAVORSCOMPLETED]);
 		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, 3));
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -470,10 +471,33 @@ public class TownspeopleTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// A bug put out near the mayor, away from the child (as a swarm is), is netted with the net in
+	/// hand: two quick taps on it (not where the child stands) walk the mayor up to it and swing.
+	static void NetABug(PlayerBehaviourScript pbs)
+	{
+		Vector3 away = pbs.player.transform.position - pbs.adoptedChild.transform.position;
+		away.y = 0;
+		Vector3 centre = pbs.player.transform.position + away.normalized * 5f;
+		pbs.aic.createSwarm(AllInsectControl.InsectType.LOCUST, centre, 1);
+		pbs.aic.findNearestBug(centre);
+		GameObject bug = pbs.aic.insectObjects[pbs.aic.nearestBug];
+		for (int i = 0; i < 20 && bug != null; i++)
+		{
+			Settle(pbs);
+			if (Vector3.Distance(bug.transform.position, pbs.adoptedChild.transform.position) > 3f)
+				Play.Frames(90, TapOn(pbs, bug.transform.position), TapOn(pbs, bug.transform.position).Replace("1 tap", "4 tap"));
+			else
+				Play.Frames(30);
+		}
+		Assert.True(bug == null);
+	}
+
 	[Fact]
 	public void TheChildLearnsToCatchBugsThenTakesOverFromTheRetiringMayor()
 	{
-		PlayerBehaviourScript pbs = NewTown();
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = Play.NewGame(data);
+		Play.Frames(120);
 		NPCControl child = AdoptAChild(pbs);
 		float adopted = child.cg.age;
 		Assert.True(Until(() => !pbs.cutsceneOn, 1200));
@@ -496,19 +520,32 @@ public class TownspeopleTests
 		Assert.Equal(NPCControl.childCommands.LEARN_BUG_CATCHING, child.currentChildCommand);
 		Assert.True(Until(() => !pbs.speechDialogOn, 900));
 
-		// Nine bugs caught in the net with the child watching: it has learned, and says so.
+		// Nine bugs netted with the child close by, four before a save and five after: it has
+		// learned, and says so.
+		string net = "1 tap " + (150 + (pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.TOOL, (int)HUDControl.ToolID.NET) + 1) * 80 + 36) + " 44";
+		Settle(pbs);
+		Play.Frames(10, net);
 		for (int i = 0; i < 9; i++)
 		{
-			child.advanceChildLearning(1);
-			Play.Frames(70);
+			if (i == 4)
+			{
+				Play.Frames(2, "1 pause");
+				pbs = Play.Reload(data);
+				child = pbs.adoptedChild.GetComponent<NPCControl>();
+				Assert.Equal(1, child.childIsLearning);
+				Settle(pbs);
+				Play.Frames(10, net);
+			}
+			NetABug(pbs);
 		}
+		Play.Frames(70);
 		Assert.Equal(1, child.childHasLearned[1]);
 		Assert.Equal(-1, child.childIsLearning);
 		Assert.True(Until(() => pbs.otherSpeechTextFull.Replace("\n", " ").Contains("I learned all about catching bugs!"), 1800));
 		Assert.True(Until(() => !pbs.speechDialogOn, 900));
-		// Now it can be asked to help.
+		// Now it can be asked to help (beside the mayor, away from the old net lying by the start).
 		child.setActionIdle(5f);
-		child.transform.position = pbs.player.transform.position + new Vector3(5, 0, 3);
+		child.transform.position = pbs.player.transform.position + new Vector3(5, 0, -3);
 		Assert.True(TalkUntilChoice(pbs, child));
 		Tap(TapOnScreen("> Help me find bugs."));
 		Assert.Equal(NPCControl.childCommands.HELP_FIND_BUGS, child.currentChildCommand);
