@@ -662,13 +662,7 @@ public class GardenTests
 		}
 
 		// The next five o'clock reset takes the toadstools away and tops the litter up.
-		int resets = EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days"));
-		for (int k = 0; k < 3 && EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) == resets; k++)
-		{
-			pbs.timeAdvance();
-			Until(() => EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) > resets, 60);
-		}
-		Assert.True(EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) > resets);
+		Assert.True(UntilNextFiveOClockReset(pbs));
 		Play.Frames(1);
 		int[] left = Enumerable.Range(0, gc.totalGarbage).Where(i => gc.garbageObjects[i] != null).ToArray();
 		Assert.DoesNotContain(left, i => gc.isNotGarbage(i));

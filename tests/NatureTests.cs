@@ -365,12 +365,7 @@ public class NatureTests
 		WalkTo(pbs, oak + new Vector3(0, 0, -3), 0f);
 		DoubleTap(pbs, oak, 75);
 		Assert.Equal(1, trees.fellTree[t]);
-		int resets = EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days"));
-		for (int k = 0; k < 3 && EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) == resets; k++)
-		{
-			pbs.timeAdvance();
-			Play.Until(() => EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days")) > resets, 60);
-		}
+		Assert.True(Play.UntilNextFiveOClockReset(pbs));
 		Play.Frames(1);
 		Assert.Equal(0, trees.fellTree[t]);
 		Assert.Single(pears());

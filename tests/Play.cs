@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -74,6 +75,20 @@ public static class Play
 		for (int i = 0; i < 20 && pbs.speechDialogOn; i++) Frames(30, "1 tap 512 300");
 		Assert.False(pbs.speechDialogOn);
 		Frames(30);
+	}
+
+	/// Moves the game clock on 8 hours at a time (the game's time skip), at most three times,
+	/// until a five o'clock reset has run; true when one did.
+	public static bool UntilNextFiveOClockReset(PlayerBehaviourScript pbs)
+	{
+		Func<int> resets = () => EngineHost.Log.Count(l => l.Contains("FIVE OCLOCK RESET!!!  Days"));
+		int before = resets();
+		for (int k = 0; k < 3 && resets() == before; k++)
+		{
+			pbs.timeAdvance();
+			Until(() => resets() > before, 60);
+		}
+		return resets() > before;
 	}
 
 	/// Runs frames with input-script lines whose frame numbers count from this call.
