@@ -260,12 +260,14 @@ public class AllInsectControl : MonoBehaviour {
 			insectCaught[i] = true;
 			pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.BUG, (int)insectType[i], false, 0);
 			int rarity = critterRarity[(int)insectType[i]];
+			pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits-1, PortraitGrabber.TOTALBUGSCAUGHT]++;
 			if (rarity == 0) {
 				pbs.playerOPC.setMiscData(ObjectPathController.TOTALCOMMONINSECTSCAUGHT, -1);
 			} else if (rarity == 1) {
 				pbs.playerOPC.setMiscData(ObjectPathController.TOTALUNCOMMONINSECTSCAUGHT, -1);
 			} else {
 				pbs.playerOPC.setMiscData(ObjectPathController.TOTALRAREINSECTSCAUGHT, -1);
+				pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits-1, PortraitGrabber.TOTALRAREBUGSCAUGHT]++;
 			}
 		}
 

@@ -114,6 +114,7 @@ public class TreeControl : MonoBehaviour {
 				fellTree[i]++;
 				if (fellTree[i] >= HITSTOFELL) {
 					treeFallAngle[i] = 0;
+					pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits-1, PortraitGrabber.TOTALTREESFELLED]++;
 					pbs.sfx.playSoundFX(SoundFXController.fx.SFX_TREE_FALL);
 				}
 			}

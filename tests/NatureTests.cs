@@ -93,14 +93,48 @@ public class NatureTests
 		Assert.Equal(4, pbs.swarmTotal);
 		Assert.Contains("You caught a", screen);
 		Assert.True(locust == null);
+
+		// A rare beetle and a ladybird about town are netted too (the ladybird stands on the ground
+		// and walks about); the mayor's record counts the three bugs, one of them rare.
+		foreach (AllInsectControl.InsectType type in new[] { AllInsectControl.InsectType.GOLIATH_BEETLE, AllInsectControl.InsectType.TWO_SPOT_LADYBIRD })
+		{
+			string name = pbs.aic.getCritterTypeName((int)type);
+			GameObject critter = pbs.aic.insectObjects[Nearest(pbs, pbs.aic.insectObjects, pbs.aic.insectObjects.Length, i => pbs.aic.insectObjects[i].name == name)];
+			// The mayor walks up to it, in legs of up to 12 units, and swings once beside it.
+			Vector3 start = critter.transform.position;
+			bool walks = false;
+			for (int i = 0; i < 80 && critter != null; i++)
+			{
+				if (pbs.menuControl.isMenuOpen()) CloseTutorial(pbs);
+				Vector3 me = pbs.player.transform.position, at = critter.transform.position, ground = new Vector3(at.x, 0, at.z);
+				Assert.InRange(at.y, 0f, 1.5f);
+				walks |= Vector3.Distance(ground, new Vector3(start.x, 0, start.z)) > 0.5f;
+				float d = Vector3.Distance(me, ground);
+				Vector3 leg = Vector3.MoveTowards(me, ground, Mathf.Min(12f, d - 1.5f));
+				// A leg whose tap would land on a building or a door turns aside, 45 degrees a time.
+				RaycastHit hit;
+				for (int turn = 0; turn < 8 && !(Physics.Raycast(pbs.maincamera.ScreenPointToRay(pbs.maincamera.WorldToScreenPoint(leg)), out hit) && hit.collider.name == "Ground"); turn++)
+					leg = me + Quaternion.Euler(0, 45, 0) * (leg - me);
+				if (d > 2.5f) Play.Frames(45, Tap(pbs, 1, leg));
+				else DoubleTap(pbs, at, 30);
+			}
+			Assert.True(walks);
+			Play.Frames(60);
+			Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, (int)type));
+		}
+		int mayor = pbs.portraitGrabber.totalPortraits - 1;
+		Assert.Equal(3, pbs.portraitGrabber.pmStats[mayor, PortraitGrabber.TOTALBUGSCAUGHT]);
+		Assert.Equal(1, pbs.portraitGrabber.pmStats[mayor, PortraitGrabber.TOTALRAREBUGSCAUGHT]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 12: three swings of the axe fell a grown tree; it topples and is gone, counted as chopped.
+	// Job 12: three swings of the axe fell a grown tree; it topples and is gone, counted as chopped
+	// and in the mayor's record.
 	[Fact]
 	public void AxeFellsATreeInThreeSwings()
 	{
-		PlayerBehaviourScript pbs = NewGame();
+		string data = Play.Folder();
+		PlayerBehaviourScript pbs = NewGame(data);
 		// The first day's first lesson (half a minute in) is read and closed, so it does not come
 		// up between the swings.
 		Play.UntilClosingLessons(pbs, () => pbs.tutorialControl.tutorialPhase != 0 && !pbs.menuControl.isMenuOpen(), 1500);
@@ -120,6 +154,10 @@ public class NatureTests
 		Assert.True(trees.trees[t] == null);
 		Assert.Equal(standing - 1, trees.getTotalExistingTrees());
 		Assert.Equal(1, pbs.playerOPC.miscData[ObjectPathController.TOTALTREESCHOPPED]);
+		// The mayor's record counts it, and keeps it over a save.
+		Play.Frames(2, "1 pause");
+		pbs = Play.Reload(data);
+		Assert.Equal(1, pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits - 1, PortraitGrabber.TOTALTREESFELLED]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

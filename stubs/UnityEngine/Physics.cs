@@ -116,7 +116,8 @@ namespace UnityEngine
 				else pos += side;
 			}
 
-			// Up or down: stops on the nearest collider top below it or under the nearest bottom above it.
+			// Up or down: stops on the nearest collider top below its middle (one it stands in pushes
+			// it up out of it) or under the nearest bottom above it.
 			if (motion.y != 0f)
 			{
 				Bounds here = BoxAt(pos), moved = BoxAt(pos + new Vector3(0f, motion.y, 0f));
@@ -126,7 +127,7 @@ namespace UnityEngine
 				{
 					Bounds b = c.bounds;
 					if (!b.Intersects(moved)) continue;
-					if (motion.y < 0f && b.max.y <= here.min.y + skinWidth) { stop = Math.Max(stop, b.max.y); hit = true; }
+					if (motion.y < 0f && b.max.y <= here.center.y) { stop = Math.Max(stop, b.max.y); hit = true; }
 					else if (motion.y > 0f && b.min.y >= here.max.y - skinWidth) { stop = Math.Min(stop, b.min.y); hit = true; }
 				}
 				if (!hit) pos.y += motion.y;
