@@ -211,10 +211,10 @@ public class DialogText {
 	public string minPercentComplete = "Done so far: *p%";
 	public string minCostContinue = "Cost per day: *c coins";
 	public string capitalProjectContinueFinancing = "\nYou need another *cost coins\nto carry on with this project!";
-	public string minPopulation3 = "You need more townsfolk for this project.";
+	public string minPopulation3 = "Population: enough townsfolk for the work";
 	public string minDaysToComplete = "Days to complete: *d";
 	public string minProjectCost = "Cost per day: *c coins";
-	public string needPopIncrease = "\nYou need *amount more townsfolk\nto start this project!";
+	public string needPopIncrease = "\nGrow the population by *amount\nto start this project!";
 
 	// ---- Town, houses and stores ----
 

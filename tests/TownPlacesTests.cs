@@ -311,7 +311,6 @@ public class TownPlacesTests
 		PlayerBehaviourScript pbs = Play.NewGame();
 		CapitalProjectsControl cpc = pbs.cpc;
 		FirstLessonOver(pbs);
-		pbs.hudcontrol.addToCoins(2500);
 
 		// Taps ahead walk the player north through the town; the first one north of the river
 		// sends the player to the broken bridge's south end instead.
@@ -326,7 +325,9 @@ public class TownPlacesTests
 		Press(pbs, sign, () => pbs.menuControl.isMenuOpen() && !Lesson());
 		Play.Frames(30);
 		Assert.False(cpc.projectAvailable);
-		Assert.Contains("text=\"\\nYou need 1 more townsfolk\\nto start this project!\"", ScreenRecord.Describe());
+		Assert.Contains("text=\"\\nGrow the population by 1\\nto start this project!\"", ScreenRecord.Describe());
+		// (the population line turns red on the word)
+		Assert.Contains("population", cpc.minBottomLine);
 		Tap(512, 100, 40);
 		PreviewLabs.PlayerPrefs.SetInt("NewNPC", 1);
 		pbs.timeAdvance();
@@ -335,6 +336,14 @@ public class TownPlacesTests
 		Assert.True(WaitFor(() => pbs.totalNPCs == 4 && !pbs.isCutsceneOnOrPending(), 1500));
 		WalkByTaps(pbs, 512, 480, () => pbs.playerOPC.pathTarget == southEnd);
 		Assert.True(WaitFor(() => pbs.player.transform.position == southEnd, 1800));
+		// Now only coins are short: the population line, yellow, doesn't say townsfolk are.
+		Press(pbs, sign, () => pbs.menuControl.isMenuOpen() && !Lesson());
+		Play.Frames(30);
+		Assert.Contains("text=\"Population: enough townsfolk for the work\"", ScreenRecord.Describe());
+		Assert.Contains("coins\\nto finance this project!", ScreenRecord.Describe());
+		Assert.DoesNotContain("population", cpc.minBottomLine);
+		Tap(512, 100, 40);
+		pbs.hudcontrol.addToCoins(2500);
 
 		// Five paid days of work, then the repaired bridge opens.
 		for (int day = 1; day <= 5; day++)
@@ -345,6 +354,8 @@ public class TownPlacesTests
 			Play.Frames(30);
 			Tap(362, 100, 40);
 			Assert.Equal(coins - 500, pbs.hudcontrol.coins);
+			// Each of the three workers reaches his spot on the bank by the bridge.
+			Assert.True(WaitFor(() => cpc.getNPCWorkers().All(w => Vector3.Distance(pbs.otherCharacters[w].transform.position, pbs.otherCharacters[w].GetComponent<NPCControl>().capitalProjectLocation) < 1.5f), 3000));
 			cpc.fiveoclockreset = true;
 			Play.Frames(10);
 		}
@@ -355,6 +366,7 @@ public class TownPlacesTests
 		WalkByTaps(pbs, 512, 480, () => pbs.player.transform.position.z > 44f);
 		WalkByTaps(pbs, 200, 400, () => pbs.player.transform.position.x < -208f);
 		Assert.True(pbs.player.transform.position.z > 34f);
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("No NPC path found") && l.Contains("CELEBRATE"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
