@@ -13,7 +13,7 @@ public class MuseumCuratorControl : MonoBehaviour {
 	public int talkPhase;
 
 	/// <summary>Where the curator stands, from the room's start position.</summary>
-	public Vector3 curatorOffset = new Vector3(0, 0.15f, 24f);
+	public Vector3 curatorOffset = new Vector3(0, 0.15f, 10f);
 	/// <summary>The lobby's pictures, and the Resources paths of their textures (same order).</summary>
 	public GameObject[] lobbyPictures = new GameObject[0];
 	public string[] lobbyPicturePaths = new string[0];
@@ -78,7 +78,8 @@ public class MuseumCuratorControl : MonoBehaviour {
 			pbs.testDialogNeeded(6f);
 			return false;
 		}
-		bool tapped = Input.GetMouseButtonUp(0) && pbs.testTapOnObject(curator.transform.position, 5f) != -1f;
+		// Within two units of him: a tap on a collection door, six units behind him, is the door's.
+		bool tapped = Input.GetMouseButtonUp(0) && pbs.testTapOnObject(curator.transform.position, 2f) != -1f;
 		if (!tapped && !(talkPhase == 0 && !talking)) {
 			return false;
 		}

@@ -401,8 +401,15 @@ public class TownPlacesTests
 		Assert.Contains("text=\"The museum can't take this.\"", ScreenRecord.Describe());
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, 0));
 
-		// In the bug room the two donated bugs are on show, and only they.
+		// The way out shows above the tool tray, and one tap on it leaves the museum.
 		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
+		Vector3 exit = GameObject.Find("Exit").transform.position;
+		Assert.InRange(pbs.maincamera.WorldToScreenPoint(exit).y, 90f, 600f);
+		TapOn(pbs, exit, 2);
+		Assert.True(WaitFor(() => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900));
+
+		// In the bug room the two donated bugs are on show, and only they.
+		EnterBy(pbs, "Museum Door", PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY);
 		Vector3 door = GameObject.Find("Bug Collection").transform.position;
 		Press(pbs, door, () => pbs.playerEntersHousePhase > 0);
 		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0, 1500));
