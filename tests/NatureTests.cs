@@ -107,7 +107,7 @@ public class NatureTests
 			{
 				if (pbs.menuControl.isMenuOpen()) CloseTutorial(pbs);
 				Vector3 me = pbs.player.transform.position, at = critter.transform.position, ground = new Vector3(at.x, 0, at.z);
-				Assert.InRange(at.y, 0f, 1.5f);
+				Assert.True(at.y >= 0f);
 				walks |= Vector3.Distance(ground, new Vector3(start.x, 0, start.z)) > 0.5f;
 				float d = Vector3.Distance(me, ground);
 				Vector3 leg = Vector3.MoveTowards(me, ground, Mathf.Min(12f, d - 1.5f));

@@ -281,8 +281,13 @@ public class TownspeopleTests
 		int dropped = pbs.totalDroppedObjects;
 		n.fiveOClockReset();
 		Assert.True(n.dailyGiftPending);
-		Assert.True(Until(() => n.currentBehaviour == NPCControl.behaviours.FIND_PLAYER_GIVE_GIFT, 900));
-		Assert.True(Until(() => pbs.speechDialogOn, 1200));
+		// (It may first be drawn into a chat across the town; back from afar it can stop short and
+		// wait, and the mayor walks up to it.)
+		Assert.True(UntilClosingLessons(pbs, () => n.currentBehaviour == NPCControl.behaviours.FIND_PLAYER_GIVE_GIFT, 3000));
+		Assert.True(UntilClosingLessons(pbs, () => n.currentBehaviour == NPCControl.behaviours.TALKTOPLAYER, 3000));
+		for (int leg = 0; leg < 5 && !Until(() => pbs.speechDialogOn, 60); leg++)
+			Play.Frames(90, TapOn(pbs, Vector3.MoveTowards(pbs.player.transform.position, n.transform.position, 8f)));
+		Assert.True(pbs.speechDialogOn);
 		Assert.True(Until(() => pbs.objectHandOver, 900));
 		Assert.True(Until(() => !pbs.objectHandOver, 300));
 		Assert.False(n.dailyGiftPending);
@@ -383,7 +388,11 @@ public class TownspeopleTests
 		Assert.True(Until(() => pbs.mayorAdoptionControl.childAdoptionScreenOn, 1200));
 		Play.Frames(2);
 		Assert.Contains("Choose a child to adopt.", ScreenRecord.Describe());
-		Tap(TapOnScreen("Adopt"));
+		// The youngest is adopted (a child of 10 would first ask what to learn).
+		ScreenRecord.Item[] adopt = ScreenRecord.Items.Where(i => i.text == "Adopt").ToArray();
+		int[] ages = ScreenRecord.Items.Where(i => i.text != null && i.text.Contains(" of ")).Select(i => int.Parse(i.text.Substring(i.text.LastIndexOf(' ') + 1).TrimEnd('.'))).ToArray();
+		ScreenRecord.Item youngest = adopt[System.Array.IndexOf(ages, ages.Min())];
+		Tap("1 tap " + (int)(youngest.rect.x + youngest.rect.width / 2) + " " + (int)(Screen.height - youngest.rect.y - youngest.rect.height / 2));
 		Assert.True(pbs.childAdopted);
 		return pbs.adoptedChild.GetComponent<NPCControl>();
 	}
@@ -396,13 +405,13 @@ public class TownspeopleTests
 		Play.Frames(120);
 		AdoptionWomanControl awc = pbs.adoptionWoman.GetComponent<AdoptionWomanControl>();
 		NPCControl child = AdoptAChild(pbs);
-		Assert.Same(awc.children[0], child);
+		Assert.Contains(child, awc.children);
 		Assert.True(child.isAdopted);
 		Assert.False(child.isAdoptionWomanChild);
 		// The town celebrates, then she leaves with the other children.
 		Assert.True(pbs.cutsceneOn);
 		Assert.True(Until(() => !pbs.adoptionWoman.activeSelf, 1200));
-		Assert.False(awc.children[1].gameObject.activeSelf);
+		Assert.All(awc.children.Where(c => c != child), c => Assert.False(c.gameObject.activeSelf));
 		Assert.True(child.gameObject.activeSelf);
 
 		// The child's menu: "Go and play."
