@@ -388,11 +388,11 @@ public class TownspeopleTests
 		Assert.True(Until(() => pbs.mayorAdoptionControl.childAdoptionScreenOn, 1200));
 		Play.Frames(2);
 		Assert.Contains("Choose a child to adopt.", ScreenRecord.Describe());
-		// The youngest is adopted (a child of 10 would first ask what to learn).
+		// The first child under 10 is adopted (one of 10 would first ask what to learn).
 		ScreenRecord.Item[] adopt = ScreenRecord.Items.Where(i => i.text == "Adopt").ToArray();
 		int[] ages = ScreenRecord.Items.Where(i => i.text != null && i.text.Contains(" of ")).Select(i => int.Parse(i.text.Substring(i.text.LastIndexOf(' ') + 1).TrimEnd('.'))).ToArray();
-		ScreenRecord.Item youngest = adopt[System.Array.IndexOf(ages, ages.Min())];
-		Tap("1 tap " + (int)(youngest.rect.x + youngest.rect.width / 2) + " " + (int)(Screen.height - youngest.rect.y - youngest.rect.height / 2));
+		ScreenRecord.Item first = adopt[System.Array.FindIndex(ages, a => a < 10)];
+		Tap("1 tap " + (int)(first.rect.x + first.rect.width / 2) + " " + (int)(Screen.height - first.rect.y - first.rect.height / 2));
 		Assert.True(pbs.childAdopted);
 		return pbs.adoptedChild.GetComponent<NPCControl>();
 	}
