@@ -24,7 +24,7 @@ public class TownspeopleTests
 		ScreenRecord.Item it = ScreenRecord.Items.FirstOrDefault(i => (i.text != null && i.text.StartsWith(text)) || i.texture == text);
 		if (it == null)
 			return null;
-		return "1 tap " + (int)(it.rect.x + it.rect.width / 2) + " " + (int)(Screen.height - it.rect.y - it.rect.height / 2);
+		return TapOnItem(it);
 	}
 
 	/// A tap on the second of the player's choices (the "no").
@@ -33,6 +33,12 @@ public class TownspeopleTests
 		ScreenRecord.Item it = ScreenRecord.Items.Where(i => i.text != null && i.text.StartsWith("> ")).Skip(1).FirstOrDefault();
 		if (it == null)
 			return null;
+		return TapOnItem(it);
+	}
+
+	/// A tap on the middle of what OnGUI drew.
+	static string TapOnItem(ScreenRecord.Item it)
+	{
 		return "1 tap " + (int)(it.rect.x + it.rect.width / 2) + " " + (int)(Screen.height - it.rect.y - it.rect.height / 2);
 	}
 
@@ -391,8 +397,7 @@ public class TownspeopleTests
 		// The first child under 10 is adopted (one of 10 would first ask what to learn).
 		ScreenRecord.Item[] adopt = ScreenRecord.Items.Where(i => i.text == "Adopt").ToArray();
 		int[] ages = ScreenRecord.Items.Where(i => i.text != null && i.text.Contains(" of ")).Select(i => int.Parse(i.text.Substring(i.text.LastIndexOf(' ') + 1).TrimEnd('.'))).ToArray();
-		ScreenRecord.Item first = adopt[System.Array.FindIndex(ages, a => a < 10)];
-		Tap("1 tap " + (int)(first.rect.x + first.rect.width / 2) + " " + (int)(Screen.height - first.rect.y - first.rect.height / 2));
+		Tap(TapOnItem(adopt[System.Array.FindIndex(ages, a => a < 10)]));
 		Assert.True(pbs.childAdopted);
 		return pbs.adoptedChild.GetComponent<NPCControl>();
 	}
