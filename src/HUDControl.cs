@@ -257,9 +257,11 @@ public class HUDControl : MonoBehaviour {
 		}
 
 		// A menu asked for by number (menuActivated) is opened once; MenuControl sets -1 when it
-		// closes.
-		if (menuActivated > 0 && menuActivated != lastMenuActivated && menuActivated < (int)MenuControl.Menus.MENU_TOT) {
-			pbs.menuControl.openMenu((MenuControl.Menus)menuActivated);
+		// closes. openMenu refuses while another menu is still sliding closed, so it is asked
+		// again each frame until that close has ended.
+		if (menuActivated > 0 && menuActivated != lastMenuActivated && menuActivated < (int)MenuControl.Menus.MENU_TOT
+			&& !pbs.menuControl.openMenu((MenuControl.Menus)menuActivated) && pbs.menuControl.isMenuOpen() && pbs.menuControl.getOpenMenu() == MenuControl.Menus.NO_MENU) {
+			return;
 		}
 		lastMenuActivated = menuActivated;
 
@@ -1551,8 +1553,7 @@ public class HUDControl : MonoBehaviour {
 		closeTheUI();
 		turnOffHUD();
 		menuActivated = (int)menu;
-		lastMenuActivated = menuActivated;
-		pbs.menuControl.openMenu(menu);
+		lastMenuActivated = pbs.menuControl.openMenu(menu) ? menuActivated : -1;
 	}
 
 	public bool isMenuActive() {

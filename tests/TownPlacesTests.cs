@@ -270,10 +270,19 @@ public class TownPlacesTests
 		PlayerBehaviourScript pbs = Play.NewGame();
 		CapitalProjectsControl cpc = pbs.cpc;
 		FirstLessonOver(pbs);
-		pbs.hudcontrol.addToCoins(2000);
 
+		// With no coins the project is refused; its button opens the coin store.
 		Vector3 lake = GameObject.Find("Lake Sign").transform.position + Vector3.up * 3f;
 		WalkUntilShown(pbs, lake);
+		Press(pbs, lake, () => pbs.menuControl.isMenuOpen() && !Lesson());
+		Play.Frames(30);
+		Assert.Contains("You need another 400 coins", ScreenRecord.Describe());
+		Tap(512, 100, 40);
+		Assert.Equal(MenuControl.Menus.COINS_MENU, pbs.menuControl.getOpenMenu());
+		Assert.Contains("texture=\"coinsMenuTitle\"", ScreenRecord.Describe());
+		Tap(850, 520, 40);
+		Assert.False(pbs.menuControl.isMenuOpen());
+		pbs.hudcontrol.addToCoins(2000);
 		for (int day = 1; day <= 4; day++)
 		{
 			// The work needs all three townsfolk about town (one in a store or the bank, parked
@@ -342,7 +351,9 @@ public class TownPlacesTests
 		Assert.Contains("text=\"Population: enough townsfolk for the work\"", ScreenRecord.Describe());
 		Assert.Contains("coins\\nto finance this project!", ScreenRecord.Describe());
 		Assert.DoesNotContain("population", cpc.minBottomLine);
+		// (its OK opens the coin store, closed by its X)
 		Tap(512, 100, 40);
+		Tap(850, 520, 40);
 		pbs.hudcontrol.addToCoins(2500);
 
 		// Five paid days of work, then the repaired bridge opens.
