@@ -75,6 +75,8 @@ public class MuseumCollections : MonoBehaviour
 		}
 		donated[type] = true;
 		pbs.portraitGrabber.pmStats[pbs.portraitGrabber.totalPortraits-1, stat]++;
+		// Saved at once: each room loads the collections as it is entered.
+		saveCollections();
 		return true;
 	}
 

@@ -400,13 +400,8 @@ public class TownPlacesTests
 		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("CuratorMet"));
 		Vector2 panel = LabelCentre("Drop an object here");
-		foreach (int slot in new[] { butterfly, beetle })
-		{
-			string name = pbs.hudcontrol.getObjectStringID((int)HUDControl.UIObjectID.BUG, slot == butterfly ? 5 : 20);
-			Play.Frames(40, "1 drag " + SlotX(slot) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
-			Assert.Contains("text=\"Thank you for your donation of the " + name + "!\"", ScreenRecord.Describe());
-		}
-		Assert.Equal(2, pbs.museumCollections.getTotalBugDonations());
+		Play.Frames(40, "1 drag " + SlotX(butterfly) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		Assert.Contains("text=\"Thank you for your donation of the Blue Morpho Butterfly!\"", ScreenRecord.Describe());
 		// The net is turned down and stays in the pockets.
 		Play.Frames(40, "1 drag " + SlotX(net) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
 		Assert.Contains("text=\"The museum can't take this.\"", ScreenRecord.Describe());
@@ -419,8 +414,16 @@ public class TownPlacesTests
 		TapOn(pbs, exit, 2);
 		Assert.True(WaitFor(() => !pbs.isInside && pbs.playerEntersHousePhase == 0, 900));
 
-		// In the bug room the two donated bugs are on show, and only they.
+		// On a second visit a tap on the curator opens his talk and the donations again; the beetle
+		// given, the mayor goes straight on into the bug room, where the two donated bugs are on
+		// show, and only they.
 		EnterBy(pbs, "Museum Door", PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY);
+		TapOn(pbs, GameObject.Find("Museum Curator").transform.position + Vector3.up);
+		Play.TalkThrough(pbs);
+		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
+		Play.Frames(40, "1 drag " + SlotX(beetle) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		Assert.Contains("text=\"Thank you for your donation of the Goliath Beetle!\"", ScreenRecord.Describe());
+		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
 		Vector3 door = GameObject.Find("Bug Collection").transform.position;
 		Press(pbs, door, () => pbs.playerEntersHousePhase > 0);
 		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0, 1500));
@@ -431,6 +434,15 @@ public class TownPlacesTests
 		// the five seconds of the tap.
 		TapExhibit(pbs, exhibits[5], exhibits[20], "Blue Morpho Butterfly");
 		TapExhibit(pbs, exhibits[20], exhibits[5], "Goliath Beetle");
+		// The view zooms onto the exhibit; a tap on the floor ends the zoom and takes its name away,
+		// and then one tap on the way out leads back into the lobby.
+		Assert.True(pbs.zoomCamera);
+		Tap(512, 150, 10);
+		Assert.False(pbs.zoomCamera);
+		Assert.DoesNotContain("Goliath Beetle", ScreenRecord.Describe());
+		TapOn(pbs, GameObject.Find("Collections Exit").transform.position, 2);
+		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY && pbs.playerEntersHousePhase == 0, 900));
+		Assert.Equal(2, pbs.museumCollections.getTotalBugDonations());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
