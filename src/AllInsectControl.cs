@@ -400,11 +400,12 @@ public class AllInsectControl : MonoBehaviour {
 				inCave++;
 			}
 		}
-		// The interior stands at the way in; the floor is the area updateRoomPaths opens 15 units on.
-		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(0, 0, 15.0f);
+		// The interior stands at the way in; the bugs are put out where the mayor walks (the room's
+		// player limits, 13 left to 9 right, 1 to 13 in), so the net reaches each.
+		Vector3 centre = pbs.interiors[(int)PlayerBehaviourScript.ROOMIDS.CAVE].transform.position + new Vector3(-2.0f, 0, 7.0f);
 		for (int n = inCave; n < allowed; n++) {
 			InsectType type = caveTypes[(int)(Random.value * caveTypes.Length) % caveTypes.Length];
-			Vector3 pos = centre + new Vector3(-8.0f + Random.value * 16.0f, 0.1f, -8.0f + Random.value * 16.0f);
+			Vector3 pos = centre + new Vector3(-8.0f + Random.value * 16.0f, 0.1f, -5.0f + Random.value * 10.0f);
 			spawnInsect(type, pos, false, true, pos);
 		}
 	}

@@ -451,6 +451,7 @@ public class NatureTests
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, System.Array.IndexOf(Names(aic), names[caught])));
 		Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("CaveInsects"));
 
+		CloseTutorial(pbs);
 		Play.Frames(200, Tap(pbs, 1, exit));
 		Assert.True(Play.Until(() => !pbs.isInside && pbs.playerEntersHousePhase == 0));
 		Assert.Equal(8, Enumerable.Range(0, minerals.totalMinerals).Count(i => inCave(i) && !minerals.mineralObjects[i].activeSelf));
