@@ -297,10 +297,9 @@ public class TownspeopleTests
 		Assert.True(Until(() => pbs.objectHandOver, 900));
 		Assert.True(Until(() => !pbs.objectHandOver, 300));
 		Assert.False(n.dailyGiftPending);
-		Assert.Equal(dropped + 1, pbs.totalDroppedObjects);
-		Assert.Equal(pbs.tutorialHandOverItem, pbs.droppedObjectID[dropped]);
-		Assert.Equal(pbs.tutorialHandOverType, pbs.droppedObjectTypeID[dropped]);
-		Assert.True(Vector3.Distance(pbs.droppedObjects[dropped].transform.position, pbs.player.transform.position) < 2f);
+		// (at Christmas the town's presents may be put down meanwhile)
+		Assert.Contains(Enumerable.Range(dropped, pbs.totalDroppedObjects - dropped), k => pbs.droppedObjectID[k] == pbs.tutorialHandOverItem && pbs.droppedObjectTypeID[k] == pbs.tutorialHandOverType
+			&& Vector3.Distance(pbs.droppedObjects[k].transform.position, pbs.player.transform.position) < 2f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -130,6 +130,8 @@ public class WalkClockWeatherTests
 		pbs.timeAdvance();
 		Play.Frames(120);
 		Assert.Equal(2, Prefs.GetInt("Day"));
+		// (a holiday's panel that the new day brings is closed first)
+		Assert.True(Play.UntilClosingLessons(pbs, () => !pbs.menuControl.isMenuOpen(), 120));
 		Assert.Contains("text=\"Day " + (dayOfYear + 1) + " ", ScreenRecord.Describe());
 
 		// The day's task is set; finishing it pays its reward.
@@ -174,7 +176,7 @@ public class WalkClockWeatherTests
 		// A tap asks the server again, the next one finds the clocks agree.
 		Play.Frames(30, "1 tap 512 300", "15 tap 512 300");
 		Assert.False(pbs.timeCheatEvidence);
-		Assert.False(pbs.menuControl.isMenuOpen());
+		Assert.True(Play.UntilClosingLessons(pbs, () => !pbs.menuControl.isMenuOpen(), 120));
 		Play.Frames(60);
 		Assert.Equal(2, Prefs.GetInt("Day"));
 
