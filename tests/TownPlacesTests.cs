@@ -437,10 +437,13 @@ public class TownPlacesTests
 		// The view zooms onto the exhibit; a tap on the floor ends the zoom and takes its name away,
 		// and then one tap on the way out leads back into the lobby.
 		Assert.True(pbs.zoomCamera);
+		CloseTutorialPanel();
 		Tap(512, 150, 10);
 		Assert.False(pbs.zoomCamera);
 		Assert.DoesNotContain("Goliath Beetle", ScreenRecord.Describe());
-		TapOn(pbs, GameObject.Find("Collections Exit").transform.position, 2);
+		// (a tap that a lesson's panel took, as it came up, is tapped again)
+		for (int k = 0; k < 2 && pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_BUGS && pbs.playerEntersHousePhase == 0; k++)
+			TapOn(pbs, GameObject.Find("Collections Exit").transform.position, 30);
 		Assert.True(WaitFor(() => pbs.insideRoomID == PlayerBehaviourScript.ROOMIDS.MUSEUM_LOBBY && pbs.playerEntersHousePhase == 0, 900));
 		Assert.Equal(2, pbs.museumCollections.getTotalBugDonations());
 		Assert.Empty(EngineHost.Exceptions);
@@ -454,6 +457,7 @@ public class TownPlacesTests
 	{
 		Vector3 cam = Vector3.zero;
 		Play.Until(() => { Vector3 was = cam; cam = pbs.maincamera.transform.position; return Vector3.Distance(cam, was) < 0.01f; });
+		CloseTutorialPanel();
 		Vector3 place = exhibit.transform.position, otherPlace = other.transform.position;
 		Vector3 s = pbs.maincamera.WorldToScreenPoint(place);
 		Tap(s.x, s.y, 2);
