@@ -257,11 +257,14 @@ public class HUDControl : MonoBehaviour {
 		}
 
 		// A menu asked for by number (menuActivated) is opened once; MenuControl sets -1 when it
-		// closes. openMenu refuses while another menu is still sliding closed, so it is asked
-		// again each frame until that close has ended.
-		if (menuActivated > 0 && menuActivated != lastMenuActivated && menuActivated < (int)MenuControl.Menus.MENU_TOT
-			&& !pbs.menuControl.openMenu((MenuControl.Menus)menuActivated) && pbs.menuControl.isMenuOpen() && pbs.menuControl.getOpenMenu() == MenuControl.Menus.NO_MENU) {
-			return;
+		// closes.
+		if (menuActivated > 0 && menuActivated != lastMenuActivated && menuActivated < (int)MenuControl.Menus.MENU_TOT) {
+			// openMenu refuses while another menu is still sliding closed (none open, one
+			// closing), so the menu is asked for again each frame until that close has ended.
+			bool closing = !pbs.menuControl.openMenu((MenuControl.Menus)menuActivated) && pbs.menuControl.isMenuOpen() && pbs.menuControl.getOpenMenu() == MenuControl.Menus.NO_MENU;
+			if (closing) {
+				return;
+			}
 		}
 		lastMenuActivated = menuActivated;
 
