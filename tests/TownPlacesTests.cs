@@ -53,10 +53,10 @@ public class TownPlacesTests
 		Play.Frames(30);
 
 		// A seed bag is refused; the mineral sells for its value.
-		Play.Frames(40, "1 drag " + SlotX(seeds) + " 44 860 300 20");
+		DragFromPockets(seeds, 860, 300);
 		Assert.Contains("text=\"You can't sell\\nthis item!\"", ScreenRecord.Describe());
 		Play.Frames(60);
-		Play.Frames(40, "1 drag " + SlotX(mineral) + " 44 860 300 20");
+		DragFromPockets(mineral, 860, 300);
 		Assert.Contains("text=\"Sell this item\\nfor 40 coins?\"", ScreenRecord.Describe());
 		Tap(860, 274);
 		Assert.Equal(20000 - cost + 40, pbs.hudcontrol.coins);
@@ -400,10 +400,10 @@ public class TownPlacesTests
 		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
 		Assert.True(PreviewLabs.PlayerPrefs.GetBool("CuratorMet"));
 		Vector2 panel = LabelCentre("Drop an object here");
-		Play.Frames(40, "1 drag " + SlotX(butterfly) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		DragFromPockets(butterfly, panel.x, panel.y);
 		Assert.Contains("text=\"Thank you for your donation of the Blue Morpho Butterfly!\"", ScreenRecord.Describe());
 		// The net is turned down and stays in the pockets.
-		Play.Frames(40, "1 drag " + SlotX(net) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		DragFromPockets(net, panel.x, panel.y);
 		Assert.Contains("text=\"The museum can't take this.\"", ScreenRecord.Describe());
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.TOOL, 0));
 
@@ -421,7 +421,7 @@ public class TownPlacesTests
 		TapOn(pbs, GameObject.Find("Museum Curator").transform.position + Vector3.up);
 		Play.TalkThrough(pbs);
 		Assert.True(WaitFor(() => pbs.hudcontrol.isDonateOn(), 60));
-		Play.Frames(40, "1 drag " + SlotX(beetle) + " 44 " + (int)panel.x + " " + (int)panel.y + " 20");
+		DragFromPockets(beetle, panel.x, panel.y);
 		Assert.Contains("text=\"Thank you for your donation of the Goliath Beetle!\"", ScreenRecord.Describe());
 		Tap(LabelCentre("Close").x, LabelCentre("Close").y, 30);
 		Vector3 door = GameObject.Find("Bug Collection").transform.position;
@@ -679,6 +679,12 @@ public class TownPlacesTests
 	static int SlotX(int slot)
 	{
 		return 266 + 80 * slot;
+	}
+
+	/// Drags what is in a tool tray slot to x, y on the screen, and runs 40 frames.
+	static void DragFromPockets(int slot, float x, float y)
+	{
+		Play.Frames(40, "1 drag " + SlotX(slot) + " 44 " + (int)x + " " + (int)y + " 20");
 	}
 
 	/// Walks the player along the street (taps on the ground ahead), or just south of a point that
