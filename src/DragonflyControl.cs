@@ -236,9 +236,8 @@ public class DragonflyControl : MonoBehaviour {
 
             if (UnityEngine.Time.time > regenTime)
             {
-                // The respawn point is the start position scaled by 4, which lands far from the
-                // start unless the start is near the origin.
-                transform.position = dragonflystart * 4.0f;
+                // The respawn point is the start position.
+                transform.position = dragonflystart;
 				dragonflyCaught = false;
             }
 
@@ -328,6 +327,10 @@ public class DragonflyControl : MonoBehaviour {
                         // non flower target
 
                         dragonflytargettype = (dragonflyTARGET)(int)(Random.value * 2);
+                        if (targetlistsize == 0)
+                        {
+                            dragonflytargettype = dragonflyTARGET.NOTARGET;
+                        }
                         if (dragonflytargettype == dragonflyTARGET.NOTARGET)
                         {
                             getNewdragonflyTarget();
@@ -338,8 +341,7 @@ public class DragonflyControl : MonoBehaviour {
                             int tries = targetlistsize + 64;
                             while (look)
                             {
-                                // With an empty targetlist this reads index 0, a zero vector, so
-                                // the dragonfly heads for the world origin. The loop ends after
+                                // The targetlist is never empty here. The loop ends after
                                 // one pass no matter what.
                                 int index = (int)(Random.value * targetlistsize);
                                 dragonflytarget = targetlist[index];
