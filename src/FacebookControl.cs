@@ -70,7 +70,7 @@ public class FacebookControl : MonoBehaviour
     /// <summary>
     /// Links using the live token if logged in, or else the stored PlayerPrefs credentials.
     /// PlayerPrefs.GetString is expected to return an empty string when the key is missing, so the
-    /// stored branch is taken even then and can pass empty ids.
+    /// stored branch is taken only when a stored user id is present.
     /// </summary>
     public bool linkFBTest()
     {
@@ -84,7 +84,7 @@ public class FacebookControl : MonoBehaviour
                 AccessToken.CurrentAccessToken.TokenString, FirstName, LastName);
             return true;
         }
-        else if (PlayerPrefs.GetString("FBUserID") != null)
+        else if (!string.IsNullOrEmpty(PlayerPrefs.GetString("FBUserID")))
         {
             Debug.Log("Veltalia Link To FB Using Stored Credentials...");
 
@@ -233,7 +233,10 @@ public class FacebookControl : MonoBehaviour
             if (FB.IsLoggedIn && FB.IsInitialized)
             {
                 postScreenShotToFB();
-                m_bScreenshotPostPending = false;
+                if (m_bPostingScreenshot)
+                {
+                    m_bScreenshotPostPending = false;
+                }
             }
         }
 
@@ -401,7 +404,7 @@ public class FacebookControl : MonoBehaviour
             
             // During a screenshot post, success is reported by PostScreenshotCallback and not by
             // the name lookup.
-            if (!m_bPostingScreenshot)
+            if (!m_bPostingScreenshot && !m_bScreenshotPostPending)
             {
                 m_actionResult = kActionResultLogInSucceed;
             }
