@@ -220,7 +220,7 @@ public class LadyBugControl : MonoBehaviour {
 				if (raycastHit) {
 					if (waitForUncollide < Time.time) {
 						getGotoPosition (transform.position);
-						targetDirection = gotoPosition;
+						targetDirection = gotoPosition - transform.position;
 						waitForUncollide = Time.time + 0.25f;
 					} else {
 						raycastHit = false;
