@@ -167,9 +167,9 @@ public partial class MenuControl : MonoBehaviour {
 		//house deed review
 		if(pbs.tutorialControl.getTutorialPointCompleted(13) && pbs.tutorialControl.getTutorialPointCompleted(18)==false)
 		{
-			// This is an exact match, so lumber above the needed total still shows the chop-trees
-			// message.
-			if(pbs.hudcontrol.getTotalLumber()==pbs.tutorialControl.getTotalLumberNeeded())
+			// Lumber at or above the needed total shows the house-deed message; less shows the
+			// chop-trees message.
+			if(pbs.hudcontrol.getTotalLumber()>=pbs.tutorialControl.getTotalLumberNeeded())
 			{
 				reviewList[reviewListTot]="Get house deed from Town Hall.";
 				reviewListTot++;
