@@ -74,9 +74,6 @@ public partial class NPCControl : MonoBehaviour {
 		if (pbs.hudcontrol.fading != 0) {
 			return;
 		}
-		if (characterID != characterType.TOWNPERSON_M_DAVE) {
-			return;
-		}
 			
 		// Reset every frame so a shift from last frame's bubble never carries over.
 		npcLabelYAdj = 0f;
