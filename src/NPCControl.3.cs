@@ -371,6 +371,8 @@ public partial class NPCControl : MonoBehaviour
 				{
 					for(b=0;b<pbs.totalNPCs;b++)
 					{
+						if(pbs.otherCharacters[b]==null) continue;
+						
 						if( pbs.otherCharacters[b].GetComponent<NPCControl>() == this)
 						{
 							continue;
@@ -425,6 +427,8 @@ public partial class NPCControl : MonoBehaviour
 				{
 					for(b=0;b<pbs.totalNPCs;b++)
 					{
+						if(pbs.otherCharacters[b]==null) continue;
+						
 						if( pbs.otherCharacters[b].GetComponent<NPCControl>() == this)
 						{
 							continue;
@@ -817,6 +821,11 @@ currentBehaviour = behaviours.FOLLOWPLAYERHOME;
 					}else
 					{
 						objectToInteractWith = pbs.garbageControl.getNearestGarbage(transform.position, 30.0f);
+						if ( objectToInteractWith < 0)
+						{
+							setActionIdle(5);
+							break;
+						}
 						positionToFollow = pbs.garbageControl.garbageObjects[objectToInteractWith].transform.position;
 					}
 					
@@ -1825,14 +1834,22 @@ currentBehaviour = behaviours.FOLLOWPLAYERHOME;
 				GameObject[] seats = pbs.generatedTown.lakeBenches1;
 				
 				sat = (int)(Random.value * seats.Length);
-				// Rerolls until the lake bench is at least 10 units away.
-				while ( Vector3.Distance( seats[sat].transform.position, transform.position) < 10)
+				// Rerolls until the lake bench is at least 10 units away, when any lake bench is.
+				bool farLakeSeat = false;
+				foreach (GameObject lakeSeat in seats)
+				{
+					if ( Vector3.Distance( lakeSeat.transform.position, transform.position) >= 10)
+					{
+						farLakeSeat = true;
+					}
+				}
+				while ( farLakeSeat && Vector3.Distance( seats[sat].transform.position, transform.position) < 10)
 				{
 				 	sat = (int)(Random.value * seats.Length);
 				}
 				seat = seats[sat].transform.position;
 
-				 dir = pbs.generatedTown.benches[sat].transform.rotation.eulerAngles.y;
+				 dir = seats[sat].transform.rotation.eulerAngles.y;
 
 				Debug.Log ("Lake sit down rot = "+dir);
 				
