@@ -1046,11 +1046,8 @@ public partial class NPCControl : MonoBehaviour
 		}
 	
 	
-		if( doPlayerCheck )
-		{
-			//remove all npc path blockers
-			pbs.pfc.restoreNodes();
-		}
+		//remove all npc path blockers
+		pbs.pfc.restoreNodes();
 		
 		
 		
@@ -1193,10 +1190,10 @@ public partial class NPCControl : MonoBehaviour
 			transform.position = startPos + childInitPos[ n ];
 			n++;
 		}
-		// When a free offset was found, n has already been advanced past it, so the next offset is
+		// When a free offset was found, n has already been advanced past it, so the previous offset is
 		// used as the start position.
 		if(n < 4)
-			startPos = pbs.player.transform.position + childInitPos[ n ];
+			startPos = pbs.player.transform.position + childInitPos[ Mathf.Max( n - 1, 0 ) ];
 		
 		transform.position = startPos;
 		Debug.Log ("Child startPos = " + startPos );
