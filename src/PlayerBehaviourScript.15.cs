@@ -386,6 +386,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			// Phase 1 lasts one frame: the panel opens and the sequence is cleared.
 			if (goingToOpenSomethingPhase == 1) {	//Open storage ui
 				hudcontrol.activateStoragePanel();
+				playerOPC.noTurn = false;
 				goingToOpenSomethingPhase = 0; //reset so we can open
 				goingToOpenSomething = false;
 				return;

@@ -405,6 +405,8 @@ public class HomeTests
 		Assert.Equal(HUDControl.STORAGESLOTS - 1, hud.getEmptyStorage());
 		Play.Frames(5, "1 tap 964 52");
 		Assert.False(hud.isStorageOn());
+		// Closed, it lets the player turn again as he walks.
+		Assert.False(pbs.playerOPC.noTurn);
 
 		// A chair put in the room is sat on when tapped (job 18).
 		Settle(pbs);
