@@ -117,6 +117,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			grassX[i] = grassX[i + 1];
 			grassZ[i] = grassZ[i + 1];
 			grassObject[i] = grassObject[i + 1];
+			grassHeight[i] = grassHeight[i + 1];
+			grassPlantedTime[i] = grassPlantedTime[i + 1];
 		}
 		
 		totalGrass--;
@@ -478,6 +480,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		droppingObject[totalDroppedObjects] = 0;
 		droppingObjectY[totalDroppedObjects] = 2.5f;
 		droppingObjectYAdj[totalDroppedObjects] = 0.5f;
+		droppedObjectCount[totalDroppedObjects] = 0;
 		droppedObjectHidden[totalDroppedObjects] = false;
 		if (isInside)
 			droppedObjectRoom[totalDroppedObjects] = (int)insideRoomID;
@@ -553,6 +556,11 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		droppingObject[totalDroppedObjects] = 1;
 		droppingObjectY[totalDroppedObjects] = 2.5f;
 		droppingObjectYAdj[totalDroppedObjects] = 0.5f;
+		droppedObjectCount[totalDroppedObjects] = 0;
+		if (isInside)
+			droppedObjectRoom[totalDroppedObjects] = (int)insideRoomID;
+		else
+			droppedObjectRoom[totalDroppedObjects] = 99;
 		// Marks this slot so particles trail it until it lands.
 		dugHiddenObject = totalDroppedObjects;
 
@@ -621,6 +629,11 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 		droppingObject[totalDroppedObjects] = 1;
 		droppedObjectX[totalDroppedObjects] = (int)(sourcePos.x / 2.0f);
 		droppedObjectZ[totalDroppedObjects] = (int)(sourcePos.z / 2.0f);
+		droppedObjectCount[totalDroppedObjects] = 0;
+		if (isInside)
+			droppedObjectRoom[totalDroppedObjects] = (int)insideRoomID;
+		else
+			droppedObjectRoom[totalDroppedObjects] = 99;
 		droppingObjectY[totalDroppedObjects] = 2.5f;
 		droppingObjectYAdj[totalDroppedObjects] = 0.5f;
 		dugHiddenObject = totalDroppedObjects;
@@ -753,6 +766,10 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 				droppedObjectRoom[i] = droppedObjectRoom[i + 1];
 				droppingObjectY[i] = droppingObjectY[i + 1];
 				droppingObject[i] = droppingObject[i + 1];
+				droppingObjectYAdj[i] = droppingObjectYAdj[i + 1];
+				droppedObjectColor[i] = droppedObjectColor[i + 1];
+				droppedObjectFlash[i] = droppedObjectFlash[i + 1];
+				droppedObjectFlash2[i] = droppedObjectFlash2[i + 1];
 			}
 			
 			totalDroppedObjects--;
