@@ -631,8 +631,11 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 
         for (int i = 0; i < collisionObjects.Length; i++)
         {
-            // Unlike the other tests, there is no null check on the array entry itself here, only
-            // on its gameObject.
+            // As in the other tests, missing entries and entries without a gameObject are skipped.
+            if (collisionObjects[i] == null)
+            {
+                continue;
+            }
             if (collisionObjects[i].gameObject == null)
             {
                 continue;
