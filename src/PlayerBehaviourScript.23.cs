@@ -389,10 +389,12 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 
 						menuControl.openMenu(MenuControl.Menus.FIVE_OCLOCK_TEST_MENU);
 
+						int storedDaysPassed = PreviewLabs.PlayerPrefs.GetBool("OnlineTest") ? PreviewLabs.PlayerPrefs.GetInt("DaysPassed") : 0;
 						PreviewLabs.PlayerPrefs.SetBool("OnlineTest", true);
 						// Days counted so far are kept in prefs because the reset is held back
 						// until the device goes online. They are restored below when it does.
-						PreviewLabs.PlayerPrefs.SetInt("DaysPassed", totalDaysPast);
+						PreviewLabs.PlayerPrefs.SetInt("DaysPassed", storedDaysPassed + totalDaysPast);
+						totalDaysPast = 0;
 						return;
 					}
 					else
@@ -407,7 +409,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 						socialAPIControl.getServerTime();
 
 						if(PreviewLabs.PlayerPrefs.GetBool("OnlineTest"))
-							totalDaysPast = PreviewLabs.PlayerPrefs.GetInt("DaysPassed");
+							totalDaysPast += PreviewLabs.PlayerPrefs.GetInt("DaysPassed");
 
 						PreviewLabs.PlayerPrefs.SetBool("OnlineTest", false);
 					}
@@ -713,6 +715,9 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 				}
 				SwrveComponent.Instance.SDK.CurrencyGiven("coins", newInterestInt);
 				PreviewLabs.PlayerPrefs.SetInt("LastPayDay", currentPlayedDay);
+
+				if(PreviewLabs.PlayerPrefs.GetBool("Broker"))
+					interestValue/=2;
             }
 			else
 				interestValue = 0.05f;
