@@ -524,7 +524,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 	}
 	public  int getNearestDroppedTool(int distance){
 		for(int i = 0; i < totalDroppedObjects; i++){
-			if(droppedObjectHidden[i] == false && Vector3.Distance(droppedObjects[i].transform.position,player.transform.position) < distance && droppedObjectID[i] == (int)HUDControl.UIObjectID.ROD){
+			if(droppedObjects[i] != null && droppedObjectHidden[i] == false && Vector3.Distance(droppedObjects[i].transform.position,player.transform.position) < distance && droppedObjectID[i] == (int)HUDControl.UIObjectID.ROD){
 				return i;
 			}
 		}
@@ -532,7 +532,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 	}
 	public Vector3 getNearestTellTale(int distance){
 		for(int i = 0; i < totalDroppedObjects; i++){
-			if(droppedObjectHidden[i] && Vector3.Distance(droppedObjects[i].transform.position,player.transform.position) < distance){
+			if(droppedObjects[i] != null && droppedObjectHidden[i] && Vector3.Distance(droppedObjects[i].transform.position,player.transform.position) < distance){
 				return droppedObjects[i].transform.position;
 			}
 		}
