@@ -668,6 +668,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				plantControl.removeEarthBump(i);
 				Destroy (plantControl.plantObject[i]);
 				plantControl.plantObject[i] = null;
+				continue;
 			}
 			
 			
@@ -688,8 +689,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 					plantControl.createPlant(2,plantControl.plantID[i],(int)newTargPos.x/2,(int)newTargPos.z/2,plantControl.plantedTime[i],false,plantControl.plantWateredTime[i],plantControl.plantFertilized[i]);
 					plantControl.removeEarthBump(i);
 					Destroy (plantControl.plantObject[i]);
-					// A plant already moved by the walkability check has its slot nulled, but it
-					// still reaches this test with its old targPos.
+					// A plant already moved by the walkability check has its slot nulled and
+					// skips this test.
 					plantControl.plantObject[i] = null;
 					break;
 				}
