@@ -1244,7 +1244,10 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				}
 				else
 				{
-					portraitGrabber.pmStats[portraitGrabber.totalPortraits-1,PortraitGrabber.TOTALWEEDS]++;
+					if (portraitGrabber.totalPortraits > 0)
+					{
+						portraitGrabber.pmStats[portraitGrabber.totalPortraits-1,PortraitGrabber.TOTALWEEDS]++;
+					}
 				}
 				
 				Destroy(playerPlantSelected);
