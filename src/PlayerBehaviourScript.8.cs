@@ -215,6 +215,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour
                     // j stays 0, so only row 0 of roomObjects is searched, which matches the
                     // roomObjects[0, benchIndex] reads below.
                     for (i = 0; i < totalRoomObjects[0]; i++) {
+                        if (roomObjects[j, i] == null)
+                            continue;
                         if (testTapOnObject(roomObjects[j, i].transform.position, 2.0f) != -1.0f) {
                             Debug.Log("VT: Tapped on seat inside");
                             stemp = roomObjects[j, i].name;
