@@ -129,6 +129,7 @@ public class PortraitGrabber : UnityEngine.MonoBehaviour
 
             portraitCamera.targetTexture.useMipMap = false;
             portraitCamera.Render();
+            UnityEngine.RenderTexture.active = rt;
 
             tex = new UnityEngine.Texture2D(256, 256, UnityEngine.TextureFormat.RGB24, false);
 
