@@ -479,9 +479,21 @@ public class SocialAPIControl : MonoBehaviour
 		SocialApiManager.Instance.OnGameDataLoaded -= HandleOnGameDataLoaded;
 		SocialApiManager.Instance.OnGameDataLoadFail -= HandleOnGameDataLoadFail;
 
-		// If data is not valid JSON for this type, Deserialize fails before any status flag
-		// changes. attemptGameLoad then stays true, which blocks login().
-		m_SaveData = JsonFx.Json.JsonReader.Deserialize<ExampleSaveGameData>(data);
+		// If data is not valid JSON for this type, the load is reported as failed and
+		// attemptGameLoad is cleared, so login() is not blocked.
+		ExampleSaveGameData loaded = null;
+		try {
+			loaded = JsonFx.Json.JsonReader.Deserialize<ExampleSaveGameData>(data);
+		} catch (Exception e) {
+			Log("Veltalia API Save Data could not be read: " + e.Message);
+		}
+		if (loaded == null || loaded.data == null) {
+			gameLoadFailed = true;
+			gameLoadSucceeded = false;
+			attemptGameLoad = false;
+			return;
+		}
+		m_SaveData = loaded;
 		saveGameData = m_SaveData.data;
 	
 		gameLoadFailed = false;
