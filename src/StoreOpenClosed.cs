@@ -29,7 +29,9 @@ public class StoreOpenClosed : MonoBehaviour {
 			// A boarded-up boutique stays closed regardless of opening hours.
 			if (pbs.boutiqueBoardedUp == true) {
 				open = false;
-				openObjects.SetActive(false);
+				if (openObjects != null) {
+					openObjects.SetActive(false);
+				}
 				return;
 			}
 		}
