@@ -557,11 +557,12 @@ public class SwrveTalkButtonManager : Swrve.Messaging.ISwrveCustomButtonListener
 		// and bonusAmount to 20.
 		string productName = action.Substring (separatorIndex + 1);
 
-		// A missing second underscore gives -1. Then bonusAmount becomes the whole remainder and
-		// Substring(0,-1) throws.
+		// A missing second underscore gives -1. Then the whole remainder is the product name and
+		// bonusAmount is empty, so no bonus is applied.
 		int separatorIndex2 = productName.IndexOf("_");
-		string bonusAmount = productName.Substring(separatorIndex2+1);
-		productName = productName.Substring(0,separatorIndex2);
+		string bonusAmount = separatorIndex2 < 0 ? "" : productName.Substring(separatorIndex2+1);
+		if (separatorIndex2 >= 0)
+			productName = productName.Substring(0,separatorIndex2);
 
 		Debug.Log ("VT: Product = "+productName+"  Bonus = " +bonusAmount);
 
