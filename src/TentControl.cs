@@ -115,6 +115,7 @@ public class TentControl : MonoBehaviour {
 
 		// A freshly rolled trader begins with talk phase 0, which triggers the automatic greeting.
 		PreviewLabs.PlayerPrefs.SetInt("tentTalk",0);
+		talkPhase = 0;
 		if(characterState == 0)
 		{
 			fortuneTellerObject = pbs.mineralControl.getRandomMineral();
