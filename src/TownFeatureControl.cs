@@ -1474,6 +1474,10 @@ public class TownFeatureControl : MonoBehaviour
 			offset = 0;
 			while(offset < charArray.Length)
 			{
+				if(charArray[offset] == (char)0)		// TERMINATOR!
+				{
+					break;
+				}
 				t = 0;
 				f = (int)charArray[offset] - 1;
 
