@@ -395,7 +395,8 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 				// 2 means hidden. 1 or any other value loads as shown.
 				if (testBytes[j+4] == 2)
 					hid = true;
-				dropObjectColor = testBytes[j+5] - 1;
+				// The save writes colour 0 as 1, so a stored 1 loads as colour 0.
+				dropObjectColor = testBytes[j+5] == 1 ? 0 : testBytes[j+5];
 				int count = testBytes[j+8] - 1;
 				restoreDroppedObject(roomID, (int)plantTime, xp/2,zp/2, hid, dropObjectColor, count, testBytes[j+9]-1, testBytes[j+10]-1);
 				j += 11;
