@@ -348,7 +348,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 							
 							if ( holdingFurniture )
 							{
-								// initalized in position on wall etc issue #1. if the mouse left the wall the furniture would be tested to be in every room not just the room you wanted to use
+								// initalized in position on wall etc. if the mouse left the wall the furniture would be tested to be in every room not just the room you wanted to use
 								distResultant = 1000.0f;
 								
 								furnitureObjectIsOnGround = false;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 35 (ambient effects): the scene's birds, beach waves, lake ripples and sparkles, in a game
+// Ambient effects: the scene's birds, beach waves, lake ripples and sparkles, in a game
 // played from the start.
 [Collection("Engine")]
 public class AmbientEffectsTests

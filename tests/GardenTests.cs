@@ -5,7 +5,7 @@ using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 using static Play;
 
-// Jobs 7 (shovel: holes and buried treasure), 8 (plants), 9 (farming) and 13 (garbage), played
+// The shovel (holes and buried treasure), plants, farming and garbage, played
 // through the start's loop with taps as a user gives them. The town's things lie at random, so
 // each test works at a free place by the player.
 [Collection("Engine")]

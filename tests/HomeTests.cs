@@ -4,7 +4,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 to 18: the pockets and the HUD, doors and buildings, home decorating, the player's house
+// The pockets and the HUD, doors and buildings, home decorating, the player's house
 // on a building plot, and sitting down.
 [Collection("Engine")]
 public class HomeTests
@@ -213,7 +213,7 @@ public class HomeTests
 		Play.UntilClosingLessons(pbs, () => pbs.playerOPC.playerTargetReached, 400);
 	}
 
-	// ---- job 14: the pockets and the HUD ----
+	// ---- the pockets and the HUD ----
 
 	[Fact]
 	public void PocketObjectsDroppedOnTheGroundAreGatheredBackUnlessThePocketsAreFull()
@@ -331,7 +331,7 @@ public class HomeTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 15: doors, entering and leaving buildings ----
+	// ---- doors, entering and leaving buildings ----
 
 	[Fact]
 	public void TownHallDoorLeadsInAndTheExitBackOut()
@@ -359,7 +359,7 @@ public class HomeTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 16: home decorating ----
+	// ---- home decorating ----
 
 	[Fact]
 	public void FurnitureAndWallpaperGoIntoTheHomeAndComeBackAfterARestart()
@@ -408,7 +408,7 @@ public class HomeTests
 		// Closed, it lets the player turn again as he walks.
 		Assert.False(pbs.playerOPC.noTurn);
 
-		// A chair put in the room is sat on when tapped (job 18).
+		// A chair put in the room is sat on when tapped.
 		Settle(pbs);
 		Play.Frames(30, DragIcon(pbs, 1, chair, spot + new Vector3(6f, 0f, 0f)));
 		Assert.Equal(2, pbs.totalRoomObjects[0]);
@@ -432,7 +432,7 @@ public class HomeTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 17: the player's house on a building plot ----
+	// ---- the player's house on a building plot ----
 
 	[Fact]
 	public void FelledTreesBringTheDeedForAHouseOnAFreePlotWhoseUpgradeFromTheBankIsDoneAtFive()
@@ -517,7 +517,7 @@ public class HomeTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 18: sitting down ----
+	// ---- sitting down ----
 
 	[Fact]
 	public void TappedBenchIsWalkedToAndSatOnUntilTheNextTap()

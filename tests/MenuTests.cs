@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
-// Jobs 29 (tutorial and intro story), 30 (menus and popups), 34 (sound effects and music) and a
-// rule of job 35 (lake ripples), played through the start's scene and input loop.
+// The tutorial and the intro story, menus and popups, sound effects and music, and a rule of
+// the lake ripples, played through the start's scene and input loop.
 [Collection("Engine")]
 public class MenuTests
 {
@@ -39,7 +39,7 @@ public class MenuTests
 		return n;
 	}
 
-	// ---------------------------------------------------------------- job 29
+	// ---------------------------------------------------------------- tutorial and intro story
 
 	[Fact]
 	public void IntroStoryTurnsItsSceneOnlyOnceTheCaptionsAreDoneAndSkipAllEndsIt()
@@ -150,7 +150,7 @@ public class MenuTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- job 30
+	// ---------------------------------------------------------------- menus and popups
 
 	[Fact]
 	public void SettingsVolumeAndTheMessageHistoryAreKeptAcrossAReload()
@@ -322,7 +322,7 @@ public class MenuTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- job 34
+	// ---------------------------------------------------------------- sound effects and music
 
 	[Fact]
 	public void SoundIsMutedWhileLoadingAndMenusCrossfadeTheMusicToMenuMusic()
@@ -357,7 +357,7 @@ public class MenuTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---------------------------------------------------------------- job 35
+	// ---------------------------------------------------------------- lake ripples
 
 	[Fact]
 	public void LakeRippleSwingsItsDepthAroundItsSizeAndCanLeaveItsWidth()

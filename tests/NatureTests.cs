@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10 (bugs), 11 (mining) and 12 (trees and grass), played with taps on the built scene.
+// Bugs, mining, and trees and grass, played with taps on the built scene.
 [Collection("Engine")]
 public class NatureTests
 {
@@ -69,7 +69,7 @@ public class NatureTests
 		CloseTutorial(pbs);
 	}
 
-	// Job 10: a bug of the day's swarm, tapped with the net in hand, goes into the pockets and
+	// A bug of the day's swarm, tapped with the net in hand, goes into the pockets and
 	// counts off the swarm.
 	[Fact]
 	public void NetCatchesASwarmBugIntoThePockets()
@@ -128,7 +128,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 12: three swings of the axe fell a grown tree; it topples and is gone, counted as chopped
+	// Three swings of the axe fell a grown tree; it topples and is gone, counted as chopped
 	// and in the mayor's record.
 	[Fact]
 	public void AxeFellsATreeInThreeSwings()
@@ -161,7 +161,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 11: three pickaxe strikes break a rock; the mineral inside is then picked up with a tap.
+	// Three pickaxe strikes break a rock; the mineral inside is then picked up with a tap.
 	[Fact]
 	public void PickaxeBreaksARockAndTheMineralIsPickedUp()
 	{
@@ -187,7 +187,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 12: the machete cuts fully grown grass back to half; grass not fully grown is cut away,
+	// The machete cuts fully grown grass back to half; grass not fully grown is cut away,
 	// and with luck something lies in it.
 	[Fact]
 	public void MacheteCutsGrassAndFindsWhatLiesInIt()
@@ -217,7 +217,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 10: with full pockets the net refuses a bug (yet its reach narrows, as after any catch).
+	// With full pockets the net refuses a bug (yet its reach narrows, as after any catch).
 	[Fact]
 	public void NetWithFullPocketsRefusesABug()
 	{
@@ -243,7 +243,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 10: the swarm's last bug pays the event's reward and a bug left over after it a bonus; a
+	// The swarm's last bug pays the event's reward and a bug left over after it a bonus; a
 	// bird caught is let go and flies off; a caught dragonfly is held in the net, then gone. The
 	// catches go through the child's catch, as NPCControl makes it.
 	[Fact]
@@ -302,7 +302,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 11: a rock keeps its strikes over a save and a restart, so two more break it; the cave's
+	// A rock keeps its strikes over a save and a restart, so two more break it; the cave's
 	// minerals (none of them common) come back hidden while the player is outside.
 	[Fact]
 	public void RocksKeepTheirStrikesOverASave()
@@ -339,7 +339,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 12: the town's trees, and a sapling just planted, come back after a restart where they
+	// The town's trees, and a sapling just planted, come back after a restart where they
 	// stood; the sapling is still small.
 	[Fact]
 	public void TreesComeBackAfterARestart()
@@ -358,7 +358,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 12: the next day's five o'clock reset, come as the game loads, drops a grown fruit
+	// The next day's five o'clock reset, come as the game loads, drops a grown fruit
 	// tree's fruit under it, which is picked up with a tap; the next reset, come while playing,
 	// heals an axe mark and drops one fruit more.
 	[Fact]
@@ -415,7 +415,7 @@ public class NatureTests
 		return trees.trees.Take(trees.totalTrees).Where(t => t != null).Select(t => t.name + " " + t.transform.position + " " + t.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture)).OrderBy(t => t).ToArray();
 	}
 
-	// Jobs 11 and 10: in the cave its minerals show and its bugs are out; a bug netted there counts
+	// In the cave its minerals show and its bugs are out; a bug netted there counts
 	// off the cave's bugs; on the way out the cave's minerals are hidden again. (The bridge and the
 	// cave's way are taken as mended: the player starts at the cave's mouth.)
 	[Fact]

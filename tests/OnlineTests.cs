@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
-// Jobs 3, 31, 32 and 33: cloud save and the external-play check, in-app purchases, Facebook and
+// Cloud save and the external-play check, in-app purchases, Facebook and
 // portraits, analytics, messages and notifications.
 [Collection("Engine")]
 public class OnlineTests
@@ -52,7 +52,7 @@ public class OnlineTests
 		return sdk.Sent.Concat(sdk.Queued).Last(e => e.Name == name);
 	}
 
-	// Job 3: a game saved to the cloud on one device is found by the external-play check on another
+	// A game saved to the cloud on one device is found by the external-play check on another
 	// device logged into the same account, restored there and loaded on the restart.
 	[Fact]
 	public void CloudSaveFromOneDeviceIsRestoredOnAnotherWithTheSameLogin()
@@ -93,7 +93,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 3 rules: with no cloud save the check stops; uploads wait while a check is pending; the
+	// Cloud save rules: with no cloud save the check stops; uploads wait while a check is pending; the
 	// device's own cloud save leaves the local game alone.
 	[Fact]
 	public void ExternalPlayCheckStopsWithoutACloudSaveAndKeepsThisDevicesOwn()
@@ -122,7 +122,7 @@ public class OnlineTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 31: buying coins in the store is refused (the billing stand-in answers unpaid), and a
+	// Buying coins in the store is refused (the billing stand-in answers unpaid), and a
 	// restore brings back a one-time purchase the store holds.
 	[Fact]
 	public void BuyingCoinsIsRefusedUnpaidAndARestoreBringsBackARecordedCharm()
@@ -159,7 +159,7 @@ public class OnlineTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 31 rules: a restore that finds nothing says so when its wait runs out, and the store
+	// Purchase rules: a restore that finds nothing says so when its wait runs out, and the store
 	// refuses a purchase with no network.
 	[Fact]
 	public void RestoreFindingNothingSaysSoAndTheStoreNeedsTheNetwork()
@@ -179,7 +179,7 @@ public class OnlineTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 32: logging into Facebook from the support menu links the game to the Facebook user on the
+	// Logging into Facebook from the support menu links the game to the Facebook user on the
 	// server and grants the 500 coins once; a screenshot is then shared to the user's photos.
 	[Fact]
 	public void FacebookLoginLinksTheGameGrantsCoinsAndSharesAScreenshot()
@@ -225,7 +225,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 32 rules: with nobody to sign in the login is cancelled and the game says it could not
+	// Facebook rules: with nobody to sign in the login is cancelled and the game says it could not
 	// connect, granting nothing; with no network it says so before trying.
 	[Fact]
 	public void CancelledOrOfflineFacebookLoginGrantsNothing()
@@ -256,7 +256,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 32: the new mayor's portrait is taken after the adoption, kept with the game and shown
+	// The new mayor's portrait is taken after the adoption, kept with the game and shown
 	// among the previous mayors, also after a restart.
 	[Fact]
 	public void MayorsPortraitIsTakenKeptAndShownAmongThePreviousMayors()
@@ -279,7 +279,7 @@ public class OnlineTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 33: the first session and the player's details go to Swrve, AppsFlyer gets the Swrve
+	// The first session and the player's details go to Swrve, AppsFlyer gets the Swrve
 	// user id, a Swrve message's buttons give a gift and ask for a rating, and a finished house
 	// schedules a local notification.
 	[Fact]
@@ -315,7 +315,7 @@ public class OnlineTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 33 rule: the game asks for a rating when 24 hours have been played, once the house
+	// Rating rule: the game asks for a rating when 24 hours have been played, once the house
 	// tutorial is done.
 	[Fact]
 	public void RatingPromptComesAtTwentyFourHoursOfPlay()

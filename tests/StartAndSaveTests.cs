@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: starting the game and saving and restoring it on the device.
+// Starting the game and saving and restoring it on the device.
 [Collection("Engine")]
 public class StartAndSaveTests
 {

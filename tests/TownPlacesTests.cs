@@ -4,13 +4,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 23 to 28: the town's places. Shopping (stores, opening hours, the clothes store), the bank,
+// The town's places. Shopping (stores, opening hours, the clothes store), the bank,
 // the capital projects, the museum, the cinema, and the tent, celebrations, cutscenes and town
 // events; played from the start's scene with taps and drags as a user would.
 [Collection("Engine")]
 public class TownPlacesTests
 {
-	// ---- job 23: shopping
+	// ---- shopping
 
 	[Fact]
 	public void GeneralStoreSellsBuysAndBuysBack()
@@ -208,7 +208,7 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 24: the bank
+	// ---- the bank
 
 	[Fact]
 	public void BankTellerShowsTheBalanceAndItsInterest()
@@ -262,7 +262,7 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 25: capital projects
+	// ---- capital projects
 
 	[Fact]
 	public void LakeIsCleanedOverFourPaidDaysThenCelebrated()
@@ -381,7 +381,7 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 26: the museum
+	// ---- the museum
 
 	[Fact]
 	public void MuseumTakesTwoBugsButNotTheNetAndATappedExhibitIsNamedAndMovesAlone()
@@ -474,7 +474,7 @@ public class TownPlacesTests
 		Assert.InRange(moving, 140, 150);
 	}
 
-	// ---- job 27: the cinema
+	// ---- the cinema
 
 	[Fact]
 	public void CinemaOpensWhenTheServerSaysAndGivesAKioskRewardAfterTheFilm()
@@ -533,7 +533,7 @@ public class TownPlacesTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 28: the tent, town events
+	// ---- the tent, town events
 
 	[Fact]
 	public void TravellingTraderPitchesATentAndGreetsTheMayorInside()

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Jobs 19 to 22: the townspeople and their chats, conversations with the mayor, adoption and the
+// The townspeople and their chats, conversations with the mayor, adoption and the
 // family, town features and travelling sellers.
 [Collection("Engine")]
 public class TownspeopleTests
@@ -100,7 +100,7 @@ public class TownspeopleTests
 		return pbs.speechDialogOn;
 	}
 
-	// ---- Job 19: the townspeople ----
+	// ---- the townspeople ----
 
 	[Fact]
 	public void TownspeopleHaveAPlotEachAndComeBackAsTheyWereFromTheSave()
@@ -220,7 +220,7 @@ public class TownspeopleTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- Job 20: conversations ----
+	// ---- conversations ----
 
 	[Fact]
 	public void AFavourTakenOnIsThoughtAboutThenTheFoundBugIsHandedOverForHearts()
@@ -370,7 +370,7 @@ public class TownspeopleTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- Job 21: adoption and the family ----
+	// ---- adoption and the family ----
 
 	/// Closes the tutorial's panel, if one is up, with its button.
 	static void ClosePanel()
@@ -604,7 +604,7 @@ public class TownspeopleTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- Job 22: town features ----
+	// ---- town features ----
 
 	/// Closes what the tutorial and menus put up (tutorial panels, an open menu), as the user taps
 	/// them away.

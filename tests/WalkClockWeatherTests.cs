@@ -4,7 +4,7 @@ using Xunit;
 using Prefs = PreviewLabs.PlayerPrefs;
 using Weather = PlayerBehaviourScript.weatherType;
 
-// Jobs 4 (walking and the camera), 5 (the game clock) and 6 (weather and light).
+// Walking and the camera, the game clock, and weather and light.
 [Collection("Engine")]
 public class WalkClockWeatherTests
 {
@@ -21,7 +21,7 @@ public class WalkClockWeatherTests
 		return s.z > 0 && s.x > 0 && s.x < Screen.width && s.y > 0 && s.y < Screen.height;
 	}
 
-	// ---- job 4: walking and the camera ----
+	// ---- walking and the camera ----
 
 	[Fact]
 	public void TapWalksAroundTheTownHallWithTheCameraFollowing()
@@ -114,7 +114,7 @@ public class WalkClockWeatherTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 5: the game clock ----
+	// ---- the game clock ----
 
 	[Fact]
 	public void ADayLaterTheFiveOClockResetStartsTheNextDayWithATaskThatPaysTheSalary()
@@ -221,7 +221,7 @@ public class WalkClockWeatherTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// ---- job 6: weather and light ----
+	// ---- weather and light ----
 
 	[Fact]
 	public void ARainyDayDarkensAndRainsWithThunderAndLightningThenBrightens()
