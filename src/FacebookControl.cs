@@ -229,7 +229,7 @@ public class FacebookControl : MonoBehaviour
         if (m_bScreenshotPostPending)
         {
             // The flag is cleared only after posting, so Update retries every frame until login
-            // happens; postScreenShotToFB does nothing while no screenshot is ready.
+            // happens and a screenshot is ready; postScreenShotToFB does nothing before that.
             if (FB.IsLoggedIn && FB.IsInitialized)
             {
                 postScreenShotToFB();
