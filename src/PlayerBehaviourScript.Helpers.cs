@@ -689,8 +689,6 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 					plantControl.createPlant(2,plantControl.plantID[i],(int)newTargPos.x/2,(int)newTargPos.z/2,plantControl.plantedTime[i],false,plantControl.plantWateredTime[i],plantControl.plantFertilized[i]);
 					plantControl.removeEarthBump(i);
 					Destroy (plantControl.plantObject[i]);
-					// A plant already moved by the walkability check has its slot nulled and
-					// skips this test.
 					plantControl.plantObject[i] = null;
 					break;
 				}
