@@ -94,13 +94,11 @@ public partial class PlayerBehaviourScript : MonoBehaviour {
 			if(speechDialogOn) {
 				if(insideRoomID==ROOMIDS.NPC_ROOM || insideRoomID==ROOMIDS.ROOM) {
 					if(npcTarget!=null) {
-						// npcTarget is checked here, but the z line below dereferences it anyway,
-						// so in these rooms an NPC target must be set while speech is open.
 						newcameraPos.x = npcTarget.GetComponent<NPCControl>().transform.position.x;
+						newcameraPos.z = npcTarget.GetComponent<NPCControl>().transform.position.z-25f;
 					}
 					
 					newcameraPos.y = 19f;
-					newcameraPos.z = npcTarget.GetComponent<NPCControl>().transform.position.z-25f;
 					
 					speechDialogCameraAdjust = -5f;
 				

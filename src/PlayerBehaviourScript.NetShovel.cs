@@ -123,7 +123,9 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 				// wrapped, so a catch is refused on that call.
 				if (f >= pf)
 				{
-					if (!capturedSomething)
+					// A catch is only tried with room for it: types from BIRD_MAGPIE onwards are
+					// caught even with a full inventory, earlier types need a free slot.
+					if (!capturedSomething && (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true)))
 					{
 						if (isInside && insideRoomID == ROOMIDS.CAVE)
 						{
@@ -145,9 +147,6 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 						
 						pf = f;
 						
-						// Insect types from BIRD_MAGPIE onwards are caught even with a full
-						// inventory; earlier types need a free slot, otherwise nothing is returned
-						// as caught but the radius and cave count have already changed.
 						if (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true))
 						{
 							holdNetCaught = Time.time + 1;
@@ -195,7 +194,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			{
 				if (f >= pf)
 				{
-					if (!capturedSomething)
+					if (!capturedSomething && (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true)))
 					{
 						Debug.Log ("VT: net capture area = " + netCaptureArea);
 						if (netCaptureArea > 1.5f)

@@ -140,13 +140,19 @@ public class PortraitGrabber : UnityEngine.MonoBehaviour
 
         if (takePortrait == 60)
         {
+            // pNames and pmStats have 64 rows: once they are full, a newer mayor takes the last
+            // row, its stats cleared.
+            if (totalPortraits == pNames.Length)
+            {
+                totalPortraits--;
+                System.Array.Clear(pmStats, totalPortraits * TOTALSTATS, TOTALSTATS);
+            }
             portraitBytes = tex.EncodeToJPG();
 
             string encodedString = System.Convert.ToBase64String(portraitBytes);
 
             PreviewLabs.PlayerPrefs.SetString("Mayor"+totalPortraits, encodedString);
 
-            // pNames and pmStats have 64 rows, so totalPortraits must stay below 64.
             pNames[totalPortraits] = pbs.hudcontrol.playerName.text;
             // The count goes up after the slot is written, so slot N holds the Nth portrait.
             totalPortraits++;

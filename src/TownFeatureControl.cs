@@ -554,11 +554,12 @@ public class TownFeatureControl : MonoBehaviour
 		w = pbs.getGridPos(w);
 		Debug.Log("Positioning Feature at " + w);
 
-		// The hard clamp keeps features inside the playable map rectangle.
+		// The hard clamp keeps features inside the playable map rectangle, on the even
+		// coordinates that the save needs.
 		if(w.x < -250)
 			w.x = -250;
-		if(w.x > 245)
-			w.x = 245;
+		if(w.x > 244)
+			w.x = 244;
 		if(w.z > 196)
 			w.z = 196;
 		if(w.z < -214)
@@ -1119,9 +1120,10 @@ public class TownFeatureControl : MonoBehaviour
 			// Each feature is saved as four chars: type+1, |x| encoding, |z| encoding, rotation+1.
 			// The +1 keeps every char non-zero so a record is never mistaken for the terminator.
 			charArray[offset] = (char)(newTownFeatures[i] + 1);
-			// A negative coordinate is stored as -x+1 before the shared ++, so it comes out even;
-			// a positive one comes out odd. restoreTownFeatures relies on that parity. Example: x
-			// = -10 saves as 12 and x = 9 saves as 10.
+			// A negative coordinate is stored as -x+1 before the shared ++, so on the even grid
+			// that placement keeps to it comes out even; a positive one comes out odd.
+			// restoreTownFeatures relies on that parity. Example: x = -10 saves as 12 and x = 10
+			// saves as 11.
 			if(newTownFeaturePos[i].x < 0)
 				charArray[offset + 1] = (char) (-newTownFeaturePos[i].x + 1); 
 			else
@@ -1179,8 +1181,8 @@ public class TownFeatureControl : MonoBehaviour
 				// Example: stored 12 gives 11, then -(11-1) = -10.
 				f = (int)charArray[offset] - 1;
 				x = (int)charArray[offset+1] - 1;
-				// Only whole-number coordinates survive this round trip, because the save casts to
-				// char and drops any fraction.
+				// Only even whole-number coordinates survive this round trip: the save casts to char
+				// and drops any fraction, and an odd one decodes with the wrong sign.
 				if(x % 2 == 1)
 				{
 					x-=1;

@@ -238,7 +238,7 @@ public class NatureTests
 		Assert.True(locust != null);
 		Assert.False(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, (int)AllInsectControl.InsectType.LOCUST));
 		Assert.Equal(5, pbs.swarmTotal);
-		Assert.Equal(1.4f, pbs.netCaptureArea, 3);
+		Assert.Equal(2f, pbs.netCaptureArea, 3);
 		Assert.True(new[] { "Your pockets are full!", "No more room in your pockets!", "Your pockets are stuffed!" }.Any(t => screen.Contains("text=\"" + t + "\"")), screen);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -450,6 +450,16 @@ public class NatureTests
 		int caught = Enumerable.Range(0, objects.Length).Single(k => objects[k] == null);
 		Assert.True(pbs.hudcontrol.doesPlayerHaveThis(HUDControl.UIObjectID.BUG, System.Array.IndexOf(Names(aic), names[caught])));
 		Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("CaveInsects"));
+
+		// With full pockets a swing at another catches nothing and counts nothing off.
+		CloseTutorial(pbs);
+		while (pbs.hudcontrol.addObjectToInventory(HUDControl.UIObjectID.SEED, 0) >= 0) { }
+		bug = objects.First(o => o != null);
+		WalkTo(pbs, bug.transform.position, 2f);
+		DoubleTap(pbs, bug.transform.position, 90);
+		Assert.True(bug != null);
+		Assert.Equal(2, PreviewLabs.PlayerPrefs.GetInt("CaveInsects"));
+		Assert.Equal(1.7f, pbs.netCaptureArea, 3);
 
 		CloseTutorial(pbs);
 		Play.Frames(200, Tap(pbs, 1, exit));

@@ -276,6 +276,30 @@ public class OnlineTests
 		Assert.Equal(mayor, again.portraitGrabber.pNames[0]);
 		string screen = ScreenRecord.Describe();
 		Assert.Contains("text=\"Mayor " + mayor + "\"", screen);
+
+		// In a town that has had 64 mayors (their names and stats, each 7, saved as the game
+		// keeps them), the next, chosen when this one retires at 60, takes the last place among
+		// them with its stats cleared.
+		Play.Frames(2, "1 pause");
+		PlayerPrefs.SetString("MAYORS", string.Concat(Enumerable.Repeat("\u0001M", 64)) + string.Concat(Enumerable.Repeat("\u00017", 64 * PortraitGrabber.TOTALSTATS)) + "\0\0");
+		PlayerPrefs.SetInt("PortraitTot", 64);
+		PlayerPrefs.saveGameOnDevice();
+		again = Play.Reload(data);
+		again.playerBornTime -= (60 - again.playerAge) * 28800;
+		Play.Frames(2);
+		again.pTimeOfDayMinutes = -1f;
+		Assert.True(Play.Until(() => again.menuControl.isMenuOpen(), 120));
+		Play.Frames(30);
+		Rect confirm = again.menuControl.adoptionConfirmButton.pixelInset;
+		Play.Frames(3, "1 tap " + (int)confirm.center.x + " " + (int)confirm.center.y);
+		Play.Frames(3);
+		ScreenRecord.Item adopt = ScreenRecord.Items.First(i => i.text == "Adopt this mayor");
+		Play.Frames(120, "1 tap " + (int)adopt.rect.center.x + " " + (int)(Screen.height - adopt.rect.center.y));
+		Assert.Equal(64, PlayerPrefs.GetInt("PortraitTot"));
+		Assert.Equal(again.hudcontrol.playerName.text, again.portraitGrabber.pNames[63]);
+		Assert.Equal("M", again.portraitGrabber.pNames[62]);
+		Assert.Equal(7, again.portraitGrabber.pmStats[62, PortraitGrabber.TOTALCONVERSATIONS]);
+		Assert.Equal(0, again.portraitGrabber.pmStats[63, PortraitGrabber.TOTALCONVERSATIONS]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

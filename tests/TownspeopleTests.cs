@@ -705,6 +705,10 @@ public class TownspeopleTests
 		Tap("1 tap " + (266 + 80 * slot) + " 44");
 		Play.Frames(30);
 		Assert.True(pbs.tfc.placingFeature);
+		// Dragged east as far as it goes, to the town's edge, then down onto free ground.
+		Play.Frames(1600, "1 drag 600 300 1000 300 1500");
+		Play.Frames(40, "1 drag 1000 300 1000 250 20");
+		Assert.True(pbs.tfc.getFeatureToPlace().transform.position.x >= 244f);
 		TapIcon(pbs.tfc.confirmButton);
 		Assert.False(pbs.tfc.placingFeature);
 		Assert.Equal(1, pbs.tfc.getTotTownFeatures());
