@@ -217,7 +217,7 @@ public class NatureTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// With full pockets the net refuses a bug (yet its reach narrows, as after any catch).
+	// With full pockets the net refuses a bug, and its reach stays as it was.
 	[Fact]
 	public void NetWithFullPocketsRefusesABug()
 	{
