@@ -147,21 +147,18 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 						
 						pf = f;
 						
-						if (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true))
+						holdNetCaught = Time.time + 1;
+						capturedSomething = true;
+						
+						netCaughtInAir = true;	
+						if (childAdopted)
 						{
-							holdNetCaught = Time.time + 1;
-							capturedSomething = true;
-							
-							netCaughtInAir = true;	
-							if (childAdopted)
-							{
-								adoptedChild.GetComponent<NPCControl>().advanceChildLearning(1);
-							}
-							
-							swrve.sendCustomEvent("VT.ECONOMY.USE_TOOL", "itemId", "Net");
-							addToPlayerPrefs("Net_Uses");
-							return true;
+							adoptedChild.GetComponent<NPCControl>().advanceChildLearning(1);
 						}
+						
+						swrve.sendCustomEvent("VT.ECONOMY.USE_TOOL", "itemId", "Net");
+						addToPlayerPrefs("Net_Uses");
+						return true;
 					}
 					
 				}
@@ -194,6 +191,7 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 			{
 				if (f >= pf)
 				{
+					//check its not full of  crap
 					if (!capturedSomething && (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true)))
 					{
 						Debug.Log ("VT: net capture area = " + netCaptureArea);
@@ -214,21 +212,17 @@ public partial class PlayerBehaviourScript : MonoBehaviour
 							PlayerPrefs.SetInt("CaveInsects", totalInsects);
 						}						
 						
-						//check its not full of  crap
-						if (it >= AllInsectControl.InsectType.BIRD_MAGPIE || !hudcontrol.isInventoryFull(true))
+						holdNetCaught = Time.time + 1;
+						capturedSomething = true;
+						swrve.sendCustomEvent("VT.ECONOMY.USE_TOOL", "itemId", "Net");
+						addToPlayerPrefs("Net_Uses");
+						
+						if (childAdopted)
 						{
-							holdNetCaught = Time.time + 1;
-							capturedSomething = true;
-							swrve.sendCustomEvent("VT.ECONOMY.USE_TOOL", "itemId", "Net");
-							addToPlayerPrefs("Net_Uses");
-							
-							if (childAdopted)
-							{
-								adoptedChild.GetComponent<NPCControl>().advanceChildLearning(1);
-							}
-							
-							return true;
+							adoptedChild.GetComponent<NPCControl>().advanceChildLearning(1);
 						}
+						
+						return true;
 						
 					}
 					
